@@ -1,0 +1,630 @@
+using GameEngine.Engine.achievements;
+
+namespace GameEngine.Racer.Achievements
+{
+    public static class AchievementsChecker
+    {
+        /// <summary>
+        /// Every check that starts with a zero-count guard does nothing when no achievements are
+        /// loaded.
+        /// </summary>
+        public static void TutorialAchievements()
+        {
+          if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IAchievement achievementFirstRace = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_RACE);
+            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_TURN);
+
+            //Now we update the achievements.
+            if (!achievementFirstRace.IsAchieved())
+              for (int profileNr = 0; profileNr < 3; ++profileNr)
+              {
+                  if (Globals.s_saveGame.IsProfileEmpty(profileNr))
+              {
+                        achievementFirstRace.Achieved();
+                        //and now we can break it, no reason to test other profiles
+                        break;
+
+                    }
+              }
+
+            // The first-turn achievement depends on the first-race achievement, so this must run
+            // after the loop above.
+            if (achievementFirstRace.IsAchieved() && !achievementFirstTurn.IsAchieved())
+              {
+                    //and if the user bought a car.
+                    if (Globals.s_saveGame.WasAnyCarPurchased())
+                      achievementFirstTurn.Achieved();
+              }
+        }
+
+        /// <summary>
+        /// The stat is increased only together with a first-time unlock. Each car therefore adds at
+        /// most 1, however often this is called.
+        /// </summary>
+        static void CarOwnerHelper(IStat stat, IAchievement achievement, CarType carType)
+        {
+            if (!achievement.IsAchieved())
+            {
+                if (Globals.s_saveGame.IsCarPurchased((int)carType))
+                {
+                    //increase the stat.
+                    stat.Increase(1);
+                    achievement.Achieved();
+                }
+            }
+        }
+
+        public static void CarOwner()
+        {
+          if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IStat carsBoughtStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CARS_BOUGHT_TOTAL);
+            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_0_COLLECTED);
+            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_1_COLLECTED);
+            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_2_COLLECTED);
+
+            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_3_COLLECTED);
+            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_4_COLLECTED);
+            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_5_COLLECTED);
+
+            IAchievement ultimateAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ULTIMATE_CAR_UNLOCKED);
+            IAchievement maxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_MAXED_OUT_POLICE_CAR);
+            IAchievement allCarsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ALL_CARS_BOUGHT);
+                                                                
+
+            CarOwnerHelper(carsBoughtStat, car0Achievement, CarType.ECT_TESTOSTERANDO);
+            CarOwnerHelper(carsBoughtStat, car1Achievement, CarType.ECT_INTRUDER);
+            CarOwnerHelper(carsBoughtStat, car2Achievement, CarType.ECT_DELOAN);
+            CarOwnerHelper(carsBoughtStat, car3Achievement, CarType.ECT_AGRESSOR);
+            CarOwnerHelper(carsBoughtStat, car4Achievement, CarType.ECT_PENETRATOR);
+            CarOwnerHelper(carsBoughtStat, car5Achievement, CarType.ECT_TENSOR);
+
+
+            
+
+            if (!ultimateAchievement.IsAchieved())
+            {
+                if (Globals.s_saveGame.IsUltimateCarEnabled())
+                {
+                    ultimateAchievement.Achieved();
+                }
+            }
+
+            // The all-cars achievement requires the maxed-out and ultimate achievements. The
+            // ultimate check above must therefore run first in the same call.
+            if (!allCarsAchievement.IsAchieved() && maxedOutAchievement.IsAchieved() && ultimateAchievement.IsAchieved())
+            {
+                allCarsAchievement.Achieved();
+            }
+        }
+
+        /// <summary>
+        /// All five upgrade areas must be at maximum. Like the owner helper, it adds at most 1 to
+        /// the stat per car.
+        /// </summary>
+        static void BestCarOwnerHelper(IStat stat, IAchievement achievement, CarType carType)
+        {
+            if (!achievement.IsAchieved())
+            {
+                if (Globals.s_saveGame.IsCarPurchased((int)carType))
+                {
+                    if (Globals.s_saveGame.IsCarEngineStatsMax((int)carType) &&
+                        Globals.s_saveGame.IsCarSteeringStatsMax((int)carType) &&
+                        Globals.s_saveGame.IsCarBumperStatsMax((int)carType) &&
+                        Globals.s_saveGame.IsCarRadarMax((int)carType) &&
+                        Globals.s_saveGame.IsCarNitroMax((int)carType))
+                    {
+                        //we increase the BestCarOwner stat.
+                        stat.Increase(1);
+                        achievement.Achieved();
+                    }
+                }
+            }
+        }
+
+
+        public static void BestCarOwner()
+        {
+            if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IStat bestCarOwnerStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MAXED_OUT_CARS_BOUGHT_TOTAL);
+
+            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_0_MAXED_OUT);
+            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_1_MAXED_OUT);
+            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_2_MAXED_OUT);
+
+            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_3_MAXED_OUT);
+            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_4_MAXED_OUT);
+            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_5_MAXED_OUT);
+
+            IAchievement allCarsMaxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ALL_CARS_MAXED_OUT);
+
+            BestCarOwnerHelper(bestCarOwnerStat, car0Achievement, CarType.ECT_TESTOSTERANDO);
+            BestCarOwnerHelper(bestCarOwnerStat, car1Achievement, CarType.ECT_INTRUDER);
+            BestCarOwnerHelper(bestCarOwnerStat, car2Achievement, CarType.ECT_DELOAN);
+            BestCarOwnerHelper(bestCarOwnerStat, car3Achievement, CarType.ECT_AGRESSOR);
+            BestCarOwnerHelper(bestCarOwnerStat, car4Achievement, CarType.ECT_PENETRATOR);
+            BestCarOwnerHelper(bestCarOwnerStat, car5Achievement, CarType.ECT_TENSOR);
+        }
+
+        public static void EngineUpgrade()
+        {
+          if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IAchievement engineUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_ENGINE_UPGRADED);
+            IAchievement engineStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_ENGINE_STATS_MAXED);
+
+            //Now we got the engine upgrade achievement.
+            if (!engineUpgradeAchievement.IsAchieved())
+            {
+                engineUpgradeAchievement.Achieved();
+            }
+
+            if (!engineStatsMaxedAchievement.IsAchieved() && Globals.s_saveGame.IsSelectedCarEngineStatsMax())
+            {
+                engineStatsMaxedAchievement.Achieved();
+            }
+        }
+
+
+        public static void SteeringUpgrade()
+        {
+          if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IAchievement steeringUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_SUPENSION_UPGRADED);
+            IAchievement steeringStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_SUPENSION_STATS_MAXED);
+
+            if (!steeringUpgradeAchievement.IsAchieved())
+            {
+                steeringUpgradeAchievement.Achieved();
+            }
+
+            if (!steeringStatsMaxedAchievement.IsAchieved() && Globals.s_saveGame.IsSelectedCarSteeringStatsMax())
+            {
+                steeringStatsMaxedAchievement.Achieved();
+            }
+        }
+
+        public static void BumpersUpgrade()
+        {
+          if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
+            {
+              return;
+            }
+
+            IAchievement bumpersUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_COUNTERWEIGHTS_UPGRADED);
+            IAchievement bumpersStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_COUNTERWEIGHTS_STATS_MAXED);
+
+            if (!bumpersUpgradeAchievement.IsAchieved())
+            {
+                bumpersUpgradeAchievement.Achieved();
+            }
+
+            if (!bumpersStatsMaxedAchievement.IsAchieved() && Globals.s_saveGame.IsSelectedCarBumperStatsMax())
+            {
+                bumpersStatsMaxedAchievement.Achieved();
+            }
+        }
+
+        /// <summary>
+        /// This method and the ones after it have no zero-count guard. They assume the achievement
+        /// and stat lookups return usable objects.
+        /// </summary>
+        public static void RepairPerformed(int cashSpent)
+        {
+            IAchievement achievementFirstOffLimit = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_OFF_LIMIT_RACE);
+            IAchievement achievementTow = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_HEAVY_DAMAGE_CAR_RECOVERED);
+            IStat totalRepairsPerformedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_REPAIRS_PERFORMED_TOTAL);
+
+            // The stat holds cumulative cash spent, not a count of repairs. A zero-cost repair
+            // adds nothing and unlocks nothing below.
+            totalRepairsPerformedStat.Increase(cashSpent);
+
+            if (!achievementFirstOffLimit.IsAchieved() && cashSpent > 0)
+            {
+                achievementFirstOffLimit.Achieved();//first off limit race.
+            }
+
+            if (!achievementTow.IsAchieved())
+            {
+                int valueHolder = 0;
+
+                totalRepairsPerformedStat.Get(ref valueHolder);
+                // Unlocks once total repair spending passes 10000. Exactly 10000 is not enough.
+                if (valueHolder > 10000)
+                {
+                    achievementTow.Achieved();
+                }
+            }
+        }
+
+        public static void RefuelPerformed(int cashSpent)
+        {
+
+            IAchievement firstRefuelAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_REFUEL);
+            IAchievement twoRefuelsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TWO_MORE_REFUELS);
+
+            IStat totalRefuelsPerformedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_REFUELS_PERFORMED_TOTAL);
+
+            // As with repairs, this sums cash spent and unlocks once the total exceeds 10000.
+            totalRefuelsPerformedStat.Increase(cashSpent);
+
+            if (!firstRefuelAchievement.IsAchieved() && cashSpent > 0)
+            {
+                firstRefuelAchievement.Achieved();
+            }
+
+            if (!twoRefuelsAchievement.IsAchieved())
+            {
+                int valueHolder = 0;
+
+                totalRefuelsPerformedStat.Get(ref valueHolder);
+                if (valueHolder > 10000)
+                {
+                    twoRefuelsAchievement.Achieved();
+                }
+            }
+        }
+
+        public static void CashUpdate()
+        {
+            int playerCurrentCash = Globals.s_saveGame.GetPlayerCash();
+
+            IAchievement bankMoreThan10kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_10K);
+            IAchievement bankMoreThan100kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_100K);
+            IAchievement bankMoreThan1MAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_1M);
+
+            IStat mostMoneyHeldStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MOST_MONEY_HELD);
+            // The threshold checks below use the highest cash held so far, so spending money never
+            // undoes progress toward them.
+            mostMoneyHeldStat.SetIfHigher(playerCurrentCash);
+
+            int valueHolder = 0;
+            mostMoneyHeldStat.Get(ref valueHolder);
+            if (!bankMoreThan10kAchievement.IsAchieved())
+            {
+                // All thresholds are strict: holding exactly 10000, 100000 or 1000000 does not
+                // unlock.
+                if (valueHolder > 10000)
+                    bankMoreThan10kAchievement.Achieved();
+            }
+
+            if (!bankMoreThan100kAchievement.IsAchieved())
+            {
+                if (valueHolder > 100000)
+                    bankMoreThan100kAchievement.Achieved();
+            }
+
+            if (!bankMoreThan1MAchievement.IsAchieved())
+            {
+                if (valueHolder > 1000000)
+                    bankMoreThan1MAchievement.Achieved();
+            }
+        }
+
+        /// <summary>
+        /// Positions are compared as the raw values 0, 3 and 9. Only exactly those values unlock
+        /// anything, so other placings do not count toward the top-3 achievement.
+        /// </summary>
+        public static void RaceUpdate(int position)
+        {
+
+            IAchievement last = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LAST_PLACE);
+            IAchievement top = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_WIN_TOP_3);
+            IAchievement first = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_PLACE);
+            IAchievement completeCareer = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_CAREER);
+
+            if (!last.IsAchieved())
+            {
+                if (position == 9)
+                {
+                    last.Achieved();
+                }
+            }
+
+            if (!top.IsAchieved())
+            {
+                if (position == 3)
+                {
+                    top.Achieved();
+                }
+            }
+
+            if (!first.IsAchieved())
+            {
+                if (position == 0)
+                {
+                    first.Achieved();
+                }
+            }
+
+            if (!completeCareer.IsAchieved())
+            {
+                // Requires career road points of exactly 108. A higher total does not unlock it.
+                if (Globals.s_saveGame.GetPlayerCareerRoadPoints() == 108)
+                {
+                    completeCareer.Achieved();
+                }
+            }
+        }
+
+        public static void FinalRace(bool won)
+        {
+            IAchievement finalAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_CAREER_ULTIMATE_CAR);
+            IAchievement finalConsolationAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FAILED_ULTIMATE_CHALLENGE);
+
+            if (won)
+            {
+                if (!finalAchievement.IsAchieved())
+                {
+                    finalAchievement.Achieved();
+                }
+            }
+            else
+            {
+                if (!finalConsolationAchievement.IsAchieved())
+                {
+                    finalConsolationAchievement.Achieved();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The mission stat rises only on the first unlock for each mission. Replays therefore do
+        /// not inflate the count used for the trial achievement.
+        /// </summary>
+        static void MissionUpdateHelper(AchievementList achievementListId)
+        {
+            IAchievement missionEndAchievement = Globals.s_achievementsManager.GetAchievement((int)achievementListId);
+            IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MISSIONS_COMPLETED);
+
+            if (!missionEndAchievement.IsAchieved())//Check if unlocked.
+            {
+                missionsCompletedStat.Increase(1);
+                missionEndAchievement.Achieved();
+            }
+        }
+
+        public static void MissionUpdate(int missionCompleted)
+        {
+            // Only values 0 to 15 map to missions. Any other value skips the stat update but still
+            // runs the trial check below.
+            switch (missionCompleted)
+            {
+                case 0:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_01);
+                    break;
+                case 1:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_02);
+                    break;
+                case 2:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_03);
+                    break;
+                case 3:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_04);
+                    break;
+                case 4:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_05);
+                    break;
+                case 5:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_06);
+                    break;
+                case 6:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_07);
+                    break;
+                case 7:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_08);
+                    break;
+                case 8:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_09);
+                    break;
+                case 9:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_10);
+                    break;
+                case 10:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_11);
+                    break;
+                case 11:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_12);
+                    break;
+                case 12:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_13);
+                    break;
+                case 13:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_14);
+                    break;
+                case 14:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_15);
+                    break;
+                case 15:
+                    MissionUpdateHelper(AchievementList.AL_MISSION_16);
+                    break;
+            }
+
+            IAchievement missionTrialAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_MISSION_TRIAL);
+            if (!missionTrialAchievement.IsAchieved())
+            {
+                IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MISSIONS_COMPLETED);
+                int valueHolder = 0;
+                missionsCompletedStat.Get(ref valueHolder);
+
+                // The trial achievement needs 16 distinct missions, one for each case above.
+                if (valueHolder >= 16)
+                {
+                    missionTrialAchievement.Achieved();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Uses greater-or-equal, so a single high turn count unlocks every lower tier in the same
+        /// call.
+        /// </summary>
+        static void TimeattackUpdateHelper(IAchievement achievement, int numTurns, int numTurnsExpected)
+        {
+            if (!achievement.IsAchieved() && numTurns >= numTurnsExpected)
+            {
+                achievement.Achieved();
+            }
+        }
+
+        public static void TimeattackUpdate(int turnNum)
+        {
+            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_TURN);
+            IAchievement achievementFiveTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_FIVE_TURNS);
+            IAchievement achievementTenTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_TEN_TURNS);
+            IAchievement achievementAllTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_15_TURNS);
+
+            TimeattackUpdateHelper(achievementFirstTurn, turnNum, 1);
+            TimeattackUpdateHelper(achievementFiveTurns, turnNum, 5);
+            TimeattackUpdateHelper(achievementTenTurns, turnNum, 10);
+            TimeattackUpdateHelper(achievementAllTurns, turnNum, 15);
+        }
+
+        /// <summary>
+        /// Turns a per-car change count into 0 or 1, so the sum below counts cars painted, not the
+        /// total number of repaints.
+        /// </summary>
+        static int PaintColorCheck(IStat carStat)
+        {
+            int holder = 0;
+
+            carStat.Get(ref holder);
+            if (holder > 0)
+            {
+                return 1;
+            }
+
+            return 0;
+        }
+
+        public static void PaintUpdate(int carId, bool wasColorChanged)
+        {
+            if (wasColorChanged)
+            {
+                IStat car0ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_0_COLORS_CHANGED);
+                IStat car1ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_1_COLORS_CHANGED);
+                IStat car2ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_2_COLORS_CHANGED);
+                IStat car3ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_3_COLORS_CHANGED);
+                IStat car4ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_4_COLORS_CHANGED);
+                IStat car5ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_5_COLORS_CHANGED);
+
+                IAchievement achievementPaintModded = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_PAINT_MODDED);
+                IAchievement achievementTwunerPainted = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TWUNER_PAINTED);
+
+                if (!achievementPaintModded.IsAchieved())
+                {
+                    achievementPaintModded.Achieved();
+                }
+
+                // Car ids outside the six known types only unlock the paint-modded achievement and
+                // change no stat.
+                switch ((CarType)carId)
+                {
+                    case CarType.ECT_TESTOSTERANDO:
+                        car0ColorsChanged.Increase(1);
+                        break;
+                    case CarType.ECT_INTRUDER:
+                        car1ColorsChanged.Increase(1);
+                        break;
+                    case CarType.ECT_DELOAN:
+                        car2ColorsChanged.Increase(1);
+                        break;
+                    case CarType.ECT_AGRESSOR:
+                        car3ColorsChanged.Increase(1);
+                        break;
+                    case CarType.ECT_PENETRATOR:
+                        car4ColorsChanged.Increase(1);
+                        break;
+                    case CarType.ECT_TENSOR:
+                        car5ColorsChanged.Increase(1);
+                        break;
+                }
+
+                //So, we are going to make a sum, just to see if all colors were changed.
+                if (!achievementTwunerPainted.IsAchieved())
+                {
+                    int sumOfAllCars = PaintColorCheck(car0ColorsChanged) +
+                        PaintColorCheck(car1ColorsChanged) +
+                        PaintColorCheck(car2ColorsChanged) +
+                        PaintColorCheck(car3ColorsChanged) +
+                        PaintColorCheck(car4ColorsChanged) +
+                        PaintColorCheck(car5ColorsChanged);
+                    // Six means every one of the six cars has been repainted at least once.
+                    if (sumOfAllCars == 6)
+                    {
+                        achievementTwunerPainted.Achieved();
+                    }
+                }
+            }
+        }
+
+        public static void LevelEditorUpdate(bool createdByCode)
+        {
+            IAchievement levelCreated2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CREATED_LEVEL_2D_ARRAY);
+            IAchievement levelCreatedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CREATED_LEVEL_BY_CODE);
+
+            if (createdByCode)
+            {
+                if (!levelCreatedByCodeAchievement.IsAchieved())
+                {
+                    levelCreatedByCodeAchievement.Achieved();
+                }
+            }
+            else
+            {
+                if (!levelCreated2DArrayAchievement.IsAchieved())
+                {
+                    levelCreated2DArrayAchievement.Achieved();
+                }
+            }
+        }
+
+        public static void LevelEditorTestedUpdate(bool createdByCode)
+        {
+            IAchievement levelTested2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEADEREDITOR_TEST_LEVEL_2D_ARRAY);
+            IAchievement levelTestedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEADEREDITOR_TEST_LEVEL_BY_CODE);
+
+            if (createdByCode)
+            {
+                if (!levelTestedByCodeAchievement.IsAchieved())
+                {
+                    levelTestedByCodeAchievement.Achieved();
+                }
+            }
+            else
+            {
+                if (!levelTested2DArrayAchievement.IsAchieved())
+                {
+                    levelTested2DArrayAchievement.Achieved();
+                }
+            }
+        }
+
+        public static void TinkerUpdate()
+        {
+            IAchievement tinkeredAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_USED_TINKER);
+
+            if (!tinkeredAchievement.IsAchieved())
+            {
+                tinkeredAchievement.Achieved();
+            }
+        }
+    }
+}

@@ -1,0 +1,323 @@
+namespace GameEngine.Racer.Components {
+	/// <summary>
+	/// Values follow declaration order, so inserting or reordering members shifts every later
+	/// value; keep new keys at the end if the numbers are stored or compared anywhere.
+	/// </summary>
+	enum EInkDataType {
+		// Text related
+		EIDT_FNTCOLOR,
+		EIDT_FONT,
+
+		// Other
+		EIDT_TYPE,
+		EIDT_BTNCOLOR,
+		EIDT_LEFT, EIDT_RIGHT,
+		EIDT_BORDER,
+		EIDT_LABEL,
+
+		// Text related
+		EIDT_FNTCOLOR_BG,
+		EIDT_FNTCOLOR_DISABLED,
+		EIDT_FNTCOLOR_ENABLED,
+
+		// Blending
+		EIDT_BLENDING,
+
+		// Slider
+		EIDT_MAX, EIDT_MIN, EIDT_STEP, EIDT_POSITION,
+		EIDT_ONEVENT,
+
+		// Text
+		EIDT_ALIGN,
+
+		// Button and navigation
+		EIDT_NAVIGABLE,
+		EIDT_PRESS_ACTION,
+		EIDT_PRESS_ACTION_EMPTY,
+		EIDT_EVENT_SVG,
+		EIDT_EVENT_EMPTY_SVG,
+
+		EIDT_FOR,
+		EIDT_IF_EMPTY,
+		EIDT_CONSOLE_BUTTON,
+
+		EIDT_SLIDER_FOR,
+
+		// Hitboxes and touch controls
+		EIDT_TOUCH_AREA_WIDTH,
+		EIDT_TOUCH_AREA_HEIGHT,
+
+		// Slider
+		EIDT_DEFAULT_VALUE,
+
+		EIDT_OPTION_FOR,
+
+		EIDT_SUBTARGET,
+
+		EIDT_ATTACHMENT,
+
+		/// <summary>
+		/// These members use an EDIT_ prefix rather than EIDT_; they are still part of this enum
+		/// and are used by name as written.
+		/// </summary>
+		EDIT_GROUPS,
+		EDIT_X_TEXT_OFFSET,
+
+		// Text
+		EDIT_LINE_SPACING,
+
+		// Text related
+		EDIT_FNTCOLOR_SPECIAL,
+
+		// Movement
+		EDIT_BG_MOTION,
+
+		EDIT_AUTOSCROLL,
+
+		// Text.
+		EIDT_ALTERNATIVE_LABEL,
+
+		EIDT_DEFAULT_SELECTED,
+
+		EIDT_SLIDER_CHANGE_TYPE,
+		EIDT_TEXT_FORCE_UPPERCASE,
+		EIDT_TEXT_MAX_LENGTH,
+		EIDT_FORCE_NAV_POS,
+		EIDT_CAR_DIRECTION,
+		EIDT_CAR_FULL_COLOR,
+		EIDT_FORCE_NAV_CHANGE_UP,
+		EIDT_FORCE_NAV_CHANGE_DOWN,
+		EIDT_FORCE_NAV_CHANGE_LEFT,
+		EIDT_FORCE_NAV_CHANGE_RIGHT,
+
+		EIDT_START_EDITING_TEXT_ON_ENTER,
+		EIDT_TEXT_ALPHA_WAVE_PERIOD
+	}
+	enum EInkEventTargetVisibility {
+		// Ignores target visibility when setting position.
+		// Sets position regardless of whether the target COI is shown or hidden.
+		EIETV_ALWAYS,
+		// Only sets position if the target COI is shown.
+		EIETV_SHOW,
+		// Only sets position if the target COI is hidden.
+		EIETV_HIDE
+	}
+	enum EInkPositionAlign {
+		/// <summary>
+		/// Left, centre and right map to -1, 0 and 1, so the value can serve directly as a sign or
+		/// direction when offsetting from an anchor.
+		/// </summary>
+		EIP_POS_LEFT = -1,
+		EIP_POS_CENTER = 0,
+		EIP_POS_RIGHT = 1
+	}
+	enum EInkPressAction {
+		EIPA_NOT_DEFINED,
+		EIPA_UNKNOWN,
+
+		EIPA_EXIT_GAME,
+		EIPA_UPDATE_VALUE,
+
+		EIPA_GENERIC_YES,
+		EIPA_GENERIC_NO,
+		EIPA_GENERIC_OK,
+
+		EIPA_SHOW_POPUP,
+		EIPA_SAVE_AND_HIDE,
+		EIPA_HIDE_POPUP,
+		EIPA_SHOW_POPUP_ALPHA,
+		EIPA_HIDE_POPUP_ALPHA,
+		EIPA_SHOW_POPUP_INSTANTLY,
+		EIPA_HIDE_POPUP_INSTANTLY,
+		EIPA_SHOW_TOOLTIP,
+
+		EIPA_RACE_PLAY,
+		EIPA_RACE_PLAY_WITH_MISSION,
+		EIPA_RACE_RESTART,
+		EIPA_RACE_CONTINUE_FUEL,
+		EIPA_RACE_CONTINUE_REPAIR,
+		EIPA_RACE_QUIT,
+		EIPA_RACE_TICKET_PAY,
+		EIPA_RACE_TICKET_EDITOR,
+		EIPA_RACE_OUT_OF_FUEL,
+		EIPA_RACE_CAR_WRECKED,
+		EIPA_RACE_START_SOON,
+		EIPA_RACE_FINISH_LINE,
+		EIPA_RACE_FINISH,
+		EIPA_RACE_FINISH_STANDINGS,
+		EIPA_RACE_FINISH_FINAL,
+
+		EIPA_TIMEATTACK_PLAY,
+		EIPA_TIMEATTACK_FINISH,
+		EIPA_TIMEATTACK_FINISH_LAST_SEGMENT,
+
+		EIPA_LEVELEDITOR_PLAY,
+		EIPA_LEVELEDITOR_FINISH,
+
+		EIPA_LEVEL_COPY,
+		EIPA_SAVE,
+		EIPA_DELETE,
+		EIPA_EDITOR_NEXT_THEME,
+		EIPA_EDITOR_PREV_THEME,
+
+		EIPA_GOTO_SCREEN,
+		EIPA_GOTO_BACK_SCREEN,
+		EIPA_SAVE_AND_BACK_SCREEN,
+		EIPA_BACK_SCREEN,
+		EIPA_GOTO_SCREEN_TAB,
+
+		EIPA_GOTO_TAB_LEFT,
+		EIPA_GOTO_TAB_RIGHT,
+
+		EIPA_CHAT_FINISHED,
+
+		EIPA_SHOW_KEYPAD,
+		EIPA_SHOW_KEYPAD_AND_SVG,
+
+		EIPA_CAR_BUY,
+		EIPA_CAR_NEXT,
+		EIPA_CAR_PREVIOUS,
+		EIPA_CAR_NITRO,
+		EIPA_CAR_RADAR,
+		EIPA_CAR_REPAIR,
+		EIPA_CAR_UPGRADE,
+		EIPA_CAR_REFUEL,
+		EIPA_CAR_CHANGE_TRANSMISSION,
+
+		EIPA_CHAT_CONTINUE,
+
+		EIPA_LE_DISK_BACK_SURE_SCREEN,
+
+		// Don't put anything below this line
+		EIPA_OTHER
+	}
+
+	enum EInkPressActionType {
+		EIPAT_STANDARD,
+		EIPAT_EMPTY
+	}
+
+	enum EInkStarColor {
+		/// <summary>
+		/// -1 sits outside the colour range, so a valid colour is always between 0 and EISC_NUM -
+		/// 1.
+		/// </summary>
+		EISC_UNKNOWN = -1,
+
+		EISC_RED,
+		EISC_YELLOW,
+		EISC_BLUE,
+		EISC_GREEN,
+
+		/// <summary>
+		/// EISC_NUM equals the number of real colours (4) because the colours start at 0 and it
+		/// follows the last one.
+		/// </summary>
+		EISC_NUM
+	}
+	enum EInkType {
+		EIK_UNKNOWN,
+		EIK_OBJECT,
+		EIK_LAYER,
+		EIK_MAP,
+		EIK_STAR,
+		EIK_TIMEATTACK_MAP,
+		EIK_TIMEATTACK_MAP_SCROLL,
+		EIK_TIMEATTACK_STAR,
+
+		// Text
+		EIK_TEXT,
+		EIK_TEXT_EDITABLE,
+		EIK_TEXT_UPDATABLE,
+		EIK_TEXT_MOVEABLE,
+
+		// Sliders
+		EIK_BUTTON,
+		EIK_SLIDER_BUTTON,
+		EIK_SLIDER,
+		EIK_SLIDER_HIDDEN,
+		EIK_SLIDER_ONOFF,
+
+		// Objects
+		EIK_BUTTON_PLACE,
+		EIK_SVG_PLACE,
+		EIK_TAB_PLACE,
+		EIK_NAVI_INFO,
+		EIK_IMAGE_PLACE,
+		EIK_IMAGE_UPDATABLE_PLACE,
+		EIK_IMAGE_REPLACEABLE,
+
+		// Special objects
+		EIK_NAVI_INFO_BUTTON,
+		EIK_STEP_PROGRESS,
+		EIK_STEP_BIG_PROGRESS,
+		EIK_LINEAR_PROGRESS_BG,
+		EIK_RED_LINEAR_PROGRESS_BG,
+		EIK_LINEAR_PROGRESS,
+		EIK_RED_LINEAR_PROGRESS,
+		EIK_LEFT_GREEN_LINEAR_PROGRESS,
+		EIK_RIGHT_GREEN_LINEAR_PROGRESS,
+		EIK_OPTION,
+		EIK_OPTION_BUTTON,
+		EIK_GEARBOX,
+		EIK_NITROBOX,
+		EIK_TACHOBOX,
+		EIK_POLICEBOX,
+		EIK_EV_LIGHTING,
+		EIK_BLINK,
+		EIK_MUSIC_SELECTOR,
+		EIK_MUSIC_SELECTION_HAND,
+		EIK_MUSIC_ALBUM,
+		EIK_LIST_COMPONENT,
+		EIK_ABOUT,
+		EIK_STANDINGS,
+		EIK_STANDING,
+		EIK_HIGHSCORES,
+		EIK_HIGHSCORE,
+		EIK_HIGHSCORES_BIG,
+		EIK_HIGHSCORE_BIG,
+		EIK_TIMES_BIG,
+		EIK_TIME_BIG,
+		EIK_VERTICAL_SCROLLBAR,
+		EIK_HORIZONTAL_SCROLLBAR,
+		EIK_MOCKING_GAME_FRAME,
+		EIK_DIRT,
+		EIK_PARTICLES,
+		EIK_HUD_MISSION,
+		EIK_PODIUM,
+		EIK_NEAR_PODIUM,
+		EIK_PREVIEW,
+		EIK_CAR,
+		EIK_LEVEL_EDITOR_MENU,
+		EIK_LEVEL_EDITOR_COMPONENTS,
+		EIK_DISK,
+		EIK_CURSOR,
+
+		// Objects
+		EIK_OTHER_PLACE,
+		EIK_IMAGE,
+		EIK_RACE_BG,
+		EIK_BG_ITEM,
+
+		EIK_CHAT_BUBBLE,
+		EIK_CHAT_CONTENT,
+
+		EIK_APOSTROPHE,
+		EIK_APOSTROPHE_FINAL,
+
+		EIK_LOADING_WHEEL,
+
+		// Keyboard
+		EIK_VIRTUAL_KEY,
+		EIK_VIRTUAL_KEYBOARD
+	}
+	/// <summary>
+	/// Names match the BlendState presets of XNA and MonoGame with the same names.
+	/// </summary>
+	enum InkBlendType {
+		AlphaBlend,
+		Additive,
+		NonPremultiplied,
+		Opaque
+	}
+}
