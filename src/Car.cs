@@ -10,13 +10,10 @@ using GameEngine.Racer;
 using GameEngine.Engine.input;
 using GameEngine.Racer.ParticleEngine;
 using GameEngine.Racer.Events;
-using GameEngine.Engine.lifecycle;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Components;
 using GameEngine.Engine.audio;
-using GameEngine.Engine.xml;
 using GameEngine.Racer.Missions;
-using GameEngine.Engine.lists;
 
 namespace GameEngine
 {
@@ -1574,7 +1571,7 @@ namespace GameEngine
                     }
                     else
                     {
-                        if (GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GameplayType.EGT_16CAREER)
+                        if (GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GamePlayState.EnumGameMode.EGM_CAREER)
                         {
                             GenDamageParticles();
                         }
@@ -2288,7 +2285,7 @@ namespace GameEngine
         /// sign gives the knock side. The method only returns true when the player picks up a
         /// mission item.
         /// </summary>
-        public bool OnCollisionFeedback(CarCollisionType collisiontype, float newXPosition, Color color, Car otherCollider = null)
+        public bool OnCollisionFeedback(CarCollisionType collisiontype, float newXPosition, Color color = default(Color), Car otherCollider = null)
         {
             // A hit during nitro ramp-in or full boost leaves only 16 ms on the timer, so the
             // boost ends on the next nitro update of a 60 fps tick.
@@ -2311,7 +2308,7 @@ namespace GameEngine
                 }
             }
             // Police that have given up pass through the player.
-            if (m_isAi && m_Ai.GetAiType() == CarAIType.ECAT_POLICE && ((CarPoliceAI)m_Ai).GetPoliceState() > CarPoliceAI.EnumPoliceState.EPS_GIVING_UP)//surrendered - do not collide with player
+            if (m_isAi && m_Ai.GetAiType() == CarAIType.ECAT_POLICE && ((CarPoliceAI)m_Ai).GetPoliceState() > CarPoliceAI.EnumPoliceState.EPS_PERFORM_STOP)//surrendered - do not collide with player
             {
                 return false;
             }
@@ -3631,7 +3628,7 @@ namespace GameEngine
         public bool IsNitroEnabled()
         {
 
-            return GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GameplayType.EGT_16CAREER && m_carParams.GetGear() == 5 && m_nitroState == CarNitroState.ECNS_IDLE && m_nitroShots >= 1 && m_carParams.GetCurrentSpeed() > 0.9f * m_carParams.GetMaxSpeed();
+            return GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GamePlayState.EnumGameMode.EGM_CAREER && m_carParams.GetGear() == 5 && m_nitroState == CarNitroState.ECNS_IDLE && m_nitroShots >= 1 && m_carParams.GetCurrentSpeed() > 0.9f * m_carParams.GetMaxSpeed();
         }
 
         private static CarWheel[] s_wheelTRNormalSet;
@@ -3930,7 +3927,7 @@ namespace GameEngine
             return m_isAi;
         }
 
-        public void SetLane(float lane, int slotId)
+        public void SetLane(float lane, int slotId = 0)
         {
             m_currentLanes[slotId] = lane;
         }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime;
 using GameEngine.Engine.input;
-using GameEngine.Engine.serialize;
-using GameEngine.Engine.utils;
 
 namespace GameEngine
 {

@@ -7,16 +7,13 @@ using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 using GameEngine.Racer.Missions;
 using System.Linq;
-using GameEngine.Misc;
 using GameEngine.Racer;
 using GameEngine.Racer.RoadFactory;
 using GameEngine.RoadFactory;
 using GameEngine.RoadFactory.Impl;
-using EventsManagers;
 using GameEngine.Engine;
 using GameEngine.Engine.audio;
 using GameEngine.Engine.input;
-using DorvoLix.Level;
 using Microsoft.Xna.Framework;
 
 namespace GameEngine
@@ -539,7 +536,7 @@ namespace GameEngine
 
 				float pickups = 0.0f;
 
-				if (m != null && (m.GetMissionType()) <= MissionType.EMT_VHS_RACER)
+				if (m != null && (m.GetMissionType()) <= MissionType.MT_COLLECT_PACKAGES_VHS_DISCS)
 				{
 					pickups = m.GetDiscs() + m.GetVHS() + m.GetPackages();
 				}
@@ -1569,7 +1566,7 @@ namespace GameEngine
 				{
 					if (openPauseMenu)
 					{
-						m_screenStack.GotoScreen(ScreenEnum.SE_PAUSE_MENU);
+						m_screenStack.GotoScreen(ScreenEnum.SE_PAUSE_MENU, ScreenStack.ScreenStackChangeType.SSCT_MOTION);
 					}
 				}
 				else

@@ -2,7 +2,6 @@ using GameEngine.Engine;
 using GameEngine.Engine.input;
 using GameEngine.Racer;
 using GameEngine.Racer.Components;
-using Global;
 using Microsoft.Xna.Framework.Input;
 
 namespace GameEngine {

@@ -1,7 +1,6 @@
 using GameEngine.Engine;
 using GameEngine.Engine.audio;
 using GameEngine.Engine.input;
-using GameEngine.Engine.utils;
 using GameEngine.Racer;
 using GameEngine.Racer.Events;
 using Globals = GameEngine.Globals;

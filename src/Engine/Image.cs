@@ -868,7 +868,7 @@ namespace GameEngine.Engine
             m_color.B = (byte)(bAux * step + m_color.B);
 		}
 
-		public void SetColor(byte r, byte g, byte b, byte a)
+		public void SetColor(byte r, byte g, byte b, byte a = 0xFF)
 		{
 			m_color.R = r;
 			m_color.G = g;

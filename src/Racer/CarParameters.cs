@@ -9,7 +9,7 @@ namespace GameEngine.Racer
     /// </summary>
     class CarParameters
     {
-        public CarParameters(CarType carType, string color, float breakingForce, float acceleration, float currentSpeed, float turnDelay, float minSpeed, float maxSpeed, float fuelLeft, float fuelConsumption, float handlingFactor, float steeringFactor, float damage, CarControlLayout controlLayout, float tyreburnDelay, int engineStep, bool isGearManual)
+        public CarParameters(CarType carType, string color, float breakingForce, float acceleration, float currentSpeed, float turnDelay, float minSpeed, float maxSpeed, float fuelLeft, float fuelConsumption, float handlingFactor, float steeringFactor, float damage, CarControlLayout controlLayout, float tyreburnDelay, int engineStep = 0, bool isGearManual = false)
         {
             m_breakingForce = breakingForce;
             m_acceleration = acceleration;
@@ -137,7 +137,7 @@ namespace GameEngine.Racer
             {
                 if (rpm > 0.8f)
                     state = CarState.ECS_TIRE_BURN;
-                else if (rpm > 0.45f && GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() != GameplayType.EGT_BLITZ)
+                else if (rpm > 0.45f && GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() != GamePlayState.EnumGameMode.EGM_CAREER)
                 {
                     state = CarState.ECS_BOOSTED_START;
                     m_gear = 1;
@@ -178,7 +178,7 @@ namespace GameEngine.Racer
         /// </summary>
         public void SetDamage(float damage)
         {
-            if ((GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GameplayType.EGT_BLITZ))
+            if ((GamePlayState.GetInstance().GetGamePlayParams().GetGameplayType() == GamePlayState.EnumGameMode.EGM_CAREER))
             {
                 if (damage < -1)
                 {

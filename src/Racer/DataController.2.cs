@@ -3,7 +3,6 @@ using GameEngine.Racer.Events;
 using GameEngine.Racer.Level;
 using System;
 using GameEngine.Racer.Components;
-using GameEngine.Racer.Display;
 using Microsoft.Xna.Framework;
 using GameEngine.Engine.input;
 
@@ -43,7 +42,7 @@ namespace GameEngine.Racer
 			// The saved race state is added to ISC_GREY as an offset, so state 0 maps to grey and
 			// each higher state maps to the next colour in EInkStarColor's declaration order.
 			// Reordering that enum changes what every race shows.
-			EInkStarColor state = EInkStarColor.ISC_GREY + GetSaveGame().GetRaceState(raceId);
+			EInkStarColor state = EInkStarColor.EISC_RED + GetSaveGame().GetRaceState(raceId);
 			Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RACE, new ValueUpdateEvent(raceId, state));
 		}
 
@@ -143,7 +142,7 @@ namespace GameEngine.Racer
 				TrackStruct track = GetSaveGame().GetTrackStruct(value);
 				UpdateLevelEditorInfoVisibility(true);
 				UpdateLevelCode(track.GetSavedTrackCode());
-				TrackTimeStruct bestTime = track.GetBestTime();
+				BestTimeRecord bestTime = track.GetBestTime();
 				UpdateBestTime(bestTime.m_bestTime);
 			}
 			else
@@ -466,19 +465,19 @@ namespace GameEngine.Racer
 		{
 			// Slot ids are reached as an offset from the TCI_OPP_0_* constants, so the ids for
 			// slots 0 to 3 must be consecutive in TargetConstantsId.
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_AVATAR + opponentId), new ValueUpdateEvent(ImageListConstants.ILC_OPP_AVATAR, avatarId, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_AVATAR01 + opponentId), new ValueUpdateEvent(ImageListConstants.ILC_OPP_AVATAR, avatarId, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
 			// A position of 21 is shown as "-" instead of a number.
 			if (position == 21)
 			{
-				Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_POS + opponentId), new ValueUpdateEvent("-", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+				Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_POSITION_01 + opponentId), new ValueUpdateEvent("-", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
 			}
 			else
 			{
-				Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_POS + opponentId), new ValueUpdateEvent(position, ValueUpdateEvent.ValueUpdateType.VUT_INT));
+				Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_POSITION_01 + opponentId), new ValueUpdateEvent(position, ValueUpdateEvent.ValueUpdateType.VUT_INT));
 			}
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_NAME + opponentId), new ValueUpdateEvent(name, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_LEVEL + opponentId), new ValueUpdateEvent(points, ValueUpdateEvent.ValueUpdateType.VUT_INT));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_VISIBLE + opponentId), new ValueUpdateEvent(true, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_NAME_01 + opponentId), new ValueUpdateEvent(name, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_POINTS_01 + opponentId), new ValueUpdateEvent(points, ValueUpdateEvent.ValueUpdateType.VUT_INT));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_ICO_POINTS_01 + opponentId), new ValueUpdateEvent(true, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
 		}
 
 		/// <summary>
@@ -486,11 +485,11 @@ namespace GameEngine.Racer
 		/// </summary>
 		private void UpdateOpponentData(int opponentId)
 		{
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_AVATAR + opponentId), new ValueUpdateEvent(ImageListConstants.ILC_OPP_AVATAR, -1, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_POS + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_NAME + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_LEVEL + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
-			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OPP_0_VISIBLE + opponentId), new ValueUpdateEvent(false, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_AVATAR01 + opponentId), new ValueUpdateEvent(ImageListConstants.ILC_OPP_AVATAR, -1, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_POSITION_01 + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_NAME_01 + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_POINTS_01 + opponentId), new ValueUpdateEvent("", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+			Globals.s_eventManager.DispatchEvent((TargetConstantsId)(TargetConstantsId.TCI_OP_ICO_POINTS_01 + opponentId), new ValueUpdateEvent(false, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
 		}
 	}
 }

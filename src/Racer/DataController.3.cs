@@ -4,7 +4,6 @@ using GameEngine.Racer.Achievements;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
-using GameEngine.Racer.GameLocalization;
 using GameEngine.Racer.Missions;
 
 namespace GameEngine.Racer
@@ -21,7 +20,7 @@ namespace GameEngine.Racer
             // The description label is found by offset: the mission id added to the first mission
             // description label, so mission 3 uses TL_MISSION_DESCRIPTION_START + 3. Description
             // labels must stay in mission id order.
-            TextLabels desc = TextLabels.TL_MISSION_DESCRIPTION_START + mission.GetMissionId();
+            TextLabels desc = TextLabels.TEXT_MISSION01 + mission.GetMissionId();
 
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_DESC,
                 new ValueUpdateEvent(desc, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
@@ -36,12 +35,12 @@ namespace GameEngine.Racer
                 // and the count shown.
                 case MissionType.MT_COLLECT_PACKAGES:
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_ELEMENT_01,
-                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 1, ValueUpdateEvent.ImageUpdateFlags.IUF_BIT1
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT5
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT6
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT10
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT11
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT13)
+                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 1, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_WIDTH
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_VER_ALIGN_BOTTOM
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_LEFT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_RIGHT)
                         );
 
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_NUMBER_01,
@@ -50,12 +49,12 @@ namespace GameEngine.Racer
 
                 case MissionType.MT_COLLECT_VHS:
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_ELEMENT_01,
-                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 2, ValueUpdateEvent.ImageUpdateFlags.IUF_BIT1
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT5
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT6
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT10
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT11
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT13)
+                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 2, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_WIDTH
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_VER_ALIGN_BOTTOM
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_LEFT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_RIGHT)
                         );
 
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_NUMBER_01,
@@ -64,12 +63,12 @@ namespace GameEngine.Racer
 
                 case MissionType.MT_COLLECT_DISCS:
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_ELEMENT_01,
-                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 3, ValueUpdateEvent.ImageUpdateFlags.IUF_BIT1
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT5
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT6
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT10
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT11
-                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_BIT13)
+                        new ValueUpdateEvent(ImageListConstants.ILC_MISSION_POPUP_ITEM, 3, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_WIDTH
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_VER_ALIGN_BOTTOM
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_LEFT
+                                                                           | ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_RIGHT)
                         );
 
                     Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MISSION_POPUP_NUMBER_01,
@@ -171,9 +170,9 @@ namespace GameEngine.Racer
             UpdateCashCurrentPlayerInformation(true);
 
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_CAR_FINE,
-                new ValueUpdateEvent(ImageListConstants.ILC_CAR_BACK, 0, ValueUpdateEvent.ImageUpdateFlags.IUF_BIT1 |
-                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_BIT6 |
-                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_BIT11));
+                new ValueUpdateEvent(ImageListConstants.ILC_CAR_BACK, 0, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC |
+                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT |
+                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_LEFT));
         }
 
         private void UpdateCarWreckedPopup()
@@ -187,9 +186,9 @@ namespace GameEngine.Racer
             UpdateCashCurrentPlayerInformation(true);
 
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_CAR_FINE,
-                new ValueUpdateEvent(ImageListConstants.ILC_CAR_BACK, 0, ValueUpdateEvent.ImageUpdateFlags.IUF_BIT1 |
-                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_BIT6 |
-                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_BIT11));
+                new ValueUpdateEvent(ImageListConstants.ILC_CAR_BACK, 0, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC |
+                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT |
+                                                                              ValueUpdateEvent.ImageUpdateFlags.IUF_HOR_ALIGN_LEFT));
         }
 
         private void UpdateFinishedPopup()
@@ -554,7 +553,7 @@ namespace GameEngine.Racer
         {
             switch (genericTooltipType)
             {
-                case TooltipType.TT_RACE_POINTS:
+                case TooltipType.TT_RACE_POINTS_REQUIRED:
                     UpdateRacePointsRequiredTooltip(data);      
                     ShoweRacePointsRequiredTooltip(attachmentDir, attachmentPoint);
                     break;
@@ -637,7 +636,7 @@ namespace GameEngine.Racer
                 case PopupType.PT_MUSIC_SELECTION_POPUP:
                     // Only career mode releases the music selection lock and may restore a
                     // mission; other modes just close the popup.
-                    if (Globals.s_gameManager.GetGameMode() == GameMode.GM_CAREER)
+                    if (Globals.s_gameManager.GetGameMode() == GamePlayState.EnumGameMode.EGM_CAREER)
                     {
                         m_tmpSelectionMusicLock = false;
                         if (Globals.s_missionController.CanMissionBeRestored())

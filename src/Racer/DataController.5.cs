@@ -1,21 +1,10 @@
-using GameEngine.Engine.code;
 using GameEngine.Engine.input;
-using GameEngine.Fmod;
 using GameEngine.Racer.Achievements;
-using GameEngine.Racer.Audio;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Components.Specialized;
-using GameEngine.Racer.Configs;
-using GameEngine.Racer.ConfigXmlSerialization;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
-using GameEngine.Racer.Ghost;
-using GameEngine.Racer.Help;
-using GameEngine.Racer.Input;
 using GameEngine.Racer.Missions;
-using GameEngine.Racer.Social;
-using GameEngine.Racer.Terrain;
-using GameEngine.Racer.Track;
 using Microsoft.Xna.Framework;
 
 namespace GameEngine.Racer
@@ -951,7 +940,7 @@ namespace GameEngine.Racer
                             (pType == PopupType.PT_FINISHED && GetSelectedRace() == 36)
                            )
                         {
-                            UpdateCashCurrentPlayerInformation();
+                            UpdateCashCurrentPlayerInformation(false);
                         }
 
                         m_menuPopups.Clear();

@@ -1,12 +1,7 @@
 using GameEngine.Engine.input;
 using GameEngine.Racer.Achievements;
-using GameEngine.Racer.Click;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
-using GameEngine.Racer.MenuState;
-using GameEngine.Racer.Network;
-using GameEngine.Racer.Network.Packages;
-using GameEngine.Racer.World;
 using Microsoft.Xna.Framework.Input;
 using System;
 

@@ -197,15 +197,15 @@ namespace GameEngine.Racer
         { 
             // Going back from the first car wraps to the ultimate car when it is enabled,
             // otherwise to the last regular car.
-            if (m_tmpSelectedCar == (int)CarType.E_TRABANT)
+            if (m_tmpSelectedCar == (int)CarType.ECT_TESTOSTERANDO)
             {
                 if(GetSaveGame().IsUltimateCarEnabled())
                 {
-                    m_tmpSelectedCar = (int)CarType.E_3DFX;
+                    m_tmpSelectedCar = (int)CarType.ECT_PENETRATOR_8080;
                 }
                 else
                 {
-                    m_tmpSelectedCar = (int)CarType.E_RX7;
+                    m_tmpSelectedCar = (int)CarType.ECT_TENSOR;
                 }
                 
             }
@@ -219,20 +219,20 @@ namespace GameEngine.Racer
         {
             // Going forward from the last regular car goes to the ultimate car only when it is
             // enabled. From the ultimate car it wraps to the first car.
-            if (m_tmpSelectedCar == (int)CarType.E_RX7)
+            if (m_tmpSelectedCar == (int)CarType.ECT_TENSOR)
             {
                 if (GetSaveGame().IsUltimateCarEnabled())
                 {
-                    m_tmpSelectedCar = (int)CarType.E_3DFX;
+                    m_tmpSelectedCar = (int)CarType.ECT_PENETRATOR_8080;
                 }
                 else
                 {
-                    m_tmpSelectedCar = (int)CarType.E_TRABANT;
+                    m_tmpSelectedCar = (int)CarType.ECT_TESTOSTERANDO;
                 }
             }
-            else if (m_tmpSelectedCar == (int)CarType.E_3DFX)
+            else if (m_tmpSelectedCar == (int)CarType.ECT_PENETRATOR_8080)
             {
-                m_tmpSelectedCar = (int)CarType.E_TRABANT;
+                m_tmpSelectedCar = (int)CarType.ECT_TESTOSTERANDO;
             }
             else
             {
@@ -472,7 +472,7 @@ namespace GameEngine.Racer
             // It returns false if a car has already been bought.
             if (!GetSaveGame().WasAnyCarPurchased())
             {
-                m_tmpSelectedCar = (int)CarType.E_TRABANT;
+                m_tmpSelectedCar = (int)CarType.ECT_TESTOSTERANDO;
                 UpdateCarInformation();
 
                 Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_BUY, new ValueUpdateEvent(true, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));

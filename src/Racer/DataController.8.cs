@@ -3,13 +3,9 @@
 using System;
 using System.Collections.Generic;
 using GameEngine.Engine.input;
-using GameEngine.Engine.misc;
-using GameEngine.Engine.tag_system;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 using GameEngine.Racer.Level;
-using GameEngine.Racer.Logic;
-using GameEngine.Racer.Sounds;
 using Microsoft.Xna.Framework.Input;
 
 #endregion
@@ -61,8 +57,8 @@ namespace GameEngine.Racer
         private void SetLevelEditorRoadTheme(int newTheme, bool tmp)
         {
             var textLabelId = tmp
-                ? TargetConstantsId.TCI_LEVELEDITOR_THEME_TMP
-                : TargetConstantsId.TCI_LEVELEDITOR_THEME;
+                ? TargetConstantsId.TCI_SELECT_THEME_TMP
+                : TargetConstantsId.TCI_SELECT_THEME;
 
             // Store the theme before dispatching, because GetLevelEditorRoadTheme reads the field
             // rather than the argument.

@@ -220,8 +220,8 @@ namespace GameEngine.Racer
 
         void UpdateGearoxCarInformation()
         {
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_TEXT_AUTO_MANUAL, new ValueUpdateEvent(GetSaveGame().IsCarGearboxAuto(GetCurrentlySelectedCar()) ? TextLabels.TEXT_CAR_GEARBOX_AUTOMATIC : TextLabels.TEXT_CAR_GEARBOX_MANUAL, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_TEXT_AUTO_MANUAL_FULL, new ValueUpdateEvent(GetSaveGame().IsCarGearboxAuto(GetCurrentlySelectedCar()) ? TextLabels.TEXT_CAR_GEARBOX_FULLAUTOMATIC : TextLabels.TEXT_CAR_GEARBOX_FULLMANUAL, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_TEXT_AUTO_MANUAL, new ValueUpdateEvent(GetSaveGame().IsCarGearboxAuto(GetCurrentlySelectedCar()) ? TextLabels.TEXT_AUTO : TextLabels.TEXT_MANUAL, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_TEXT_AUTO_MANUAL_FULL, new ValueUpdateEvent(GetSaveGame().IsCarGearboxAuto(GetCurrentlySelectedCar()) ? TextLabels.TEXT_TRANSITION_AUTOMATIC : TextLabels.TEXT_TRANSITION_MANUAL, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
         }
 
         void UpdateCarPaintButton()

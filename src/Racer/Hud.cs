@@ -1,6 +1,5 @@
 using GameEngine.Engine;
 using GameEngine.Engine.audio;
-using GameEngine.Formats;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
@@ -94,7 +93,7 @@ namespace GameEngine.Racer
 				// A final position update is forced on reaching the finish. OnPositionUpdate stops
 				// ticking this timer once m_finishLineReached is set, so without this the last
 				// interval would be lost.
-				if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL && m_missionPositionTimer != null)
+				if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER && m_missionPositionTimer != null)
 				{
 					m_missionPositionTimer.ForceUpdate();
 				}
@@ -172,7 +171,7 @@ namespace GameEngine.Racer
 					TargetConstantsId.TCI_DAMAGE_SCALE,
 					new ValueUpdateEvent(-m_car.GetCarParams().GetDamage(true), ValueUpdateEvent.ValueUpdateType.VUT_FLOAT_PERCENT));
 
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				CreateHiDamagePopupManager();
 
@@ -200,7 +199,7 @@ namespace GameEngine.Racer
 				m_car.GetCarParams().ResetDamageRequireUpdate();
 			}
 
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				// The high-damage popup manager is created only in normal mode, and this call is
 				// guarded by the same mode test.
@@ -210,7 +209,7 @@ namespace GameEngine.Racer
 
 		private void PrepareNitroHud()
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				// Force-visible is cleared first, then the nitro gauge is shown and its blink
 				// reset. The initial fill level follows, depending on whether the saved car has
@@ -253,7 +252,7 @@ namespace GameEngine.Racer
 		{
 			// The blink is driven by whether nitro is enabled, and only while the tank is full. In
 			// other nitro states the current blink is left untouched.
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL && m_car.GetNitroState() == Car.EnumNitroState.CNS_NITRO_FULL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER && m_car.GetNitroState() == CarNitroState.ECNS_NITRO)
 			{
 				if (!m_nitroBlinkStarted && m_car.IsNitroEnabled())
 				{
@@ -287,7 +286,7 @@ namespace GameEngine.Racer
 
 		private void PrepareFuelHud()
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				Globals.s_eventManager.DispatchEvent(
 						TargetConstantsId.TCI_FUEL_FILL,
@@ -310,7 +309,7 @@ namespace GameEngine.Racer
 
 		private void OnFuelUpdate(float dt)
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL && m_car.GetCarParams().IsFuelRequireUpdate())
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER && m_car.GetCarParams().IsFuelRequireUpdate())
 			{
 				Globals.s_eventManager.DispatchEvent(
 						TargetConstantsId.TCI_FUEL_FILL,
@@ -341,7 +340,7 @@ namespace GameEngine.Racer
 
 		private void PreparePositionHud(int numberOfOpponent)
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				bool missionIsSet = Globals.s_missionController.GetMission() != null;
 				Globals.s_eventManager.DispatchEvent(
@@ -359,7 +358,7 @@ namespace GameEngine.Racer
 
 		private void OnPositionUpdate(float dt)
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL && m_missionPositionTimer != null && !m_finishLineReached)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER && m_missionPositionTimer != null && !m_finishLineReached)
 			{
 				m_missionPositionTimer.Update(dt);
 			}
@@ -370,7 +369,7 @@ namespace GameEngine.Racer
 			// The police HUD exists in normal races, and in generated tracks only with standard
 			// police. Otherwise the catch timers stay null, and OnPoliceUpdate skips them by
 			// testing m_catchPopupManager.
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL ||
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER ||
 				(m_gameMode == GamePlayState.EnumGameMode.EGM_TRACK_GEN && Globals.s_saveGame.GetTrackStruct().GetPoliceState() == MapData.PoliceStateType.Standard))
 			{
 				CreateCatchProgressTimer();
@@ -397,7 +396,7 @@ namespace GameEngine.Racer
 
 		private void PrepareRadarHud()
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL ||
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER ||
 				(m_gameMode == GamePlayState.EnumGameMode.EGM_TRACK_GEN && Globals.s_saveGame.GetTrackStruct().GetPoliceState() == MapData.PoliceStateType.Standard))
 			{
 				// The radar needs both the maxed radar upgrade and active police. Without them
@@ -566,7 +565,7 @@ namespace GameEngine.Racer
 
 		private void UpdatePlayerPosition(int position)
 		{
-			if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+			if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 			{
 				Globals.s_eventManager.DispatchEvent(
 						TargetConstantsId.TCI_HUD_CURRENT_POSITION,
@@ -780,7 +779,7 @@ namespace GameEngine.Racer
 							Globals.s_eventManager.DispatchEvent(
 									TargetConstantsId.TCI_HUD_POPUP_POLICE_CATCH,
 									new ValueUpdateEvent(false, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
-							if (m_gameMode == GamePlayState.EnumGameMode.EGM_NORMAL)
+							if (m_gameMode == GamePlayState.EnumGameMode.EGM_CAREER)
 							{
 								GamePlayState.GetInstance().OnRaceInterrupted(EInkPressAction.EIPA_RACE_TICKET_PAY);
 							}

@@ -16,7 +16,7 @@ namespace GameEngine.Racer
 
 		public void Validate()
 		{
-			m_tutorialState = SaveGame.ClampValue(m_tutorialState, 0, (int)TutorialState.Count - 1);
+			m_tutorialState = SaveGame.ClampValue(m_tutorialState, 0, (int)SaveGame.TutorialState.TS_FINISHED);
 			m_selectedSavedTrackId = SaveGame.ClampValue(m_selectedSavedTrackId, -1, 19);
 		}
 
@@ -99,12 +99,12 @@ namespace GameEngine.Racer
 			m_playerName = new string("".ToCharArray());
 
 			for (int i = 0; i < 7; ++i) {
-				m_carColor[i] = (int)CarColorTypes.ECCT_DEFAULT;
+				m_carColor[i] = 0;
 				m_carPurchased[i] = false;
 			}
 
-			m_firstColumn[0] = (int)EnemyDefaultConfigs.EnemyCars.EEC_PLAYER;
-			m_avatarID = (int)EnemyDefaultConfigs.Drivers.Player;
+			m_firstColumn[0] = (int)GamePlayState.EnumSegmentScheme.ESS_SEASIDE;
+			m_avatarID = 0;
 			m_selectedCar = 0;
 			m_cash = Defines.CASH_ON_START;
 
@@ -114,15 +114,15 @@ namespace GameEngine.Racer
 				m_carSteering[i] = CarDefaultConfigs.s_steeringDelayStepsMin[i];
 				m_carGearBox[i] = 1;
 				m_carDamage[i] = 0.0f;
-				m_carColor[i] = (int)CarColorTypes.ECCT_DEFAULT;
+				m_carColor[i] = 0;
 				m_carPurchased[i] = false;
 				m_carFuel[i] = 1.0f;
 				m_carNitro[i] = 0.0f;
 				m_carRadar[i] = 0.0f;
 			}
 			// Every car starts unowned, so only this car is available on a fresh profile.
-			m_carPurchased[(int)Defines.CAR_FULL_LIST.ECL_MOPAR_POBEDA] = true;
-			m_carNitro[(int)Defines.CAR_FULL_LIST.ECL_MOPAR_POBEDA] = 1.0f;
+			m_carPurchased[(int)CarType.ECT_PENETRATOR_8080] = true;
+			m_carNitro[(int)CarType.ECT_PENETRATOR_8080] = 1.0f;
 
 			for (int i = 0; i < m_missionFired.Length; ++i) {
 				m_missionFired[i] = false;
@@ -174,11 +174,11 @@ namespace GameEngine.Racer
 			// assumes EEC_PLAYER is below 8.
 			List<int> availableNumbers = new List<int>();
 			for (int i = 0; i < 8; ++i) {
-				if (i != (int)EnemyDefaultConfigs.EnemyCars.EEC_PLAYER) {
+				if (i != (int)GamePlayState.EnumSegmentScheme.ESS_SEASIDE) {
 					availableNumbers.Add(i);
 				}
 			}
-			m_firstColumn[0] = (int)EnemyDefaultConfigs.EnemyCars.EEC_PLAYER;
+			m_firstColumn[0] = (int)GamePlayState.EnumSegmentScheme.ESS_SEASIDE;
 
 			// Seeded from the stored m_timeSeed, so the same seed gives the same grid order.
 			Random r = new Random(m_timeSeed);
@@ -213,8 +213,8 @@ namespace GameEngine.Racer
 			}
 
 			for (int i = 0; i < m_firstColumn.Length; ++i) {
-				m_firstColumn[i] = SaveGame.ClampValue(m_firstColumn[i], 0, (int)EnemyDefaultConfigs.EnemyCars.EnemiesNum - 1);
-				m_secondColumn[i] = SaveGame.ClampValue(m_secondColumn[i], 0, (int)EnemyDefaultConfigs.EnemyCars.EnemiesNum - 1);
+				m_firstColumn[i] = SaveGame.ClampValue(m_firstColumn[i], 0, (int)GamePlayState.EnumSegmentScheme.ESS_NIGHT_CITY);
+				m_secondColumn[i] = SaveGame.ClampValue(m_secondColumn[i], 0, (int)GamePlayState.EnumSegmentScheme.ESS_NIGHT_CITY);
 			}
 
 			for(int i = 0; i < m_career.Length; ++i) {
@@ -222,7 +222,7 @@ namespace GameEngine.Racer
 				m_careerRoadPoints[i] = SaveGame.ClampValue(m_careerRoadPoints[i], 0, 3);
 			}
 
-			for (int i = 0; i < (int)Defines.CAR_FULL_LIST.ECL_COUNT; ++i) {
+			for (int i = 0; i < (int)CarType.ECT_LAST_CAR; ++i) {
 				m_carDamage[i] = SaveGame.ClampValue(m_carDamage[i], 0.0f, 1.0f);
 				m_carFuel[i] = SaveGame.ClampValue(m_carFuel[i], 0.0f, 1.0f);
 				m_carNitro[i] = SaveGame.ClampValue(m_carNitro[i], 0.0f, 1.0f);
@@ -231,14 +231,14 @@ namespace GameEngine.Racer
 				m_carEngine[i] = SaveGame.ClampValue(m_carEngine[i], 0, CarDefaultConfigs.s_accelerationStepsMax[i]);
 				m_carSteering[i] = SaveGame.ClampValue(m_carSteering[i], 0, CarDefaultConfigs.s_steeringDelayStepsMax[i]);
 				m_carHandling[i] = SaveGame.ClampValue(m_carHandling[i], 0, CarDefaultConfigs.s_breakingForceStepsMax[i]);
-				m_carGearBox[i] = SaveGame.ClampValue(m_carGearBox[i], 0, (int)CarGearBox.ECGB_COUNT - 1);
+				m_carGearBox[i] = SaveGame.ClampValue(m_carGearBox[i], 0, SaveGame.GEARBOX_AUTO);
 
-				m_carColor[i] = SaveGame.ClampValue(m_carColor[i], 0, (int)CarColorTypes.ECCT_COUNT - 1);
+				m_carColor[i] = SaveGame.ClampValue(m_carColor[i], 0, SaveGame.NUMBER_OF_CAR_COLORS - 1);
 			}
 
-			m_lastPlayedMusic = SaveGame.ClampValue(m_lastPlayedMusic, 0, (int)Defines.MusicPaths.EMP_COUNT - 1);
+			m_lastPlayedMusic = SaveGame.ClampValue(m_lastPlayedMusic, 0, SaveGame.NUMBER_OF_MUSIC_TRACKS - 1);
 			m_cash = SaveGame.ClampValue(m_cash, 0, 100000000);
-			m_selectedCar = SaveGame.ClampValue(m_selectedCar, 0, (int)Defines.CarListEnum.ECL_COUNT - 1);
+			m_selectedCar = SaveGame.ClampValue(m_selectedCar, 0, (int)CarType.ECT_LAST_CAR - 1);
 			m_avatarID = SaveGame.ClampValue(m_avatarID, 0, 21);
 
 			m_volumeMusic = SaveGame.ClampValue(m_volumeMusic, 0.0f, 1.0f);

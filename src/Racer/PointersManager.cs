@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Keyboard = GameEngine.Engine.input.Keyboard;
-using Pointer = GameEngine.Engine.input.Pointer;
 using GameEngine.Engine;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;

@@ -221,7 +221,7 @@ namespace GameEngine.Racer
         {
             m_points = 0;
             m_avatarID = 0;
-            m_carID = (ushort)CarConstants.CarId.CarIdPoloCar;
+            m_carID = (ushort)CarType.ECT_TESTOSTERANDO;
             m_active = false;
         }
         public void AddPoints(int points )
@@ -234,8 +234,8 @@ namespace GameEngine.Racer
             m_points = SaveGame.ClampValue(m_points, 0, 111);
             // Avatar and car ids are clamped to the span between the first and last enum members
             // used here.
-            m_avatarID = SaveGame.ClampValue(m_avatarID, (ushort)AvatarConstants.AvatarId.AvatarIdBallerina, (ushort)AvatarConstants.AvatarId.AvatarIdNone);
-            m_carID = SaveGame.ClampValue(m_carID, (ushort)CarConstants.CarId.CarIdPoloCar, (ushort)CarConstants.CarId.CarIdPoloRacing);
+            m_avatarID = SaveGame.ClampValue(m_avatarID, (ushort)0, (ushort)(EnemyDefaultConfigs.s_avatar.Length - 1));
+            m_carID = SaveGame.ClampValue(m_carID, (ushort)CarType.ECT_TESTOSTERANDO, (ushort)CarType.ECT_PENETRATOR_8080);
         }
 
     }

@@ -88,7 +88,7 @@ namespace GameEngine.Racer
         public const int TIME_ATTACK_COLUMNS_NUM   = 30;
         public const int TIME_RECORDS_PER_DISK_NUM = 10;
 
-        private const int GEARBOX_AUTO   = 1;
+        public const int GEARBOX_AUTO   = 1;
         private const int GEARBOX_MANUAL = 0;
 
         #region TrackStruct convert fields
@@ -301,7 +301,7 @@ namespace GameEngine.Racer
 				// check.
 				if (selectedId < 0 || selectedId >= m_playerData.m_players.Length)
 				{
-					selectedId = 0;
+					selectedId = m_playerData.m_selectedID = 0;
 				}
 
 				if (m_playerData.m_players[selectedId] != null)
@@ -379,7 +379,7 @@ namespace GameEngine.Racer
 						}
 
 						// Turn on/off Bobg if has enouth points
-						if (player.m_competitors[NUMBER_OF_COMPETITORS - 1].m_playerNameID == (int)TextLabels.AVATAR_BOBG)
+						if (player.m_competitors[NUMBER_OF_COMPETITORS - 1].m_playerNameID == (int)TextLabels.TEXT_BOBO)
 						{
 							player.m_competitors[NUMBER_OF_COMPETITORS - 1].m_active = GetPlayerCareerRoadPoints() >= BEFORE_FINAL_RACE_POINTS;
 						}
@@ -388,7 +388,7 @@ namespace GameEngine.Racer
 					{
 						for (int i = 0; i < player.m_competitors.Length; i++)
 						{
-							if (player.m_competitors[i].m_playerNameID == (int)TextLabels.AVATAR_BOBG)
+							if (player.m_competitors[i].m_playerNameID == (int)TextLabels.TEXT_BOBO)
 							{
 								// Turn on/off Bobg if has enouth points
 								player.m_competitors[i].m_active = GetPlayerCareerRoadPoints() >= BEFORE_FINAL_RACE_POINTS;
@@ -757,7 +757,7 @@ namespace GameEngine.Racer
         /// </summary>
         private void UpgradeUltimateCar(ref PlayerStruct player)
         {
-            int ultimateCarId = (int)CarType.CT_ULTIMATE;
+            int ultimateCarId = (int)CarType.ECT_PENETRATOR_8080;
 
             player.m_carHandling[ultimateCarId] = CarDefaultConfigs.s_breakingForceStepsMax[ultimateCarId];
             player.m_carSteering[ultimateCarId] = CarDefaultConfigs.s_steeringDelayStepsMax[ultimateCarId];
@@ -988,7 +988,7 @@ namespace GameEngine.Racer
         {
             foreach(EnemyStruct enemy in GetProfile().m_competitors)
             {
-                if(enemy.m_playerNameID == (int)TextLabels.AVATAR_BOBG)
+                if(enemy.m_playerNameID == (int)TextLabels.TEXT_BOBO)
                 {
                     // Only the first entry with that name is checked, and its active flag is the
                     // result.
@@ -1007,7 +1007,7 @@ namespace GameEngine.Racer
             PlayerStruct player = GetProfile();
             for(int i = 0; i < player.m_competitors.Length; i++)
             {
-                if(player.m_competitors[i].m_playerNameID == (int)TextLabels.AVATAR_BOBG)
+                if(player.m_competitors[i].m_playerNameID == (int)TextLabels.TEXT_BOBO)
                 {
                     player.m_competitors[i].m_active = true;
                 }
@@ -2054,7 +2054,7 @@ namespace GameEngine.Racer
 			if (value == null || value == "")
 			{
 				if (Globals.s_textDict != null) { 
-					m_tmpPlayer.m_playerName = new string(Globals.s_textDict.GetStringById((uint)TextLabels.I_TEXT_PLAYER_NAME).ToCharArray());
+					m_tmpPlayer.m_playerName = new string(Globals.s_textDict.GetStringById((int)TextLabels.TEXT_PLAYER_DEFAULT_NAME).ToCharArray());
 					return;
 				}
 			}
@@ -2181,7 +2181,7 @@ namespace GameEngine.Racer
         /// </summary>
         public void SelectCar(int carId)
         {
-            carId = ClampValue(carId, (int)CarType.CT_FERRARI, (int)CarType.CT_ULTIMATE);
+            carId = ClampValue(carId, (int)CarType.ECT_TESTOSTERANDO, (int)CarType.ECT_PENETRATOR_8080);
             if (GetProfile().m_carPurchased[carId])
             {
                 GetProfile().m_selectedCar = carId;
@@ -2195,7 +2195,7 @@ namespace GameEngine.Racer
 
         public void SetCarPurchase(int carId)
         {
-            carId = ClampValue(carId, (int)CarType.CT_FERRARI, (int)CarType.CT_ULTIMATE);
+            carId = ClampValue(carId, (int)CarType.ECT_TESTOSTERANDO, (int)CarType.ECT_PENETRATOR_8080);
 
             // The first purchase also selects the car, because until then the selected car is not
             // owned.

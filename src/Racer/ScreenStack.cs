@@ -1001,7 +1001,7 @@ namespace GameEngine.Racer
             }
         }
 
-        public void StartScreen(ScreenEnum screenId, bool preserveTopScreen)
+        public void StartScreen(ScreenEnum screenId, bool preserveTopScreen = false)
         {
             StartScreen(new ScreenEnum[] { screenId }, preserveTopScreen);
         }
@@ -1013,7 +1013,7 @@ namespace GameEngine.Racer
         /// pushed back above the new entries. The state is forced to waiting, which abandons any
         /// running transition.
         /// </summary>
-        public void StartScreen(ScreenEnum[] screenIds, bool preserveTopScreen)
+        public void StartScreen(ScreenEnum[] screenIds, bool preserveTopScreen = false)
         {
             Tuple<SVGParser, ScreenStackType, ScreenStackChangeType> preservedScreen = null;
             if (preserveTopScreen)

@@ -153,7 +153,7 @@ namespace GameEngine.Racer {
             }
         }
 
-        public void SlideText(SlidingTextType slidingTextType, Func<object> onFinish) {
+        public void SlideText(SlidingTextType slidingTextType, Func<object> onFinish = null) {
             m_current = slidingTextType;
 
             for(int j = 0; j < m_slidingTexts[(int)m_current].Image.Length; j++) {

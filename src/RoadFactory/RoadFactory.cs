@@ -1,4 +1,3 @@
-using GameEngine.Racer.Parsing.ui.menus;
 namespace GameEngine.RoadFactory {
     /// <summary>
     /// Each implementation decides how the road is built; callers only ask for a finished Road.

@@ -54,7 +54,7 @@ namespace GameEngine.Engine.audio
             m_sfxInstrance.Pitch = m_pitch;
         }
 
-        public void Play(bool loop, float sfxVolume = 1.0f, float sfxPan = 0.0f)
+        public void Play(bool loop = false, float sfxVolume = 1.0f, float sfxPan = 0.0f)
         {
             m_sfxInstrance.IsLooped = loop;
             m_sfxInstrance.Pan = sfxPan;

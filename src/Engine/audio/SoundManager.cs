@@ -81,7 +81,7 @@ namespace GameEngine.Engine.audio
             m_sfxs.Clear();
         }
 
-        public void PlaySfx( Sfx soundEffect, bool loop )
+        public void PlaySfx( Sfx soundEffect, bool loop = false )
         {
             soundEffect.Play(loop);
         }

@@ -1,4 +1,3 @@
-using GameEngine.GameFramework;
 using System.Collections.Generic;
 
 namespace GameEngine.Engine.input {

@@ -1,4 +1,3 @@
-using GameEngine.Engine.math.unused;
 using Microsoft.Xna.Framework.Input;
 
 namespace GameEngine.Engine.input

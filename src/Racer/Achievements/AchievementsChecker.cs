@@ -15,8 +15,8 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IAchievement achievementFirstRace = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_RACE);
-            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_TURN);
+            IAchievement achievementFirstRace = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_BABY_STEP);
+            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SECOND_BABY_STEP);
 
             //Now we update the achievements.
             if (!achievementFirstRace.IsAchieved())
@@ -65,18 +65,18 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IStat carsBoughtStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CARS_BOUGHT_TOTAL);
-            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_0_COLLECTED);
-            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_1_COLLECTED);
-            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_2_COLLECTED);
+            IStat carsBoughtStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_CAR_OWNER);
+            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_TESTOSTERANDO);
+            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_INTRUDER);
+            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_DE_LOAN);
 
-            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_3_COLLECTED);
-            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_4_COLLECTED);
-            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_5_COLLECTED);
+            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_AGGRESSOR);
+            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_PENETRATOR_GT);
+            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_TENSOR_V12);
 
-            IAchievement ultimateAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ULTIMATE_CAR_UNLOCKED);
-            IAchievement maxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_MAXED_OUT_POLICE_CAR);
-            IAchievement allCarsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ALL_CARS_BOUGHT);
+            IAchievement ultimateAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_PENETRATOR_8080);
+            IAchievement maxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_OWNER);
+            IAchievement allCarsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_ULTIMATE_OWNER);
                                                                 
 
             CarOwnerHelper(carsBoughtStat, car0Achievement, CarType.ECT_TESTOSTERANDO);
@@ -137,17 +137,17 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IStat bestCarOwnerStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MAXED_OUT_CARS_BOUGHT_TOTAL);
+            IStat bestCarOwnerStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_CAR_OWNER_BEST);
 
-            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_0_MAXED_OUT);
-            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_1_MAXED_OUT);
-            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_2_MAXED_OUT);
+            IAchievement car0Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_TESTOSTERANDO_BEST);
+            IAchievement car1Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_INTRUDER_BEST);
+            IAchievement car2Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_DE_LOAN_BEST);
 
-            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_3_MAXED_OUT);
-            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_4_MAXED_OUT);
-            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CAR_5_MAXED_OUT);
+            IAchievement car3Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_AGGRESSOR_BEST);
+            IAchievement car4Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_PENETRATOR_GT_BEST);
+            IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_TENSOR_V12_BEST);
 
-            IAchievement allCarsMaxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_ALL_CARS_MAXED_OUT);
+            IAchievement allCarsMaxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_OWNER_BEST);
 
             BestCarOwnerHelper(bestCarOwnerStat, car0Achievement, CarType.ECT_TESTOSTERANDO);
             BestCarOwnerHelper(bestCarOwnerStat, car1Achievement, CarType.ECT_INTRUDER);
@@ -164,8 +164,8 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IAchievement engineUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_ENGINE_UPGRADED);
-            IAchievement engineStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_ENGINE_STATS_MAXED);
+            IAchievement engineUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_ENGINE);
+            IAchievement engineStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_ENGINE_BEST);
 
             //Now we got the engine upgrade achievement.
             if (!engineUpgradeAchievement.IsAchieved())
@@ -187,8 +187,8 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IAchievement steeringUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_SUPENSION_UPGRADED);
-            IAchievement steeringStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_SUPENSION_STATS_MAXED);
+            IAchievement steeringUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_STEERING);
+            IAchievement steeringStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_STEERING_BEST);
 
             if (!steeringUpgradeAchievement.IsAchieved())
             {
@@ -208,8 +208,8 @@ namespace GameEngine.Racer.Achievements
               return;
             }
 
-            IAchievement bumpersUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_COUNTERWEIGHTS_UPGRADED);
-            IAchievement bumpersStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SELECTED_CAR_COUNTERWEIGHTS_STATS_MAXED);
+            IAchievement bumpersUpgradeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_BUMPERS);
+            IAchievement bumpersStatsMaxedAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_UPGRADE_BUMPERS_BEST);
 
             if (!bumpersUpgradeAchievement.IsAchieved())
             {
@@ -228,9 +228,9 @@ namespace GameEngine.Racer.Achievements
         /// </summary>
         public static void RepairPerformed(int cashSpent)
         {
-            IAchievement achievementFirstOffLimit = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_OFF_LIMIT_RACE);
-            IAchievement achievementTow = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_HEAVY_DAMAGE_CAR_RECOVERED);
-            IStat totalRepairsPerformedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_REPAIRS_PERFORMED_TOTAL);
+            IAchievement achievementFirstOffLimit = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REPAIR);
+            IAchievement achievementTow = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REPAIR_10K);
+            IStat totalRepairsPerformedStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAIR_SPENDING);
 
             // The stat holds cumulative cash spent, not a count of repairs. A zero-cost repair
             // adds nothing and unlocks nothing below.
@@ -257,10 +257,10 @@ namespace GameEngine.Racer.Achievements
         public static void RefuelPerformed(int cashSpent)
         {
 
-            IAchievement firstRefuelAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_REFUEL);
-            IAchievement twoRefuelsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TWO_MORE_REFUELS);
+            IAchievement firstRefuelAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REFUEL);
+            IAchievement twoRefuelsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REFUEL_10K);
 
-            IStat totalRefuelsPerformedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_REFUELS_PERFORMED_TOTAL);
+            IStat totalRefuelsPerformedStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_REFUEL_SPENDING);
 
             // As with repairs, this sums cash spent and unlocks once the total exceeds 10000.
             totalRefuelsPerformedStat.Increase(cashSpent);
@@ -286,11 +286,11 @@ namespace GameEngine.Racer.Achievements
         {
             int playerCurrentCash = Globals.s_saveGame.GetPlayerCash();
 
-            IAchievement bankMoreThan10kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_10K);
-            IAchievement bankMoreThan100kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_100K);
-            IAchievement bankMoreThan1MAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_BANK_HOLDS_MONEY_1M);
+            IAchievement bankMoreThan10kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CASH_10K);
+            IAchievement bankMoreThan100kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CASH_100K);
+            IAchievement bankMoreThan1MAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CASH_1000K);
 
-            IStat mostMoneyHeldStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MOST_MONEY_HELD);
+            IStat mostMoneyHeldStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_CASH);
             // The threshold checks below use the highest cash held so far, so spending money never
             // undoes progress toward them.
             mostMoneyHeldStat.SetIfHigher(playerCurrentCash);
@@ -325,10 +325,10 @@ namespace GameEngine.Racer.Achievements
         public static void RaceUpdate(int position)
         {
 
-            IAchievement last = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LAST_PLACE);
-            IAchievement top = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_WIN_TOP_3);
-            IAchievement first = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FIRST_PLACE);
-            IAchievement completeCareer = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_CAREER);
+            IAchievement last = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_10TH_PLACE);
+            IAchievement top = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_4TH_PLACE);
+            IAchievement first = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_1ST_PLACE);
+            IAchievement completeCareer = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_WON_ALL);
 
             if (!last.IsAchieved())
             {
@@ -366,8 +366,8 @@ namespace GameEngine.Racer.Achievements
 
         public static void FinalRace(bool won)
         {
-            IAchievement finalAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_CAREER_ULTIMATE_CAR);
-            IAchievement finalConsolationAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_FAILED_ULTIMATE_CHALLENGE);
+            IAchievement finalAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_FINAL_WON);
+            IAchievement finalConsolationAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_FINAL_LOST);
 
             if (won)
             {
@@ -392,7 +392,7 @@ namespace GameEngine.Racer.Achievements
         static void MissionUpdateHelper(AchievementList achievementListId)
         {
             IAchievement missionEndAchievement = Globals.s_achievementsManager.GetAchievement((int)achievementListId);
-            IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MISSIONS_COMPLETED);
+            IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_MISSION_COUNTER);
 
             if (!missionEndAchievement.IsAchieved())//Check if unlocked.
             {
@@ -457,10 +457,10 @@ namespace GameEngine.Racer.Achievements
                     break;
             }
 
-            IAchievement missionTrialAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_MISSION_TRIAL);
+            IAchievement missionTrialAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_MISSION_ALL);
             if (!missionTrialAchievement.IsAchieved())
             {
-                IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_MISSIONS_COMPLETED);
+                IStat missionsCompletedStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_MISSION_COUNTER);
                 int valueHolder = 0;
                 missionsCompletedStat.Get(ref valueHolder);
 
@@ -486,10 +486,10 @@ namespace GameEngine.Racer.Achievements
 
         public static void TimeattackUpdate(int turnNum)
         {
-            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_TURN);
-            IAchievement achievementFiveTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_FIVE_TURNS);
-            IAchievement achievementTenTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_TEN_TURNS);
-            IAchievement achievementAllTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_COMPLETED_TIMEATTACK_15_TURNS);
+            IAchievement achievementFirstTurn = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TIMEATTACK_FIRST);
+            IAchievement achievementFiveTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TIMEATTACK_FIFTH);
+            IAchievement achievementTenTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TIMEATTACK_TEENTH);
+            IAchievement achievementAllTurns = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TIMEATTACK_FIFTEENTH);
 
             TimeattackUpdateHelper(achievementFirstTurn, turnNum, 1);
             TimeattackUpdateHelper(achievementFiveTurns, turnNum, 5);
@@ -518,15 +518,15 @@ namespace GameEngine.Racer.Achievements
         {
             if (wasColorChanged)
             {
-                IStat car0ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_0_COLORS_CHANGED);
-                IStat car1ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_1_COLORS_CHANGED);
-                IStat car2ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_2_COLORS_CHANGED);
-                IStat car3ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_3_COLORS_CHANGED);
-                IStat car4ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_4_COLORS_CHANGED);
-                IStat car5ColorsChanged = Globals.s_achievementsManager.GetStat((int)AchievementStat.AS_CAR_5_COLORS_CHANGED);
+                IStat car0ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_TESTOSTERANDO);
+                IStat car1ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_INTRUDER);
+                IStat car2ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_DE_LOAN);
+                IStat car3ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_AGGRESSOR);
+                IStat car4ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_PENETRATOR_GT);
+                IStat car5ColorsChanged = Globals.s_achievementsManager.GetStat((int)StatList.SL_REPAINTED_TENSOR_V12);
 
-                IAchievement achievementPaintModded = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_PAINT_MODDED);
-                IAchievement achievementTwunerPainted = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TWUNER_PAINTED);
+                IAchievement achievementPaintModded = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_PAINT_REPAINT);
+                IAchievement achievementTwunerPainted = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_PAINT_REPAINT_ALL);
 
                 if (!achievementPaintModded.IsAchieved())
                 {
@@ -577,8 +577,8 @@ namespace GameEngine.Racer.Achievements
 
         public static void LevelEditorUpdate(bool createdByCode)
         {
-            IAchievement levelCreated2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CREATED_LEVEL_2D_ARRAY);
-            IAchievement levelCreatedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_CREATED_LEVEL_BY_CODE);
+            IAchievement levelCreated2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEVELEDITOR_MY_OWN);
+            IAchievement levelCreatedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEVELEDITOR_CODE);
 
             if (createdByCode)
             {
@@ -598,8 +598,8 @@ namespace GameEngine.Racer.Achievements
 
         public static void LevelEditorTestedUpdate(bool createdByCode)
         {
-            IAchievement levelTested2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEADEREDITOR_TEST_LEVEL_2D_ARRAY);
-            IAchievement levelTestedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEADEREDITOR_TEST_LEVEL_BY_CODE);
+            IAchievement levelTested2DArrayAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEVELEDITOR_MY_OWN_TESTED);
+            IAchievement levelTestedByCodeAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_LEVELEDITOR_CODE_TESTED);
 
             if (createdByCode)
             {
@@ -619,7 +619,7 @@ namespace GameEngine.Racer.Achievements
 
         public static void TinkerUpdate()
         {
-            IAchievement tinkeredAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_USED_TINKER);
+            IAchievement tinkeredAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_TINKER);
 
             if (!tinkeredAchievement.IsAchieved())
             {

@@ -1,4 +1,3 @@
-using Core;
 
 namespace GameEngine.Racer.Components
 {

@@ -38,7 +38,7 @@ namespace GameEngine.Racer.Components
 
             // The blink effect toggles this object's visibility with a 0.5 second period setting.
             m_effect = InkEffect.CreateInkEffect(InkEffect.InkEffectType.IET_BLINK, null);
-            m_effect.SetOwner(this);
+            (m_effect as InkBlinkEffect).SetOwner(this);
             (m_effect as InkBlinkEffect).SetTime(0.5f);
             SetEffect(m_effect);
         }

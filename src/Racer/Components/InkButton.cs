@@ -47,7 +47,7 @@ namespace GameEngine.Racer.Components
 
                 CloneInternals(InkLayer.InkUpdatables() | InkLayer.InkImages());
 
-                for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM_STATES; ++state)
+                for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM; ++state)
                 {
                     if (m_navigable || (state != EInkButtonState.EIBS_SELECTED && state != EInkButtonState.EIBS_SELECTED_PRESS))
                     {
@@ -76,7 +76,7 @@ namespace GameEngine.Racer.Components
 
             // Setting an empty action also makes the empty action the starting mode. Without one,
             // the mode stays at the enum default until a bool value update arrives.
-            if (decriptor.m_pressActionEmpty != EInkPressAction.EIPA_NONE)
+            if (decriptor.m_pressActionEmpty != EInkPressAction.EIPA_NOT_DEFINED)
             {
                 m_pressActionEmpty = new ButtonEvent(decriptor.m_pressActionEmpty, Globals.s_compLoader.GetScreenId(decriptor.m_pressActionEmptySVG), EventTargetId);
 
@@ -105,7 +105,7 @@ namespace GameEngine.Racer.Components
 
         public InkButton(InkObject parent, InkButton inkButton) : base(parent, inkButton)
         {
-            for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM_STATES; ++state)
+            for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM; ++state)
             {
                 if (m_navigable || (state != EInkButtonState.EIBS_SELECTED && state != EInkButtonState.EIBS_SELECTED_PRESS))
                 {
@@ -119,7 +119,7 @@ namespace GameEngine.Racer.Components
             {
                 m_subtarget = inkButton.m_subtarget;
 
-                for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM_STATES; ++state)
+                for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM; ++state)
                 {
                     if (m_navigable || (state != EInkButtonState.EIBS_SELECTED && state != EInkButtonState.EIBS_SELECTED_PRESS))
                     {
@@ -164,7 +164,7 @@ namespace GameEngine.Racer.Components
 
         protected void CloneInternals(int copyCodes = 0)
         {
-            for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM_STATES; ++state)
+            for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM; ++state)
             {
                 m_buttons[(int)state] = new InkLayer(this, m_buttons[(int)state], copyCodes);
             }
@@ -210,8 +210,8 @@ namespace GameEngine.Racer.Components
                 case EInkPressAction.EIPA_SHOW_POPUP_INSTANTLY:
                     switch (m_pressAction.Screen)
                     {
-                        case ScreenEnum.SE_MAP_SIDE_UPGRADE:
-                        case ScreenEnum.SE_MAP_SIDE_UPGRADE_FRONT:
+                        case ScreenEnum.SE_POPUP_CAR_INFO:
+                        case ScreenEnum.SE_POPUP_CAR_PAINT:
                             SetTrait(InkNavigableTraits.InstantPopup);
                             break;
                     }

@@ -2,7 +2,6 @@ using GameEngine.Engine.input;
 using GameEngine.Engine.math;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Navigation;
-using GameEngine.Racer.ui;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -104,7 +104,7 @@ namespace GameEngine.Racer.Components
         /// flipX and flipY are bytes where only 0xFF means flipped. Size is assigned before Rescale
         /// so the scale matches the requested box.
         /// </summary>
-        public InkImage(InkObject parent, String fileName, float x, float y, float height, float width, byte flipX, byte flipY, float opacity) : 
+        public InkImage(InkObject parent, String fileName, float x, float y, float height, float width, byte flipX = 0, byte flipY = 0, float opacity = 1f) : 
             base(parent, EInkType.EIK_IMAGE_PLACE)
         {
             LoadImage(fileName);

@@ -49,9 +49,16 @@ namespace GameEngine.Racer.Components
 			private set;
 		}
 
+		public bool IsByDefaultSelected
+		{
+			get;
+			private set;
+		}
+
 		public InkNavigable(InkObject parent, InkDecriptor decriptor) : base(parent, decriptor)
 		{
 			m_navigable = decriptor.m_navigable;
+			IsByDefaultSelected = decriptor.m_defaultSelected;
 			m_currentState = EInkButtonState.EIBS_IDLE;
 			// The position trait is set only when the descriptor asks for it, so the -1 defaults
 			// mean "not forced".
@@ -75,6 +82,7 @@ namespace GameEngine.Racer.Components
 		public InkNavigable(InkObject parent, InkNavigable inkSelectable) : base(parent, inkSelectable)
 		{
 			m_navigable = inkSelectable.m_navigable;
+			IsByDefaultSelected = inkSelectable.IsByDefaultSelected;
 			m_currentState = EInkButtonState.EIBS_IDLE;
 			m_traits = inkSelectable.m_traits;
 			// The transition info is not copied here, so a copy may carry the ForcedTransition

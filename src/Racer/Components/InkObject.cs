@@ -226,6 +226,10 @@ namespace GameEngine.Racer.Components
 		{
 		}
 
+		public virtual void OnRenderTest(float x, float y, float clipRectX, float clipRectY, float clipRectW, float clipRectH)
+		{
+		}
+
 		public virtual void OnHorizontalSkewRenderTest(float elementOffset, float x = 0f, float y = 0f, float offsetX = 0f, float offsetY = 0f)
 		{
 		}
@@ -257,6 +261,19 @@ namespace GameEngine.Racer.Components
 		}
 
 		public virtual void SetAlpha(float alpha)
+		{
+		}
+
+		public virtual float GetAlpha()
+		{
+			return 1f;
+		}
+
+		public virtual void SetSnapMoveOffset(float x, float y)
+		{
+		}
+
+		public virtual void OnMoveFinished()
 		{
 		}
 

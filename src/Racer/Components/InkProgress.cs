@@ -1,5 +1,4 @@
 using GameEngine.Engine;
-using GameEngine.Engine.animation;
 using GameEngine.Racer.Constants;
 
 namespace GameEngine.Racer.Components {

@@ -366,9 +366,9 @@ namespace GameEngine.Racer.Components
             {
                 switch (ar)
                 {
-                     case TargetConstantsId.TCI_OPTIONS_GRAPHICS_RESOLUTION:
-                     case TargetConstantsId.TCI_OPTIONS_GRAPHICS_MAX_FPS:
-                     case TargetConstantsId.TCI_OPTIONS_GRAPHICS_V_SYNC:
+                     case TargetConstantsId.TCI_UNITS_SLIDER:
+                     case TargetConstantsId.TCI_MUSIC_AMOUNT:
+                     case TargetConstantsId.TCI_SFX_AMOUNT:
                         GameEngine.Racer.Achievements.AchievementsChecker.TinkerUpdate();
                         break;
                 }
@@ -406,7 +406,7 @@ namespace GameEngine.Racer.Components
 
         public void SetTarget(TargetConstantsId targetId)
         {
-            if (targetId != TargetConstantsId.TCI_UNKNOWN && targetId != TargetConstantsId.TCI_MENU)
+            if (targetId != TargetConstantsId.TCI_UNKNOWN && targetId != TargetConstantsId.TCI_EMPTY)
             {
                 ar = targetId;
                 // Menu and unknown targets are never registered, so those sliders update no

@@ -1,4 +1,3 @@
-using GameEngine.Racer.Animation;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 
@@ -44,7 +43,7 @@ namespace GameEngine.Racer.Components
             {
                 ar = TargetConstants.GetTargetId(decriptor.m_label);
                 at = decriptor.m_eventTargetVisibility;
-                if (ar != TargetConstantsId.TCI_UNKNOWN && ar != TargetConstantsId.TCI_MENU)
+                if (ar != TargetConstantsId.TCI_UNKNOWN && ar != TargetConstantsId.TCI_EMPTY)
                 {
                     Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
                 }

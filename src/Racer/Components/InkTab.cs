@@ -1,7 +1,5 @@
-using GameEngine.Racer.Animation;
 using GameEngine.Racer.Components.Effects;
 using GameEngine.Racer.Events;
-using GameEngine.Tools.Serialization;
 
 namespace GameEngine.Racer.Components
 {

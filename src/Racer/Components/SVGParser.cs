@@ -4,7 +4,7 @@ using System.IO;
 using Microsoft.Xna.Framework;
 
 using System.Xml.XPath;
-using ComponentsLoader;
+using static GameEngine.Racer.Components.ComponentsLoader;
 using Microsoft.Xna.Framework.Input;
 using GameEngine.Engine.input;
 using GameEngine.Racer.Navigation;

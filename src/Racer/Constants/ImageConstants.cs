@@ -1,5 +1,4 @@
 using System;
-using GameEngine.Racer.GameState;
 
 namespace GameEngine.Racer.Constants
 {
@@ -13,7 +12,7 @@ namespace GameEngine.Racer.Constants
         {
             // Relies on IMAGE_LISTS having its entries in the same order as the enum between
             // ILC_UNKNOWN and ILC_LAST.
-            for (ImageListConstants id = ImageListConstants.ILC_UNKNOWN + 1; id < ImageListConstants.ILC_LAST; ++id)
+            for (ImageListConstants id = ImageListConstants.ILC_UNKNOWN + 1; id < ImageListConstants.ILC_NUM; ++id)
             {
                 if (0 == name.CompareTo(IMAGE_LISTS[(int)id]))
                     return id;

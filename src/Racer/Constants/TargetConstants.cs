@@ -1,5 +1,4 @@
 using System;
-using GameEngine.Engine.common;
 
 namespace GameEngine.Racer.Constants
 {
@@ -21,7 +20,7 @@ namespace GameEngine.Racer.Constants
 			// The search starts at TCI_GAME_VERSION, so TCI_UNKNOWN is never returned as a match.
 			// It stops before TCI_AMOUNT_TARGET, which must equal the number of entries in
 			// TARGET_NAMES.
-			for( id = GameEngine.Racer.Constants.TargetConstantsId.TCI_GAME_VERSION; id< GameEngine.Racer.Constants.TargetConstantsId.TCI_AMOUNT_TARGET; ++id )
+			for( id = GameEngine.Racer.Constants.TargetConstantsId.TCI_GAME_VERSION; id< GameEngine.Racer.Constants.TargetConstantsId.TI_NUM; ++id )
 			{
 				// CompareTo uses the current culture, not an ordinal comparison. Names are matched
 				// as whole strings, so a prefix such as "race" does not match "race_name".

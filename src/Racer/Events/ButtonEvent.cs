@@ -39,7 +39,7 @@ namespace GameEngine.Racer.Events
 			get;
 			private set;
 		}
-		public ButtonEvent(EInkPressAction pressAction, ScreenEnum screen, TargetConstantsId eventTarget, bool instant = false)
+		public ButtonEvent(EInkPressAction pressAction, ScreenEnum screen, TargetConstantsId eventTarget = TargetConstantsId.TCI_UNKNOWN, bool instant = false)
 		{
 			this.PressAction = pressAction;
 			this.Screen = screen;

@@ -16,7 +16,7 @@ namespace GameEngine.Racer.Events
             // One handler list per id from TCI_UNKNOWN up to TCI_LAST, so a target id cast to int
             // indexes its own list; slot TCI_UNKNOWN is created but never registered to or
             // updated.
-            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN; targetId < Constants.TargetConstantsId.TCI_LAST; targetId++)
+            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN; targetId < Constants.TargetConstantsId.TI_NUM; targetId++)
             {
                 m_updateHandlerers.Add(new HandlerList<ValueUpdateEvent>());
             }
@@ -27,7 +27,7 @@ namespace GameEngine.Racer.Events
             m_btnHandlerers.Clear();
             m_btnEvents.Clear();
 
-            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN + 1; targetId < Constants.TargetConstantsId.TCI_LAST; targetId++)
+            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN + 1; targetId < Constants.TargetConstantsId.TI_NUM; targetId++)
             {
                 m_updateHandlerers[(int)targetId].Clear();
             }
@@ -54,7 +54,7 @@ namespace GameEngine.Racer.Events
             // on.
             m_btnHandlerers.OnUpdate();
 
-            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN + 1; targetId < Constants.TargetConstantsId.TCI_LAST; targetId++)
+            for (Constants.TargetConstantsId targetId = Constants.TargetConstantsId.TCI_UNKNOWN + 1; targetId < Constants.TargetConstantsId.TI_NUM; targetId++)
             {
                 m_updateHandlerers[(int)targetId].OnUpdate();
             }
@@ -93,7 +93,7 @@ namespace GameEngine.Racer.Events
         /// </summary>
         public void RegisterUpdateHandler(Constants.TargetConstantsId targetId, HandlerList<ValueUpdateEvent>.HandlerDelegate handler, bool instant = true)
         {
-            if (Constants.TargetConstantsId.TCI_UNKNOWN < targetId && targetId < Constants.TargetConstantsId.TCI_LAST)
+            if (Constants.TargetConstantsId.TCI_UNKNOWN < targetId && targetId < Constants.TargetConstantsId.TI_NUM)
             {
                 m_updateHandlerers[(int)targetId].RegisterHandler(handler, instant);
             }
@@ -101,7 +101,7 @@ namespace GameEngine.Racer.Events
 
         public void UnregisterUpdateHandler(Constants.TargetConstantsId targetId, HandlerList<ValueUpdateEvent>.HandlerDelegate handler, bool instant = true)
         {
-            if (Constants.TargetConstantsId.TCI_UNKNOWN < targetId && targetId < Constants.TargetConstantsId.TCI_LAST)
+            if (Constants.TargetConstantsId.TCI_UNKNOWN < targetId && targetId < Constants.TargetConstantsId.TI_NUM)
             {
                 m_updateHandlerers[(int)targetId].UnregisterHandler(handler, instant);
             }

@@ -1,4 +1,3 @@
-using GameEngine.Engine.shared;
 using GameEngine.Racer.Constants;
 using System.Security.Policy;
 

@@ -1,5 +1,3 @@
-using GameEngine.Engine.gfx.ui;
-using GameEngine.Engine.shared;
 using GameEngine.Racer.Constants;
 using System.Security.Policy;
 

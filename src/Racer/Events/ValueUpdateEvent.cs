@@ -30,7 +30,11 @@ namespace GameEngine.Racer.Events
 			IUF_VER_ALIGN_BOTTOM = 1024,
 			IUF_HOR_ALIGN_LEFT = 2048,
 			IUF_HOR_ALIGN_CENTER = 4096,
-			IUF_HOR_ALIGN_RIGHT = 8192
+			IUF_HOR_ALIGN_RIGHT = 8192,
+			IUF_ANIM = 16384,
+			IUF_PARTIAL = 32768,
+			IUF_FADEOUT = 65536,
+			IUF_NOW = 131072
 		}
 		public enum ValueUpdateType
 		{
@@ -95,7 +99,11 @@ namespace GameEngine.Racer.Events
 			VUT_BOOL_MOTION = 58,
 			VUT_STRING_MOTION = 59,
 			VUT_STRING_POST_MOTION = 60,
-			VUT_PODIUM = 61
+			VUT_PODIUM = 61,
+			VUT_MAX_FLOAT_FULL = 62,
+			VUT_MAX_FLOAT_30 = 63,
+			VUT_MAX_FLOAT_EQUAL = 64,
+			VUT_MAX_FLOAT_CHECK = 65
 		}
 		public ValueUpdateEvent.ValueUpdateType m_valueUpdateType;
 		public bool m_boolValue;

@@ -1,6 +1,5 @@
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
-using GameEngine.Racer.Helpers;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using GameEngine.Engine.input;
 using GameEngine.Racer.Components;
-using GameEngine.Racer.Parsing.ui;
 
 namespace GameEngine.Racer.MockingGames {
     /// <summary>

@@ -89,7 +89,7 @@ namespace GameEngine.Racer.MockingGames
 
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_MINIGAME_IMAGE_ELEMENT_1,
                 new ValueUpdateEvent(ImageListConstants.ILC_CAR_WITH_RANDOM_COLOR, index,
-                ValueUpdateEvent.ImageUpdateFlags.IUF_NOW | ValueUpdateEvent.ImageUpdateFlags.IUF_INDEX));
+                ValueUpdateEvent.ImageUpdateFlags.IUF_NOW | ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
 
             for (int i = 0; i < m_dirt.Length; i++)
             {

@@ -8,15 +8,9 @@ using Microsoft.Xna.Framework.Input;
 using GameEngine.Racer.Events;
 using GameEngine.Racer.Constants;
 using Microsoft.Xna.Framework;
-using GameEngine.Racer.Components.ComponentsLoader;
-using IO.Xml;
-using GameEngine.Xna.Loaders;
-using GameEngine.Racer.Components.ValueComponents;
-using static GameEngine.Racer.Engine.FEManager;
-using GameEngine.Racer.Logistics;
+using static GameEngine.Racer.Components.ComponentsLoader;
 using Microsoft.Xna.Framework.Audio;
 using ChaiFoxes.FMODAudio;
-using GameEngine.Engine.Util;
 
 namespace GameEngine.Racer.Navigation
 {

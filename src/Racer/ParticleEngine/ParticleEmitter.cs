@@ -85,7 +85,7 @@ namespace GameEngine.Racer.ParticleEngine
             return m_position;
         }
 
-        public void SetPosition(float xPos, float yPos, float zPos)
+        public void SetPosition(float xPos, float yPos, float zPos = 0f)
         {
             if(m_leaveParticleInAir)
             {

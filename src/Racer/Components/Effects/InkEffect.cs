@@ -315,7 +315,7 @@ namespace GameEngine.Racer.Components.Effects
         /// target, and reverse stores the target minus its position. With several owners, all of
         /// them move by that same offset.
         /// </summary>
-        public void SetTargetPosition(float x, float y, bool reverse)
+        public void SetTargetPosition(float x, float y, bool reverse = false)
         {
             if (!IsInProgress())
             {

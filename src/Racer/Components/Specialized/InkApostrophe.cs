@@ -1,5 +1,4 @@
 using System;
-using GameEngine.Engine.graphics;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 using GameEngine.Engine;

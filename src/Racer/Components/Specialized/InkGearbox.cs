@@ -22,9 +22,9 @@ namespace GameEngine.Racer.Components.Specialized
             // Slots 1 to 5 hold gear lights, indexed by each image's Value; slot 0 stays empty and
             // stands for no gear.
             m_gear = new InkImage[6];
-            m_targetId = TargetConstantsId.TCI_HUD_GEAR;
-            m_eventTargetId = decriptor.m_eventTargetVisibility;
-            Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
+            ar = TargetConstantsId.TCI_HUD_GEAR;
+            at = decriptor.m_eventTargetVisibility;
+            Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
             m_gearbox = Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(decriptor.m_label)).m_layers[0].Value;
 
             int im;
@@ -43,7 +43,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         ~InkGearbox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)

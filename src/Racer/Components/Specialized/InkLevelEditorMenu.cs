@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
-using GameEngine.Engine.graphics;
 using Microsoft.Xna.Framework.Input;
 using GameEngine.Engine.input;
 using GameEngine.Engine;

@@ -1,4 +1,3 @@
-using GameEngine.Engine.graphics;
 using GameEngine.Racer.Events;
 
 namespace GameEngine.Racer.Components.Specialized

@@ -20,8 +20,8 @@ namespace GameEngine.Racer.Components.Specialized
             // visibility.
             if (decriptor.m_label.Length > 0)
             {
-                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
-                Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
+                ar = TargetConstants.GetTargetId(decriptor.m_label);
+                Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
             }
             
             m_nearPodium = Globals.s_compLoader.GetScreen(ScreenEnum.SE_RACE_FINISHED_NEAR_PODIUM).m_layers[0].Value;

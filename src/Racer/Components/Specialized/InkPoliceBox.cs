@@ -6,11 +6,11 @@ namespace GameEngine.Racer.Components.Specialized
     /// Radar bar that lights a number of segments proportional to how close the police are, driven
     /// by distance updates.
     /// </summary>
-    class InkPoliceBox : global::GameEngine.Racer.Components.Specialized.InkObject
+    class InkPoliceBox : global::GameEngine.Racer.Components.InkObject
     {
         InkLayer m_policeBox;
 
-        public InkPoliceBox(global::GameEngine.Racer.Components.Specialized.InkObject parent, global::GameEngine.Racer.Components.InkDecriptor decriptor) : base(parent, decriptor)
+        public InkPoliceBox(global::GameEngine.Racer.Components.InkObject parent, global::GameEngine.Racer.Components.InkDecriptor decriptor) : base(parent, decriptor)
         {
             // The first layer of the screen named by the descriptor label supplies the segments;
             // its element order is the fill order.
@@ -24,7 +24,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         ~InkPoliceBox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(targetId, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)

@@ -1,5 +1,3 @@
-using GameEngine.Engine.graphics;
-using GameEngine.Racer.Components.UI;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 using Microsoft.Xna.Framework;
@@ -10,7 +8,7 @@ namespace GameEngine.Racer.Components.Specialized
     /// Level star that takes its colour from star updates and, on release, opens the race pop-up
     /// above itself.
     /// </summary>
-    class InkStar : global::GameEngine.Racer.Components.Specialized.InkTouchable
+    class InkStar : global::GameEngine.Racer.Components.InkTouchable
     {
         private enum EInkStarState
         {
@@ -27,7 +25,7 @@ namespace GameEngine.Racer.Components.Specialized
         /// <summary>
         /// Indexed by colour (four colours) and state; every cell is filled by either constructor.
         /// </summary>
-        private global::GameEngine.Racer.Components.Specialized.InkImage[,] m_star = new global::GameEngine.Racer.Components.Specialized.InkImage[4, (int)EInkStarState.EISS_NUM];
+        private global::GameEngine.Racer.Components.InkImage[,] m_star = new global::GameEngine.Racer.Components.InkImage[4, (int)EInkStarState.EISS_NUM];
         private int m_value = -1;
 
         /// <summary>
@@ -51,7 +49,7 @@ namespace GameEngine.Racer.Components.Specialized
 
                     // Image list entries from 3 upward follow the state order, idle then selected,
                     // with the colour as variant.
-                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.Specialized.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
+                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
                     m_star[(int)k, (int)l].Height = star.Height;
                     m_star[(int)k, (int)l].Width = star.Width;
                     m_star[(int)k, (int)l].Rescale();
@@ -79,7 +77,7 @@ namespace GameEngine.Racer.Components.Specialized
             {
                 for (EInkStarState l = EInkStarState.EISS_IDLE; l < EInkStarState.EISS_NUM; ++l)
                 {
-                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.Specialized.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
+                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
                     m_star[(int)k, (int)l].Height = decriptor.Height;
                     m_star[(int)k, (int)l].Width = decriptor.Width;
                     m_star[(int)k, (int)l].Rescale();

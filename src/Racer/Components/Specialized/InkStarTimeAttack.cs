@@ -1,4 +1,3 @@
-using GameEngine.Engine.graphics;
 using GameEngine.Racer.Events;
 
 namespace GameEngine.Racer.Components.Specialized
@@ -6,7 +5,7 @@ namespace GameEngine.Racer.Components.Specialized
     /// <summary>
     /// Time-attack star where at most one instance is selected at a time.
     /// </summary>
-    class InkStarTimeAttack : global::GameEngine.Racer.Components.Specialized.InkObject
+    class InkStarTimeAttack : global::GameEngine.Racer.Components.InkObject
     {
         public int Id
         {
@@ -45,7 +44,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         private bool m_wasTouched;
 
-        public InkStarTimeAttack(InkObject parent, int id) : base(parent, Racer.Constants.EInkType.EIK_TIMEATTACK_STAR)
+        public InkStarTimeAttack(InkObject parent, int id) : base(parent, EInkType.EIK_TIMEATTACK_STAR)
         {
             // The two star images are shared by all instances and created once, with the first
             // parent passed in.

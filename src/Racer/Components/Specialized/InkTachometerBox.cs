@@ -6,7 +6,7 @@ namespace GameEngine.Racer.Components.Specialized
     /// <summary>
     /// Engine-speed gauge that reveals a cropped image as speed rises and flags the red zone.
     /// </summary>
-    class InkTachometerBox : global::GameEngine.Racer.Components.Specialized.InkObject
+    class InkTachometerBox : global::GameEngine.Racer.Components.InkObject
     {
         private InkImage m_tachometer;
 
@@ -18,9 +18,9 @@ namespace GameEngine.Racer.Components.Specialized
         public InkTachometerBox(InkObject parent, global::GameEngine.Racer.Components.InkDecriptor decriptor) : base(parent, decriptor)
         {
             // Always listens on the HUD RPM target whatever the descriptor says.
-            this.targetId = TargetConstantsId.TCI_HUD_RPM;
-            this.eventTargetVisibility = decriptor.m_eventTargetVisibility;
-            Globals.s_eventManager.RegisterUpdateHandler(targetId, HandleEvent, true);
+            this.ar = TargetConstantsId.TCI_HUD_RPM;
+            this.at = decriptor.m_eventTargetVisibility;
+            Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
             m_tachometer = new InkImage(this, decriptor.m_label, false);
 
             m_tachometer.Width = decriptor.Rect.m_w;
@@ -29,7 +29,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         ~InkTachometerBox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(targetId, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
