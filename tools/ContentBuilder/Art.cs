@@ -12,7 +12,7 @@ static partial class Program
     }
 
     /// <summary>images.txt first (it decides atlas and size), then every "*.png" literal of the
-    /// game code and the "name." entries of ImageConstants, into "other" at 64x64.</summary>
+    /// game code and its "name." literals, into "other" at 64x64.</summary>
     static void ReadImageNames()
     {
         foreach (string l in Lines("images.txt"))
@@ -31,12 +31,12 @@ static partial class Program
             {
                 AddImage(m.Groups[1].Value, "other", 64, 64);
             }
-            if (Path.GetFileName(file) == "ImageConstants.cs")
+            // "name." is an image that InkImage.LoadImage completes with "png"; outside
+            // ImageConstants a name with a folder is a ReplacePath prefix, not an image.
+            bool folders = Path.GetFileName(file) == "ImageConstants.cs";
+            foreach (Match m in Regex.Matches(code, folders ? "\"([\\w/]+\\.)\"" : "\"(\\w+\\.)\""))
             {
-                foreach (Match m in Regex.Matches(code, "\"([\\w/]+\\.)\""))
-                {
-                    AddImage(m.Groups[1].Value + "png", "other", 64, 64);
-                }
+                AddImage(m.Groups[1].Value + "png", "other", 64, 64);
             }
         }
     }
