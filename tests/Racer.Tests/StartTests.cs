@@ -1,0 +1,23 @@
+using GameEngine;
+using GameEngine.Racer.Components;
+using Xunit;
+
+namespace Racer.Tests
+{
+    [Collection("game")]
+    public class StartTests
+    {
+        private readonly GameFixture m_game;
+
+        public StartTests(GameFixture game)
+        {
+            m_game = game;
+        }
+
+        [Fact]
+        public void StartReachesTheProfileScreen()
+        {
+            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.IsOnStack(ScreenEnum.SE_PROFILES), 2000);
+        }
+    }
+}
