@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.RegularExpressions;
 using GameEngine.Racer.Components;
 
 static partial class Program
@@ -12,6 +13,14 @@ static partial class Program
     {
         string file = Path.Combine(s_content, "screens", source + ".txt");
         var lines = File.Exists(file) ? Lines("screens/" + source + ".txt").ToList() : new List<string>();
+        // A button's _press, _selected and _selected_press states default to its own source, the
+        // selected ones on the selected background.
+        string button = Regex.Replace(source, "_(press|selected|selected_press)$", "");
+        if (lines.Count == 0 && button != source && File.Exists(Path.Combine(s_content, "screens", button + ".txt")))
+        {
+            string background = source.Contains("_selected") ? "btn_selected.png" : "btn_idle.png";
+            lines = Lines("screens/" + button + ".txt").Select(l => l.Replace("btn_idle.png", background)).ToList();
+        }
         Save(path, w =>
         {
             void Str(string s)

@@ -20,7 +20,8 @@
 //                                none), attributes named as in InkData's EInkDataType without the
 //                                EIDT_/EDIT_ prefix, lower case: type=button press_action=goto_screen
 //                                event_svg=profiles for=5 label=TEXT_PLAY font=font_small_thin ...
-// A screen or button with no source file gets the plainest file: header, size, one empty layer.
+// A screen or button with no source file gets the plainest file: header, size, one empty layer;
+// a button's _press/_selected/_selected_press states default to the button's own source.
 using System.Text;
 using GameEngine;
 using GameEngine.Racer.Components;
