@@ -11,8 +11,9 @@ namespace GameEngine.Racer.Components
 {
 	/// <summary>
 	/// A string drawn in a font inside the element's rect, aligned by the descriptor. It shows the
-	/// value updates aimed at its target; an editable text types into itself and sends every change
-	/// back to its target as VUT_STRING, and a moveable text flies "+N" from a VUT_INT_MOTION
+	/// value updates aimed at its target; an editable text starts typing into itself on a touch or on
+	/// a "show_keypad" button of its target and sends the text back to its target as VUT_STRING when
+	/// editing ends (the one update the navigation waits for), and a moveable text flies "+N" from a VUT_INT_MOTION
 	/// position to its own place and then sends N back as VUT_STRING_POST_MOTION.
 	/// </summary>
 	internal class InkText : InkTouchable
@@ -63,6 +64,10 @@ namespace GameEngine.Racer.Components
 			if (decriptor.m_label != null && decriptor.m_label.Length > 0)
 			{
 				SetText(Globals.s_textDict.GetStringByString(decriptor.m_label.ToUpper()));
+			}
+			if (ObjectType == EInkType.EIK_TEXT_EDITABLE)
+			{
+				Globals.s_eventManager.RegisterButtonHandler(HandleEvent);
 			}
 		}
 
@@ -143,6 +148,16 @@ namespace GameEngine.Racer.Components
 		private static string Label(TextLabels label)
 		{
 			return Globals.s_textDict.GetStringById((int)label);
+		}
+
+		public override bool HandleEvent(ButtonEvent btnEvent)
+		{
+			if (btnEvent.PressAction == EInkPressAction.EIPA_SHOW_KEYPAD && btnEvent.EventTarget == EventTargetId)
+			{
+				m_cursor = m_text.Length;
+				StartEditing();
+			}
+			return true;
 		}
 
 		public override bool HandleEvent(ValueUpdateEvent valueUpdate)
@@ -314,12 +329,12 @@ namespace GameEngine.Racer.Components
 			else if (key == Keys.Back && m_cursor > 0)
 			{
 				m_cursor--;
-				SetEditedText(m_text.Remove(m_cursor, 1));
+				SetText(m_text.Remove(m_cursor, 1));
 			}
 			else if (((key >= Keys.D0 && key <= Keys.D9) || (key >= Keys.A && key <= Keys.Z)) && m_text.Length < m_maxLength)
 			{
 				char c = key <= Keys.D9 ? (char)('0' + (key - Keys.D0)) : (char)((m_shift ? 'A' : 'a') + (key - Keys.A));
-				SetEditedText(m_text.Insert(m_cursor, c.ToString()));
+				SetText(m_text.Insert(m_cursor, c.ToString()));
 				m_cursor++;
 			}
 		}
@@ -330,12 +345,6 @@ namespace GameEngine.Racer.Components
 			{
 				m_shift = false;
 			}
-		}
-
-		private void SetEditedText(string text)
-		{
-			SetText(text);
-			Globals.s_eventManager.DispatchEvent(EventTargetId, new ValueUpdateEvent(m_text, ValueUpdateEvent.ValueUpdateType.VUT_STRING));
 		}
 
 		/// <summary>
