@@ -28,7 +28,11 @@ namespace Racer.Tests
         private void Send(EInkPressAction action, ScreenEnum screen = ScreenEnum.SE_UNKNOWN, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
         {
             Globals.s_eventManager.DispatchEvent(new ButtonEvent(action, screen, target));
-            m_game.RunFrames(30);
+            // The event arrives a frame later; then the screen stack finishes its transitions.
+            m_game.RunFrames(3);
+            var stack = GameFixture.Field<ScreenStack>(m_game.CurrentState(), "m_screenStack");
+            m_game.RunUntil(() => GameFixture.Field<object>(stack, "m_screenStackState").ToString() == "SSS_WAITING"
+                && GameFixture.Field<System.Collections.ICollection>(stack, "m_stackQueue").Count == 0, 600);
         }
 
         /// <summary>The slot 3 button (empty) or its edit button: "show_svg" popup_edit_profile.</summary>
@@ -54,6 +58,15 @@ namespace Racer.Tests
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_EDIT_PROFILE));
         }
 
+        /// <summary>The slot's delete button, then yes on the confirmation popup.</summary>
+        private void DeleteProfile()
+        {
+            Send(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_3);
+            Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
+            Send(EInkPressAction.EIPA_GENERIC_YES);
+            Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
+        }
+
         private static SaveGame ReadSaveFile()
         {
             var saved = new SaveGame();
@@ -69,8 +82,7 @@ namespace Racer.Tests
             SaveGame saved = ReadSaveFile();
             Assert.Equal("ANNA", saved.GetProfileName(2));
             Assert.Equal(5, saved.GetProfileAvatar(2));
-            Send(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_3);
-            Send(EInkPressAction.EIPA_GENERIC_YES);
+            DeleteProfile();
         }
 
         [Fact]
@@ -78,13 +90,23 @@ namespace Racer.Tests
         {
             CreateProfile("BOB", 2);
 
-            Send(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_3);
-            Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
-            Send(EInkPressAction.EIPA_GENERIC_YES);
-
-            Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
+            DeleteProfile();
             Assert.True(Globals.s_saveGame.IsProfileEmpty(2));
             Assert.True(ReadSaveFile().IsProfileEmpty(2));
+        }
+
+        [Fact]
+        public void SelectingANewProfileStartsTheTutorialAtTheNewCarScreen()
+        {
+            CreateProfile("CARL", 1);
+
+            Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_3);
+            Assert.True(m_game.IsOnStack(ScreenEnum.SE_CAR_NEW));
+            Assert.False(m_game.IsOnStack(ScreenEnum.SE_MAIN_MENU));
+            Assert.Equal(2, Globals.s_saveGame.GetSelectedProfileId());
+
+            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
+            DeleteProfile();
         }
 
         [Fact]
@@ -108,13 +130,14 @@ namespace Racer.Tests
             OpenEditPopup();
             // A pad connects and sends a key: it becomes the primary, active device.
             var pad = GameFixture.Field<BasePadHandler>(Globals.s_inputManager, "m_padHandler");
-            typeof(BasePadHandler).GetField("m_primaryPad", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pad, 0);
+            var primaryPad = typeof(BasePadHandler).GetField("m_primaryPad", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            primaryPad.SetValue(pad, 0);
             pad.IsPadActive = true;
             try
             {
                 // The name button of the popup.
                 Send(EInkPressAction.EIPA_SHOW_KEYPAD, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PLAYER_NAME);
-                Assert.True(Globals.s_virtualKeyboardHandler.IsVirtualKeyboardActive);
+                m_game.RunUntil(() => Globals.s_virtualKeyboardHandler.IsVirtualKeyboardActive, 300);
 
                 var keys = Globals.s_compLoader.GetScreen(ScreenEnum.SE_VIRTUAL_KEYBOARD).m_layers[0].Value.m_elements
                     .Where(e => e.Value is InkVirtualKey).ToDictionary(e => e.Key, e => (InkVirtualKey)e.Value);
@@ -130,7 +153,6 @@ namespace Racer.Tests
                     Globals.s_gameManager.OnKeyReleased(Keys.Enter);
                     m_game.RunFrames(2);
                 }
-                m_game.RunFrames(30);
                 Assert.False(Globals.s_virtualKeyboardHandler.IsVirtualKeyboardActive);
 
                 Send(EInkPressAction.EIPA_SAVE_AND_HIDE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_ACCEPT);
@@ -139,10 +161,9 @@ namespace Racer.Tests
             finally
             {
                 pad.IsPadActive = false;
-                typeof(BasePadHandler).GetField("m_primaryPad", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pad, -1);
+                primaryPad.SetValue(pad, -1);
             }
-            Send(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_3);
-            Send(EInkPressAction.EIPA_GENERIC_YES);
+            DeleteProfile();
         }
     }
 }
