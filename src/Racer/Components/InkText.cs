@@ -13,8 +13,8 @@ namespace GameEngine.Racer.Components
 	/// A string drawn in a font inside the element's rect, aligned by the descriptor. It shows the
 	/// value updates aimed at its target; an editable text starts typing into itself on a touch or on
 	/// a "show_keypad" button of its target and sends the text back to its target as VUT_STRING when
-	/// editing ends (the one update the navigation waits for), and a moveable text flies "+N" from a VUT_INT_MOTION
-	/// position to its own place and then sends N back as VUT_STRING_POST_MOTION.
+	/// editing ends (the one update the navigation waits for), and a moveable text flies "+N" from a
+	/// VUT_INT_MOTION position to its own place and then sends N back as VUT_STRING_POST_MOTION.
 	/// </summary>
 	internal class InkText : InkTouchable
 	{
