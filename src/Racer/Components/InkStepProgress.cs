@@ -52,7 +52,9 @@ namespace GameEngine.Racer.Components
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
         {
-            if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT)
+            // The car stats come as VUT_MAX_FLOAT_CHECK (shown as they are) and, after an upgrade,
+            // VUT_MAX_FLOAT_EQUAL (the new step blinks in), DataController.cs:245-278.
+            if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT || valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_CHECK)
             {
                 // m_intValue greater than the number of fill elements throws here.
                 for (int i = 0; i < valueUpdate.m_intValue; i++)
@@ -65,7 +67,7 @@ namespace GameEngine.Racer.Components
                 }
                 m_blink = -1;
             }
-            else if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT_STEP)
+            else if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT_STEP || valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_EQUAL)
             {
                 for (int i = 0; i < valueUpdate.m_intValue; i++)
                 {

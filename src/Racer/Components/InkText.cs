@@ -94,7 +94,8 @@ namespace GameEngine.Racer.Components
 			switch (type)
 			{
 				case ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH:
-					SetText("$" + value);
+					// SPECIAL_COST (-2) is the cost of what is maxed or not needed: no price shows.
+					SetText(value == SaveGame.SPECIAL_COST ? "" : "$" + value);
 					break;
 				case ValueUpdateEvent.ValueUpdateType.VUT_INT_MULTIPLIER:
 					SetText("x" + value);
