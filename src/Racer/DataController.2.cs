@@ -119,6 +119,9 @@ namespace GameEngine.Racer
 			if (profileId >= 0 && profileId < 3)
 			{
 				UpdateCurrentPlayerConfig();
+				// The values sent to the sliders come back through the volume and unit handlers
+				// and mark the profile changed; as on profile selection, that does not count.
+				GetSaveGame().ResetProfileDataChangedFlag();
 			}
 		}
 

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using GameEngine;
+using GameEngine.Racer;
+using GameEngine.Racer.Components;
+using GameEngine.Racer.Constants;
+using GameEngine.Racer.Events;
+using Xunit;
+
+namespace Racer.Tests
+{
+    [Collection("game")]
+    public class OptionsTests
+    {
+        private readonly GameFixture m_game;
+
+        public OptionsTests(GameFixture game)
+        {
+            m_game = game;
+        }
+
+        /// <summary>Main menu, profile 1 chosen or (selected false) no profile chosen yet.</summary>
+        private void StartInMenu(bool selected)
+        {
+            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.CurrentState().GetInternalState() == State.EStateState.ESS_WORKING, 3000);
+            Globals.s_saveGame.SetSelectedProfileId(0);
+            Globals.s_saveGame.SetProfileSelected(selected);
+            Globals.s_saveGame.ResetProfileDataChangedFlag();
+        }
+
+        /// <summary>The options button ("show_svg" options), the sliders' values, then "close".</summary>
+        private void SetOptions(params (TargetConstantsId Slider, int Value)[] values)
+        {
+            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_OPTIONS));
+            m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_OPTIONS), 200);
+            foreach (var v in values)
+            {
+                Globals.s_eventManager.DispatchEvent(v.Slider, new ValueUpdateEvent(v.Value, ValueUpdateEvent.ValueUpdateType.VUT_INT));
+            }
+            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_HIDE_POPUP, 0));
+            m_game.RunUntil(() => !m_game.IsOnStack(ScreenEnum.SE_OPTIONS), 200);
+        }
+
+        /// <summary>data.sav read back by a fresh SaveGame.</summary>
+        private static SaveGame ReadSave()
+        {
+            var save = new SaveGame();
+            save.LoadData(1, () => { });
+            save.OnLoadEnd();
+            return save;
+        }
+
+        [Fact]
+        public void MusicVolumeAndUnitsAreSavedOnClose()
+        {
+            StartInMenu(true);
+            SetOptions((TargetConstantsId.TCI_MUSIC_AMOUNT, 3), (TargetConstantsId.TCI_UNITS_SLIDER, 1));
+
+            SaveGame saved = ReadSave();
+            Assert.Equal(3, saved.GetVolumeMusic(0));
+            Assert.False(saved.IsMPH(0));
+        }
+
+        [Fact]
+        public void ClosingWithNoChangeDoesNotSave()
+        {
+            StartInMenu(true);
+            DateTime written = File.GetLastWriteTimeUtc("data.sav");
+            SetOptions();
+
+            Assert.Equal(written, File.GetLastWriteTimeUtc("data.sav"));
+        }
+
+        [Fact]
+        public void BeforeAProfileIsChosenTheTemporaryPlayerTakesTheValues()
+        {
+            StartInMenu(false);
+            int profileVolume = Globals.s_saveGame.GetVolumeMusic(0);
+            DateTime written = File.GetLastWriteTimeUtc("data.sav");
+            SetOptions((TargetConstantsId.TCI_MUSIC_AMOUNT, profileVolume == 5 ? 6 : 5));
+
+            Assert.Equal(profileVolume == 5 ? 6 : 5, Globals.s_saveGame.GetTmpVolumeMusic());
+            Assert.Equal(profileVolume, Globals.s_saveGame.GetVolumeMusic(0));
+            Assert.Equal(written, File.GetLastWriteTimeUtc("data.sav"));
+        }
+    }
+}
