@@ -31,8 +31,14 @@ namespace Racer.Tests
         /// <summary>The options button ("show_svg" options), the sliders' values, then "close".</summary>
         private void SetOptions(params (TargetConstantsId Slider, int Value)[] values)
         {
+            SetOptions(() => { }, values);
+        }
+
+        private void SetOptions(Action first, params (TargetConstantsId Slider, int Value)[] values)
+        {
             Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_OPTIONS));
             m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_OPTIONS), 200);
+            first();
             foreach (var v in values)
             {
                 Globals.s_eventManager.DispatchEvent(v.Slider, new ValueUpdateEvent(v.Value, ValueUpdateEvent.ValueUpdateType.VUT_INT));
@@ -69,6 +75,22 @@ namespace Racer.Tests
             SetOptions();
 
             Assert.Equal(written, File.GetLastWriteTimeUtc("data.sav"));
+        }
+
+        [Fact]
+        public void BackFromTheDebugMenuKeepsTheOptionsPopup()
+        {
+            StartInMenu(true);
+            SetOptions(() =>
+            {
+                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_DEBUG_MENU));
+                m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU), 200);
+                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_BACK_SCREEN, 0));
+                m_game.RunUntil(() => !m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU), 200);
+                Assert.True(m_game.IsOnStack(ScreenEnum.SE_OPTIONS));
+            }, (TargetConstantsId.TCI_MUSIC_AMOUNT, 4));
+
+            Assert.Equal(4, ReadSave().GetVolumeMusic(0));
         }
 
         [Fact]

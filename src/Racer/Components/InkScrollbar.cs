@@ -19,6 +19,7 @@ namespace GameEngine.Racer.Components
 			m_thumb.Width = Width;
 			m_thumb.Height = Height;
 			m_thumb.Rescale();
+			m_thumb.A = 1f;
 		}
 
 		public InkScrollbar(InkObject parent, InkScrollbar scrollbar) : base(parent, scrollbar)
