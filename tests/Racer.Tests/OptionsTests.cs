@@ -62,6 +62,7 @@ namespace Racer.Tests
             StartInMenu(true);
             SetOptions((TargetConstantsId.TCI_MUSIC_AMOUNT, 3), (TargetConstantsId.TCI_UNITS_SLIDER, 1));
 
+            Assert.Equal(GameEngine.Engine.audio.Sfx.s_volumeTable[3], Globals.s_soundManager.GetMusicVolume());
             SaveGame saved = ReadSave();
             Assert.Equal(3, saved.GetVolumeMusic(0));
             Assert.False(saved.IsMPH(0));
