@@ -55,6 +55,8 @@ namespace GameEngine.RoadFactory.Impl
         private int m_forkIdx;
         private float m_forkHeight;
         private GamePlayState.EnumSegmentScheme m_theme;
+        private int m_forks;
+        private int m_rightTurns;
         private int m_fanciesCountdown;
 
         public BasicRoadFactory(RoadParameters parameters)
@@ -148,16 +150,12 @@ namespace GameEngine.RoadFactory.Impl
         /// </summary>
         public void AddTransitionCurve(int curveStrength, int curveLength, float hill, EnumCurveDirection direction)
         {
-            GamePlayState.EnumSegmentScheme theme = m_theme;
-            while (theme == m_theme)
-            {
-                theme = (GamePlayState.EnumSegmentScheme)m_rnd.Next((int)GamePlayState.EnumSegmentScheme.ESS_NIGHT_CITY + 1);
-                if (theme == GamePlayState.EnumSegmentScheme.ESS_FINAL_RACE)
-                {
-                    theme = m_theme;
-                }
-            }
-            m_theme = theme;
+            // The profile's map grid gives the theme of each branch: column = forks taken, row =
+            // right turns among them, as InkTimeAttackMap draws the runs.
+            bool left = direction == EnumCurveDirection.ECD_LEFT;
+            m_theme = (GamePlayState.EnumSegmentScheme)(left ? Globals.s_saveGame.GetNextLeft(m_forks, m_rightTurns) : Globals.s_saveGame.GetNextRight(m_forks, m_rightTurns));
+            m_forks++;
+            m_rightTurns += left ? 0 : 1;
             m_fancies.SetFancies(m_theme);
 
             m_segments.RemoveRange(m_forkIdx, m_segments.Count - m_forkIdx);
