@@ -65,8 +65,8 @@ namespace GameEngine.Racer
 		public bool m_wasLastScreen;
 
 		/// <summary>
-		/// Entries 0-19 are the rival drivers taken from EnemyDefaultConfigs tables. Entry 20 is
-		/// set up separately with no name id and zero points.
+		/// The rival drivers taken from EnemyDefaultConfigs tables and the player (no name id, zero
+		/// points), kept in standings order.
 		/// </summary>
 		public EnemyStruct[] m_competitors = new EnemyStruct[21];
 		public RoadStruct[] m_road = new RoadStruct[20];
@@ -150,6 +150,10 @@ namespace GameEngine.Racer
 			m_competitors[20].m_avatarID = 0;
 			m_competitors[20].m_active = true;
 			m_competitors[20].Validate();
+			// In standings order, as SaveGame.SortCompetitors keeps it: the rivals by points, the
+			// player, then the inactive rival 19 last (where UpdateSaveVersion places it).
+			Array.Reverse(m_competitors, 0, 19);
+			(m_competitors[19], m_competitors[20]) = (m_competitors[20], m_competitors[19]);
 
 			m_volumeMusic = 1.0f;
 			m_volumeSfx = 1.0f;

@@ -15,7 +15,7 @@ namespace GameEngine.Racer.Components
 		public InkScrollbar(InkObject parent, InkDecriptor decriptor, bool vertical) : base(parent, decriptor)
 		{
 			m_vertical = vertical;
-			m_thumb = new InkImage(this, decriptor.m_label.ToLower());
+			m_thumb = new InkImage(this, decriptor.m_label.ToLower(), true);
 			m_thumb.Width = Width;
 			m_thumb.Height = Height;
 			m_thumb.Rescale();
