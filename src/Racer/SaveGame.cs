@@ -787,9 +787,9 @@ namespace GameEngine.Racer
 							// and each of the two branches below returns the mirror of the other.
 							if (left.m_playerNameID == -1 && right.m_playerNameID != -1)
 							{
-								if(left.m_points != playerPoints)
+								if(right.m_points != playerPoints)
 								{
-									if(left.m_points < playerPoints)
+									if(right.m_points > playerPoints)
 									{
 										return 1;
 									}
@@ -800,9 +800,9 @@ namespace GameEngine.Racer
 							}
 							else if (left.m_playerNameID != -1 && right.m_playerNameID == -1)
 							{
-								if (playerPoints != right.m_points)
+								if (playerPoints != left.m_points)
 								{
-									if (playerPoints < right.m_points)
+									if (playerPoints > left.m_points)
 									{
 										return 1;
 									}
