@@ -83,7 +83,7 @@ namespace GameEngine{
 		/// Matches placeholder names by substring when isPartialName is true, otherwise by exact
 		/// name; returns an empty list when nothing matches.
 		/// </summary>
-		public List<AnimSubFramePlaceholder> GetPlaceholdersWithImage(string name , bool isPartialName = false)
+		public List<AnimSubFramePlaceholder> GetPlaceholdersWithImage(string name , bool isPartialName = true)
         {
 			List < AnimSubFramePlaceholder > toReturnList = new List<AnimSubFramePlaceholder>();
 			if (isPartialName )
