@@ -167,7 +167,7 @@ namespace GameEngine
 
             if (!IsStateActive())
             {
-                // The ended state stays on screen, no longer updated, while the veil closes.
+                // The ended state is no longer updated or drawn while the veil closes.
                 m_veilAlpha += dt / VEIL_TIME;
                 if (m_veilAlpha >= 1.0f)
                 {
@@ -189,7 +189,11 @@ namespace GameEngine
 
         public void OnRender()
         {
-            m_state.OnRender();
+            // An ended state may have let go of what it draws (a quit race clears its screens).
+            if (m_state.GetInternalState() != State.EStateState.ESS_ENDED)
+            {
+                m_state.OnRender();
+            }
 
             if (m_veilAlpha > 0.0f)
             {
