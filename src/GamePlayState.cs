@@ -2049,8 +2049,6 @@ namespace GameEngine
 				m_enemies.Add(null);
 			}
 
-			// The player's slot is its standings place, so a new profile's list is sorted first.
-			Globals.s_saveGame.SortCompetitors();
 			var allCompetitors = Globals.s_saveGame.GetAllCompetitorsList();
 			int playerKey = allCompetitors.FindIndex(enemy => enemy.m_playerNameID == -1);
 			AddEnemy(allCompetitors[playerKey], playerKey, data.GetBreakingforce(), data.GetAcceleration(), 0.0f, data.GetTurnDelay(), data.GetMinSpeed(), data.GetMaxSpeed(), data.GetFuelLeft(), data.GetFuelConsumption(), data.GetHandlingFactor(), data.GetSteeringFactor(), data.GetDamage(), 0.0f);
