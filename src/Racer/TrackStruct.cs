@@ -193,6 +193,7 @@ namespace GameEngine.Racer
 					return TrackStructCodeError.ValueOutsideOfTheRange;
 				}
 				code = code3DS;
+				return TrackStructCodeError.Ok;
 			}
 			return TrackStructCodeError.IncorrectLength;
 		}
