@@ -17,6 +17,7 @@ namespace Racer.Tests
         public AchievementTests(GameFixture game)
         {
             m_game = game;
+            m_game.BackToProfiles();
             m_game.RunUntil(() => AchievementsLoader.IsLoaded, 2000);
         }
 
@@ -44,11 +45,9 @@ namespace Racer.Tests
         [Fact]
         public void FirstCarBoughtSetsItsAchievements()
         {
-            WashCarTests.NewProfile(m_game);
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_CAR_BUY, ScreenEnum.SE_UNKNOWN));
-            m_game.RunFrames(30);
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GENERIC_YES, ScreenEnum.SE_UNKNOWN));
-            m_game.RunFrames(30);
+            m_game.NewProfile(2, "Tester");
+            m_game.Press(EInkPressAction.EIPA_CAR_BUY);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
 
             Assert.True(Globals.s_saveGame.WasAnyCarPurchased());
             Assert.True(IsAchieved(AchievementList.AL_FIRST_BABY_STEP));
@@ -75,7 +74,7 @@ namespace Racer.Tests
         [Fact]
         public void CashAboveTenThousandSetsItsAchievement()
         {
-            WashCarTests.NewProfile(m_game);
+            m_game.NewProfile(2, "Tester");
             Globals.s_saveGame.AddProfileCash(10000 - Globals.s_saveGame.GetPlayerCash());
             Globals.s_dataController.MockingGameFinished();
 

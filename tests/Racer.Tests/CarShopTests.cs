@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using GameEngine;
 using GameEngine.Racer;
 using GameEngine.Racer.Components;
@@ -11,10 +9,10 @@ namespace Racer.Tests
 {
     /// <summary>
     /// The car shop (JOBS.md J5) through the events its screens send, on a new profile in slot 2
-    /// that each test makes and deletes again.
+    /// that each test makes anew.
     /// </summary>
     [Collection("game")]
-    public class CarShopTests : IDisposable
+    public class CarShopTests
     {
         private const int Slot = 1;
         private readonly GameFixture m_game;
@@ -22,53 +20,18 @@ namespace Racer.Tests
         public CarShopTests(GameFixture game)
         {
             m_game = game;
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.IsOnStack(ScreenEnum.SE_PROFILES), 2000);
-            DeleteProfile();
+            m_game.BackToProfiles();
             // A new profile, then its slot: the tutorial sends it to the first car screen.
-            Send(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_EDIT_PROFILE, TargetConstantsId.TCI_PROFILE_2);
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_NAME, new ValueUpdateEvent("SHOP"));
-            Send(EInkPressAction.EIPA_SAVE_AND_HIDE);
-            Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_2);
-        }
-
-        public void Dispose()
-        {
-            DeleteProfile();
-        }
-
-        private void DeleteProfile()
-        {
-            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
-            if (!Globals.s_saveGame.IsProfileEmpty(Slot))
-            {
-                Send(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_2);
-                Send(EInkPressAction.EIPA_GENERIC_YES);
-            }
-        }
-
-        private void Send(EInkPressAction action, ScreenEnum screen = ScreenEnum.SE_UNKNOWN, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
-        {
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(action, screen, target));
-            // Screen changes take a quarter second of real time; what they start follows a frame later.
-            for (int i = 0; i < 3; i++)
-            {
-                m_game.RunFrames(3);
-                m_game.RunUntil(() => GameFixture.Field<ScreenStack>(m_game.CurrentState(), "m_screenStack").IsReady(), 2000);
-            }
+            m_game.NewProfile(Slot, "SHOP");
         }
 
         /// <summary>A shop button, then yes on the confirmation popup it opened.</summary>
         private void Confirm(EInkPressAction action, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
         {
-            Send(action, ScreenEnum.SE_UNKNOWN, target);
+            m_game.Press(action, ScreenEnum.SE_UNKNOWN, target);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
-            Send(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
-        }
-
-        private static InkObject Element(ScreenEnum screen, string name)
-        {
-            return Globals.s_compLoader.GetScreen(screen).m_layers[0].Value.m_elements.First(e => e.Key == name).Value;
         }
 
         private static SaveGame Save => Globals.s_saveGame;
@@ -78,8 +41,8 @@ namespace Racer.Tests
         {
             Confirm(EInkPressAction.EIPA_CAR_BUY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_MAIN_MENU));
-            Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_CAREERMODE_MAP);
-            Send(EInkPressAction.EIPA_GOTO_TAB_RIGHT, ScreenEnum.SE_CAREERMODE_CAR_INT);
+            m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_CAREERMODE_MAP);
+            m_game.Press(EInkPressAction.EIPA_GOTO_TAB_RIGHT, ScreenEnum.SE_CAREERMODE_CAR_INT);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_CAREERMODE_CAR_INT));
             Save.SpentProfileCash(Save.GetPlayerCash());
             Save.AddProfileCash(cash);
@@ -105,21 +68,21 @@ namespace Racer.Tests
         [Fact]
         public void TooLittleCashDisablesBuyAndBuysNothing()
         {
-            InkObject buy = Element(ScreenEnum.SE_CAR_NEW, "btn_buy");
+            InkObject buy = GameFixture.Element(ScreenEnum.SE_CAR_NEW, "btn_buy");
             Assert.True(buy.Enable);
             int cash = Save.GetPlayerCash();
 
-            Send(EInkPressAction.EIPA_CAR_NEXT);
+            m_game.Press(EInkPressAction.EIPA_CAR_NEXT);
             Assert.True(Save.GetCarPrice((int)CarType.ECT_INTRUDER) > cash);
             Assert.False(buy.Enable);
-            Send(EInkPressAction.EIPA_CAR_BUY);
+            m_game.Press(EInkPressAction.EIPA_CAR_BUY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT_ONE_BTN));
-            Send(EInkPressAction.EIPA_HIDE_POPUP);
+            m_game.Press(EInkPressAction.EIPA_HIDE_POPUP);
 
             Assert.Equal(cash, Save.GetPlayerCash());
             Assert.False(Save.WasAnyCarPurchased());
             Assert.False(Save.IsCarPurchased((int)CarType.ECT_INTRUDER));
-            Send(EInkPressAction.EIPA_CAR_PREVIOUS);
+            m_game.Press(EInkPressAction.EIPA_CAR_PREVIOUS);
             Assert.True(buy.Enable);
         }
 
@@ -128,7 +91,7 @@ namespace Racer.Tests
         {
             OwnFirstCarInTheCarShop(100000);
             int car = (int)CarType.ECT_TESTOSTERANDO;
-            InkObject upgrade = Element(ScreenEnum.SE_CAR_STATS_UPGRADE, "btn_upgrade_engine");
+            InkObject upgrade = GameFixture.Element(ScreenEnum.SE_CAR_STATS_UPGRADE, "btn_upgrade_engine");
             for (int i = 0; i < 12 && !Save.IsCarEngineStatsMax(car); i++)
             {
                 Assert.True(upgrade.Enable);
@@ -174,17 +137,16 @@ namespace Racer.Tests
         public void PaintChosenInThePaintPopupIsKeptInTheSavedProfile()
         {
             OwnFirstCarInTheCarShop(0);
-            Send(EInkPressAction.EIPA_SHOW_POPUP_INSTANTLY, ScreenEnum.SE_POPUP_CAR_PAINT);
-            var colors = (InkOptionGroup)Element(ScreenEnum.SE_POPUP_CAR_PAINT, "colors");
+            m_game.Press(EInkPressAction.EIPA_SHOW_POPUP_INSTANTLY, ScreenEnum.SE_POPUP_CAR_PAINT);
+            var colors = (InkOptionGroup)GameFixture.Element(ScreenEnum.SE_POPUP_CAR_PAINT, "colors");
 
             ((InkOption)colors.OptionButtons.m_elements[3].Value).EmulateButtonPressed();
-            Send(EInkPressAction.EIPA_HIDE_POPUP_INSTANTLY);
+            m_game.Press(EInkPressAction.EIPA_HIDE_POPUP_INSTANTLY);
             Assert.Equal(3, Save.GetCarColor((int)CarType.ECT_TESTOSTERANDO));
 
             // The next save point (a race's end, exit, ...) writes it.
             Globals.s_dataController.SaveData();
-            var saved = new SaveGame();
-            saved.LoadData(0, saved.OnLoadEnd);
+            SaveGame saved = GameFixture.ReadSave();
             saved.SetSelectedProfileId(Slot);
             Assert.Equal(3, saved.GetCarColor((int)CarType.ECT_TESTOSTERANDO));
         }

@@ -21,60 +21,36 @@ namespace Racer.Tests
         public CareerTests(GameFixture game)
         {
             m_game = game;
+            m_game.BackToProfiles();
         }
 
         /// <summary>
-        /// From the main menu state, profile 1 becomes a fresh profile owning a car with the given
+        /// From the profile screen, profile 1 becomes a fresh profile owning a car with the given
         /// career points and cash, is selected and opens the career map.
         /// </summary>
         private void OpenCareerMap(int points, int cash)
         {
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU, 2000);
+            GameFixture.CareerProfile();
             SaveGame save = Globals.s_saveGame;
-            save.ClearProfile(0);
-            save.SetSelectedProfileId(0);
-            save.SetProfileTmpName("RACER");
-            save.SetProfileTmpAvatarId(1);
-            save.CopyTmpPlayerData();
-            save.SetCarPurchase(0);
-            save.TutorialNextStep();
-            save.TutorialNextStep();
             for (int race = 0; race < points / 3; race++)
             {
                 save.ForceSetRacePoints(race, 3);
             }
             save.SpentProfileCash(save.GetPlayerCash() - cash);
-            Send(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_1));
-            Send(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_CAREERMODE_MAP));
+            m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_1);
+            m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_CAREERMODE_MAP);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_CAREERMODE_MAP));
-        }
-
-        /// <summary>Ends the started race and goes back to the menu, for the tests that follow.</summary>
-        private void LeaveRace()
-        {
-            Globals.s_gameManager.OnSetState(BJ_States.EBJ_MAIN_MENU);
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU, 200);
-            // The ended race drops its button handler only after the next frame's events.
-            m_game.RunFrames(2);
-        }
-
-        /// <summary>Sends a button's event and lets the screens settle.</summary>
-        private void Send(ButtonEvent buttonEvent)
-        {
-            Globals.s_eventManager.DispatchEvent(buttonEvent);
-            m_game.RunFrames(40);
         }
 
         /// <summary>The event a race star sends when it is released.</summary>
         private void ChooseRace(int race)
         {
-            Send(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_RACE, race, false));
+            m_game.Press(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_RACE, race, false));
         }
 
         private static string Text(ScreenEnum screen, string element)
         {
-            InkObject text = Globals.s_compLoader.GetScreen(screen).m_layers[0].Value.m_elements.Find(e => e.Key == element).Value;
-            return GameFixture.Field<string>(text, "m_text");
+            return GameFixture.Field<string>(GameFixture.Element(screen, element), "m_text");
         }
 
         [Fact]
@@ -86,16 +62,15 @@ namespace Racer.Tests
             Assert.Contains("44", Text(ScreenEnum.SE_POPUP_RACE, "fee"));
             Assert.Equal("Denise", Text(ScreenEnum.SE_POPUP_RACE, "op_name_1"));
 
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_SELECT_MUSIC));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_MISSION_1_ITEM));
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_GAME, 200);
 
             Assert.Equal(1000 - 44, Globals.s_saveGame.GetPlayerCash());
             GamePlayParams race = GameFixture.Field<GamePlayParams>(m_game.CurrentState(), "m_gameParams");
             Assert.Same(Globals.s_levelDataLoader.m_levelData[2], race.GetLevelData());
-            LeaveRace();
         }
 
         [Fact]
@@ -106,7 +81,7 @@ namespace Racer.Tests
 
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_RACE_NO_CASH));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_RACE));
-            Send(new ButtonEvent(EInkPressAction.EIPA_HIDE_POPUP, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_HIDE_POPUP);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_RACE_NO_CASH));
             Assert.Equal(40, Globals.s_saveGame.GetPlayerCash());
         }
@@ -135,15 +110,15 @@ namespace Racer.Tests
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_HI_DAMAGE));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_LOW_FUEL));
 
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_LOW_FUEL));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_RACE));
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_RACE));
 
             for (int popup = 0; popup < 3; popup++)
             {
-                Send(new ButtonEvent(EInkPressAction.EIPA_HIDE_POPUP, ScreenEnum.SE_UNKNOWN));
+                m_game.Press(EInkPressAction.EIPA_HIDE_POPUP);
             }
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_HI_DAMAGE));
         }
@@ -153,18 +128,17 @@ namespace Racer.Tests
         {
             OpenCareerMap(9, 1000);
             ChooseRace(0);
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_MISSION_1_ITEM));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_SELECT_MUSIC));
 
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY_WITH_MISSION, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY_WITH_MISSION);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_SELECT_MUSIC));
-            Send(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, ScreenEnum.SE_UNKNOWN));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_GAME, 200);
 
             Assert.NotNull(Globals.s_missionController.GetMission());
             Assert.True(Globals.s_saveGame.WasMissionFired(Globals.s_missionController.GetMission().GetMissionId()));
-            LeaveRace();
         }
 
         [Fact]
@@ -174,7 +148,7 @@ namespace Racer.Tests
             // The end of a race records the progress and sends the standings update.
             Globals.s_saveGame.MakeCareerProgress(3, 10, 3, 2, 1, 0, Globals.s_levelDataLoader.m_levelData[10].GetNpc());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_STANDINGS_UPDATE, new ValueUpdateEvent(ValueUpdateEvent.ValueUpdateType.VUT_UNKNOWN));
-            Send(new ButtonEvent(EInkPressAction.EIPA_GOTO_TAB_RIGHT, ScreenEnum.SE_CAREERMODE_STANDINGS));
+            m_game.Press(EInkPressAction.EIPA_GOTO_TAB_RIGHT, ScreenEnum.SE_CAREERMODE_STANDINGS);
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_CAREERMODE_STANDINGS));
 
             InkObject list = Globals.s_compLoader.GetScreen(ScreenEnum.SE_CAREERMODE_STANDINGS).m_layers[0].Value.m_elements.Find(e => e.Key == "list").Value;

@@ -17,12 +17,12 @@ namespace Racer.Tests
         public OptionsTests(GameFixture game)
         {
             m_game = game;
+            m_game.BackToProfiles();
         }
 
-        /// <summary>Main menu, profile 1 chosen or (selected false) no profile chosen yet.</summary>
+        /// <summary>Profile 1 chosen or (selected false) no profile chosen yet.</summary>
         private void StartInMenu(bool selected)
         {
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.CurrentState().GetInternalState() == State.EStateState.ESS_WORKING, 3000);
             Globals.s_saveGame.SetSelectedProfileId(0);
             Globals.s_saveGame.SetProfileSelected(selected);
             Globals.s_saveGame.ResetProfileDataChangedFlag();
@@ -36,24 +36,15 @@ namespace Racer.Tests
 
         private void SetOptions(Action first, params (TargetConstantsId Slider, int Value)[] values)
         {
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_OPTIONS));
-            m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_OPTIONS), 200);
+            m_game.Press(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_OPTIONS);
+            Assert.True(m_game.IsOnStack(ScreenEnum.SE_OPTIONS));
             first();
             foreach (var v in values)
             {
                 Globals.s_eventManager.DispatchEvent(v.Slider, new ValueUpdateEvent(v.Value, ValueUpdateEvent.ValueUpdateType.VUT_INT));
             }
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_HIDE_POPUP, 0));
-            m_game.RunUntil(() => !m_game.IsOnStack(ScreenEnum.SE_OPTIONS), 200);
-        }
-
-        /// <summary>data.sav read back by a fresh SaveGame.</summary>
-        private static SaveGame ReadSave()
-        {
-            var save = new SaveGame();
-            save.LoadData(1, () => { });
-            save.OnLoadEnd();
-            return save;
+            m_game.Press(EInkPressAction.EIPA_HIDE_POPUP);
+            Assert.False(m_game.IsOnStack(ScreenEnum.SE_OPTIONS));
         }
 
         [Fact]
@@ -63,7 +54,7 @@ namespace Racer.Tests
             SetOptions((TargetConstantsId.TCI_MUSIC_AMOUNT, 3), (TargetConstantsId.TCI_UNITS_SLIDER, 1));
 
             Assert.Equal(GameEngine.Engine.audio.Sfx.s_volumeTable[3], Globals.s_soundManager.GetMusicVolume());
-            SaveGame saved = ReadSave();
+            SaveGame saved = GameFixture.ReadSave();
             Assert.Equal(3, saved.GetVolumeMusic(0));
             Assert.False(saved.IsMPH(0));
         }
@@ -84,14 +75,14 @@ namespace Racer.Tests
             StartInMenu(true);
             SetOptions(() =>
             {
-                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_DEBUG_MENU));
-                m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU), 200);
-                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_BACK_SCREEN, 0));
-                m_game.RunUntil(() => !m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU), 200);
+                m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_DEBUG_MENU);
+                Assert.True(m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU));
+                m_game.Press(EInkPressAction.EIPA_BACK_SCREEN);
+                Assert.False(m_game.IsOnStack(ScreenEnum.SE_DEBUG_MENU));
                 Assert.True(m_game.IsOnStack(ScreenEnum.SE_OPTIONS));
             }, (TargetConstantsId.TCI_MUSIC_AMOUNT, 4));
 
-            Assert.Equal(4, ReadSave().GetVolumeMusic(0));
+            Assert.Equal(4, GameFixture.ReadSave().GetVolumeMusic(0));
         }
 
         [Fact]

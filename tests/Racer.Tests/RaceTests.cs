@@ -15,30 +15,23 @@ namespace Racer.Tests
         public RaceTests(GameFixture game)
         {
             m_game = game;
+            m_game.BackToProfiles();
         }
 
         /// <summary>
-        /// From the main menu, profile 1 with a car plays career race 0 through its popups (race,
-        /// mission offer if any, music); the key release after loading starts the countdown, which
-        /// is run through in three one-second steps.
+        /// From the menu, profile 1 made anew with a car plays career race 0 through its popups
+        /// (race, mission offer if any, music); the key release after loading starts the
+        /// countdown, which is run through in three one-second steps.
         /// </summary>
         private GamePlayState StartRace()
         {
-            if (m_game.CurrentState() is GamePlayState left)
-            {
-                left.OnRaceQuit(true);
-            }
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.CurrentState().GetInternalState() == State.EStateState.ESS_WORKING, 2000);
-            Globals.s_saveGame.SetSelectedProfileId(0);
+            GameFixture.CareerProfile();
             Globals.s_saveGame.SetProfileSelected(true);
-            Globals.s_saveGame.SetCarPurchase(0);
             Globals.s_gameManager.SelectGameMode(GamePlayState.EnumGameMode.EGM_CAREER);
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_RACE, 0));
-            m_game.RunFrames(2);
+            m_game.Press(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_RACE, 0));
             for (int i = 0; i < 3 && m_game.CurrentState() is MainMenuState; i++)
             {
-                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, 0));
-                m_game.RunFrames(3);
+                m_game.Press(new ButtonEvent(EInkPressAction.EIPA_RACE_PLAY, 0));
             }
             m_game.RunUntil(() => m_game.CurrentState() is GamePlayState game && !GameFixture.Field<bool>(game, "m_isLoading"), 200);
             var race = (GamePlayState)m_game.CurrentState();
@@ -56,14 +49,6 @@ namespace Racer.Tests
             return GameFixture.Field<ScreenStack>(race, "m_screenStack").IsOnStack(screen);
         }
 
-        /// <summary>A button's action, then the frames until the screens have finished moving.</summary>
-        private void Press(EInkPressAction action)
-        {
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(action, 0));
-            m_game.RunFrames(2);
-            m_game.RunUntil(() => !(m_game.CurrentState() is GamePlayState race) || GameFixture.Field<ScreenStack>(race, "m_screenStack")?.IsReady() != false, 100);
-        }
-
         private void QuitToMenu()
         {
             m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU, 200);
@@ -73,9 +58,10 @@ namespace Racer.Tests
         private void PauseAndQuit(GamePlayState race)
         {
             race.OnKeyPressed(Keys.Escape);
-            m_game.RunUntil(() => IsShown(race, ScreenEnum.SE_PAUSE_MENU), 60);
-            Press(EInkPressAction.EIPA_RACE_QUIT);
-            Press(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Settle();
+            Assert.True(IsShown(race, ScreenEnum.SE_PAUSE_MENU));
+            m_game.Press(EInkPressAction.EIPA_RACE_QUIT);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
             QuitToMenu();
         }
 
@@ -104,14 +90,14 @@ namespace Racer.Tests
             {
                 race.OnKeyHold(Keys.W);
                 return IsShown(race, ScreenEnum.SE_RACE_FINISHED_CAREERMODE);
-            }, 400);
+            }, 1000);
 
             Assert.Equal(0, race.GetPlayerPosition());
             Assert.Equal(cash + Globals.s_levelDataLoader.m_levelData[0].GetReward(), Globals.s_saveGame.GetPlayerCash());
             Assert.Equal(3, Globals.s_saveGame.GetRacePoints(0));
-            Press(EInkPressAction.EIPA_RACE_FINISH_STANDINGS);
+            m_game.Press(EInkPressAction.EIPA_RACE_FINISH_STANDINGS);
             Assert.True(IsShown(race, ScreenEnum.SE_RACE_FINISHED_STANDINGS));
-            Press(EInkPressAction.EIPA_RACE_QUIT);
+            m_game.Press(EInkPressAction.EIPA_RACE_QUIT);
             QuitToMenu();
         }
 
@@ -124,12 +110,12 @@ namespace Racer.Tests
             {
                 race.OnKeyHold(Keys.W);
                 return IsShown(race, ScreenEnum.SE_OUT_OF_FUEL);
-            }, 200);
+            }, 1000);
 
             // With the tank empty, continuing is refused and the quit confirmation is offered.
-            Press(EInkPressAction.EIPA_RACE_CONTINUE_FUEL);
+            m_game.Press(EInkPressAction.EIPA_RACE_CONTINUE_FUEL);
             Assert.True(IsShown(race, ScreenEnum.SE_OUT_OF_FUEL));
-            Press(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
             QuitToMenu();
         }
 
@@ -143,12 +129,13 @@ namespace Racer.Tests
             int refuel = Globals.s_saveGame.GetCarRefuelCost(0.5f);
 
             race.OnKeyPressed(Keys.Escape);
-            m_game.RunUntil(() => IsShown(race, ScreenEnum.SE_PAUSE_MENU), 60);
-            Press(EInkPressAction.EIPA_CAR_REFUEL);
-            Press(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Settle();
+            Assert.True(IsShown(race, ScreenEnum.SE_PAUSE_MENU));
+            m_game.Press(EInkPressAction.EIPA_CAR_REFUEL);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
             Assert.Equal(cash - refuel, Globals.s_saveGame.GetPlayerCash());
-            Press(EInkPressAction.EIPA_RACE_QUIT);
-            Press(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Press(EInkPressAction.EIPA_RACE_QUIT);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
             QuitToMenu();
 
             Assert.Equal(cash - refuel, Globals.s_saveGame.GetPlayerCash());

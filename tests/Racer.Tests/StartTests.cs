@@ -17,7 +17,8 @@ namespace Racer.Tests
         [Fact]
         public void StartReachesTheProfileScreen()
         {
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.IsOnStack(ScreenEnum.SE_PROFILES), 2000);
+            m_game.ToMainMenu();
+            Assert.True(m_game.IsOnStack(ScreenEnum.SE_PROFILES));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using GameEngine;
 using GameEngine.Racer;
@@ -18,11 +19,7 @@ namespace Racer.Tests
         public TimeAttackTests(GameFixture game)
         {
             m_game = game;
-        }
-
-        private static void Send(EInkPressAction action, ScreenEnum screen = ScreenEnum.SE_UNKNOWN, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
-        {
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(action, screen, target));
+            m_game.BackToProfiles();
         }
 
         /// <summary>The menu shows the screen, with no screen change under way.</summary>
@@ -31,32 +28,13 @@ namespace Racer.Tests
             return m_game.IsOnStack(screen) && Field<ScreenStack>(m_game.CurrentState(), "m_screenStack").IsReady();
         }
 
-        /// <summary>Sends what a menu button sends and waits until the menu is settled again.</summary>
-        private void Press(EInkPressAction action, ScreenEnum screen = ScreenEnum.SE_UNKNOWN, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
-        {
-            Send(action, screen, target);
-            m_game.RunFrames(2);
-            m_game.RunUntil(() => Field<ScreenStack>(m_game.CurrentState(), "m_screenStack").IsReady(), 300);
-        }
-
-        /// <summary>Main menu with profile 3 selected, created and given a first car as its screens do if needed.</summary>
+        /// <summary>Main menu with profile 3 made anew and given its first car as its screens do.</summary>
         private void ProfileWithCar()
         {
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.CurrentState().GetInternalState() == State.EStateState.ESS_WORKING, 3000);
-            if (Globals.s_saveGame.IsProfileEmpty(2))
-            {
-                Press(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_EDIT_PROFILE, TargetConstantsId.TCI_PROFILE_3);
-                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_NAME, new ValueUpdateEvent("Racer"));
-                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_AVATAR, new ValueUpdateEvent(1));
-                Press(EInkPressAction.EIPA_SAVE_AND_HIDE);
-            }
-            Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_3);
-            if (!Globals.s_saveGame.WasAnyCarPurchased())
-            {
-                Press(EInkPressAction.EIPA_CAR_BUY);
-                Press(EInkPressAction.EIPA_GENERIC_YES);
-                Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU);
-            }
+            m_game.NewProfile(2, "Racer");
+            m_game.Press(EInkPressAction.EIPA_CAR_BUY);
+            m_game.Press(EInkPressAction.EIPA_GENERIC_YES);
+            m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU);
             Assert.True(Globals.s_saveGame.WasAnyCarPurchased());
             Assert.True(Shows(ScreenEnum.SE_MAIN_MENU));
         }
@@ -64,12 +42,12 @@ namespace Racer.Tests
         /// <summary>From the main menu: the time-attack map, play, the music popup's play, then the key that starts the race.</summary>
         private GamePlayState StartRun()
         {
-            Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_TIMEATTACK_MAP);
-            m_game.RunUntil(() => Shows(ScreenEnum.SE_TIMEATTACK_MAP), 300);
+            m_game.Press(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_TIMEATTACK_MAP);
+            Assert.True(Shows(ScreenEnum.SE_TIMEATTACK_MAP));
             Assert.Equal(GamePlayState.EnumGameMode.EGM_TIME_ATTACK, Globals.s_gameManager.GetGameMode());
-            Send(EInkPressAction.EIPA_TIMEATTACK_PLAY);
-            m_game.RunUntil(() => Shows(ScreenEnum.SE_SELECT_MUSIC), 300);
-            Send(EInkPressAction.EIPA_RACE_PLAY);
+            m_game.Press(EInkPressAction.EIPA_TIMEATTACK_PLAY);
+            Assert.True(Shows(ScreenEnum.SE_SELECT_MUSIC));
+            m_game.Press(EInkPressAction.EIPA_RACE_PLAY);
             m_game.RunUntil(() => Globals.s_gameManager.IsInGame() && !GameFixture.Field<bool>(m_game.CurrentState(), "m_isLoading"), 3000);
             Globals.s_gameManager.OnKeyReleased(Keys.Enter);
             GamePlayState race = GamePlayState.GetInstance();
@@ -78,22 +56,28 @@ namespace Racer.Tests
             return race;
         }
 
-        /// <summary>Accelerates for the given frames, then lets the clock run out and leaves the result screen.</summary>
-        private void Drive(int frames)
+        /// <summary>Accelerates until the condition holds.</summary>
+        private void Drive(Func<bool> until)
         {
-            for (int i = 0; i < frames; i++)
+            m_game.RunUntil(() =>
             {
                 Globals.s_gameManager.OnKeyHold(Keys.W);
-                m_game.RunFrames(1);
-            }
+                return until();
+            }, 2000);
         }
 
-        private void EndRun(GamePlayState race)
+        /// <summary>
+        /// Lets the clock run out and returns the run's points once the result screen shows (the
+        /// score stops with the clock), then leaves the result screen for the map.
+        /// </summary>
+        private int EndRun(GamePlayState race)
         {
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_HUD_TIME_LEFT, new ValueUpdateEvent((1 - TimeLeft(race)).ToString(), ValueUpdateEvent.ValueUpdateType.VUT_STRING_POST_MOTION));
             m_game.RunUntil(() => Field<ScreenStack>(race, "m_screenStack").IsOnStack(ScreenEnum.SE_RACE_FINISHED_TIMEATTACK), 2000);
-            Send(EInkPressAction.EIPA_RACE_QUIT);
-            m_game.RunUntil(() => Shows(ScreenEnum.SE_TIMEATTACK_MAP), 2000);
+            int points = race.GetTimeAttackData().m_points;
+            m_game.Press(EInkPressAction.EIPA_RACE_QUIT);
+            Assert.True(Shows(ScreenEnum.SE_TIMEATTACK_MAP));
+            return points;
         }
 
         private static int TimeLeft(GamePlayState race)
@@ -106,8 +90,11 @@ namespace Racer.Tests
             return GameFixture.Field<T>(owner, name);
         }
 
-        /// <summary>Puts the player's car a segment before the first segment flagged with the given kind, moving.</summary>
-        private void DriveOnto(GamePlayState race, GamePlayState.EnumRoadKind kind)
+        /// <summary>
+        /// Puts the player's car a segment before the first segment flagged with the given kind
+        /// and drives onto it; returns the time left as it was in the frame before.
+        /// </summary>
+        private int DriveOnto(GamePlayState race, GamePlayState.EnumRoadKind kind)
         {
             List<BasicSegment> segments = race.GetSegments();
             int idx = segments.FindIndex(s => Field<GamePlayState.EnumRoadKind>(s, "m_startOfNewRoadKind") == kind);
@@ -115,11 +102,14 @@ namespace Racer.Tests
             Car car = race.GetPlayerCar();
             car.m_position.X = -0.3f;
             car.m_position.Z = (idx - 1) * Road.s_roadSegmentLength;
-            m_game.RunUntil(() =>
+            int timeLeft = TimeLeft(race);
+            Drive(() =>
             {
-                Globals.s_gameManager.OnKeyHold(Keys.W);
-                return Field<GamePlayState.EnumRoadKind>(segments[idx], "m_startOfNewRoadKind") != kind;
-            }, 200);
+                bool reached = Field<GamePlayState.EnumRoadKind>(segments[idx], "m_startOfNewRoadKind") != kind;
+                timeLeft = reached ? timeLeft : TimeLeft(race);
+                return reached;
+            });
+            return timeLeft;
         }
 
         [Fact]
@@ -127,14 +117,14 @@ namespace Racer.Tests
         {
             ProfileWithCar();
             GamePlayState race = StartRun();
-            Drive(60);
+            int frames = 0;
+            Drive(() => ++frames > 60);
             BasicRoadFactory road = Field<BasicRoadFactory>(race, "m_basicRoadFactory");
             Assert.Equal((int)GamePlayState.EnumSegmentScheme.ESS_SEASIDE, road.GetNextTheme());
 
             DriveOnto(race, GamePlayState.EnumRoadKind.ERK_SPLIT_FINAL);
             DriveOnto(race, GamePlayState.EnumRoadKind.ERK_LEFT_CHANGE_BG);
-            int before = TimeLeft(race);
-            DriveOnto(race, GamePlayState.EnumRoadKind.ERK_CHANGE_END);
+            int before = DriveOnto(race, GamePlayState.EnumRoadKind.ERK_CHANGE_END);
 
             Assert.InRange(TimeLeft(race), before + GamePlayState.TIMEATTACK_AFTER_TURN_TIME - 1, before + GamePlayState.TIMEATTACK_AFTER_TURN_TIME);
             RoadStruct run = Field<RoadStruct>(race, "m_timeattackData");
@@ -169,9 +159,8 @@ namespace Racer.Tests
             int lowest = save.GetIdOfLastHighscore();
 
             GamePlayState race = StartRun();
-            Drive(150);
-            int points = race.GetTimeAttackData().m_points;
-            EndRun(race);
+            Drive(() => race.GetTimeAttackData().m_points > 50);
+            int points = EndRun(race);
 
             // The run (no fork taken) took the lowest record's place; the others stay in order.
             Assert.InRange(points, 51, 999);

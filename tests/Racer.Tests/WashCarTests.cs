@@ -18,42 +18,16 @@ namespace Racer.Tests
         public WashCarTests(GameFixture game)
         {
             m_game = game;
-        }
-
-        /// <summary>
-        /// Profile slot 3 emptied if needed, made anew and selected, through the events of the
-        /// profile screen and its edit popup.
-        /// </summary>
-        internal static void NewProfile(GameFixture game)
-        {
-            game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU, 2000);
-            game.RunFrames(30);
-            if (!Globals.s_saveGame.IsProfileEmpty(2))
-            {
-                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_DELETE, ScreenEnum.SE_PROFILES, TargetConstantsId.TCI_PROFILE_3));
-                game.RunFrames(30);
-                Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GENERIC_YES, ScreenEnum.SE_UNKNOWN));
-                game.RunFrames(30);
-            }
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_EDIT_PROFILE, TargetConstantsId.TCI_PROFILE_3));
-            game.RunFrames(30);
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_NAME, new ValueUpdateEvent("Tester"));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_AVATAR, new ValueUpdateEvent(1));
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SAVE_AND_HIDE, ScreenEnum.SE_UNKNOWN));
-            game.RunFrames(30);
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_MAIN_MENU, TargetConstantsId.TCI_PROFILE_3));
-            game.RunFrames(60);
-            Assert.False(Globals.s_saveGame.IsProfileEmpty());
-            Assert.Equal(2, Globals.s_saveGame.GetSelectedProfileId());
+            m_game.BackToProfiles();
         }
 
         [Fact]
         public void WipingAllDirtFinishesTheGameAndPaysOnce()
         {
-            NewProfile(m_game);
+            m_game.NewProfile(2, "Tester");
             int cash = Globals.s_saveGame.GetPlayerCash();
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_MOCKING_GAME, TargetConstantsId.TCI_MINIGAME_BTN));
-            m_game.RunUntil(() => m_game.IsOnStack(ScreenEnum.SE_POPUP_MOCKING_GAME), 100);
+            m_game.Press(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_MOCKING_GAME, TargetConstantsId.TCI_MINIGAME_BTN);
+            Assert.True(m_game.IsOnStack(ScreenEnum.SE_POPUP_MOCKING_GAME));
             m_game.RunFrames(60);
             InkObject frame = InkMockingGameFrame.s_instance;
             WashCar wash = GameFixture.Field<IMockingGames>(frame, "m_mockingGame") as WashCar;
@@ -82,8 +56,8 @@ namespace Racer.Tests
             Assert.Equal(cash + MockingGamesManager.MOCKING_GAME_REWARD, Globals.s_saveGame.GetPlayerCash());
             Assert.True(back.Visible);
 
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_HIDE_POPUP, ScreenEnum.SE_UNKNOWN));
-            m_game.RunUntil(() => !m_game.IsOnStack(ScreenEnum.SE_POPUP_MOCKING_GAME), 100);
+            m_game.Press(EInkPressAction.EIPA_HIDE_POPUP);
+            Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_MOCKING_GAME));
         }
     }
 }
