@@ -1,4 +1,3 @@
-using System.Linq;
 using GameEngine;
 using GameEngine.Racer;
 using GameEngine.Racer.Components;
@@ -20,30 +19,19 @@ namespace Racer.Tests
         public LevelEditorTests(GameFixture game)
         {
             m_game = game;
-            // The logo lasts 2 s of real time, which can take more than 2000 quick frames.
-            m_game.RunUntil(() => Globals.s_gameManager.GetCurrentstate() == BJ_States.EBJ_MAIN_MENU && m_game.IsOnStack(ScreenEnum.SE_PROFILES), 20000);
+            m_game.BackToProfiles();
         }
 
         private static SaveGame Save => Globals.s_saveGame;
 
         private void Send(EInkPressAction action, ScreenEnum screen = ScreenEnum.SE_UNKNOWN, TargetConstantsId target = TargetConstantsId.TCI_UNKNOWN)
         {
-            Globals.s_eventManager.DispatchEvent(new ButtonEvent(action, screen, target));
-            // The event arrives a frame later; then the screen stack finishes its transitions.
-            m_game.RunFrames(3);
-            var stack = GameFixture.Field<ScreenStack>(m_game.CurrentState(), "m_screenStack");
-            m_game.RunUntil(() => GameFixture.Field<object>(stack, "m_screenStackState").ToString() == "SSS_WAITING"
-                && GameFixture.Field<System.Collections.ICollection>(stack, "m_stackQueue").Count == 0, 600);
+            m_game.Press(action, screen, target);
         }
 
         private static void Set(TargetConstantsId slider, int value)
         {
             Globals.s_eventManager.DispatchEvent(slider, new ValueUpdateEvent(value, ValueUpdateEvent.ValueUpdateType.VUT_INT));
-        }
-
-        private static InkObject Element(ScreenEnum screen, string name)
-        {
-            return Globals.s_compLoader.GetScreen(screen).m_layers[0].Value.m_elements.First(e => e.Key == name).Value;
         }
 
         private void OpenEditorOnNewTrack()
@@ -100,7 +88,6 @@ namespace Racer.Tests
             Assert.Equal(
                 new[] { track.GetTheme(), track.GetLength(), track.GetStraightsAmount(), track.GetCurvesAmount(), track.GetCurvesSharpness(), track.GetCurvesExtent(), track.GetHillsAmount(), track.GetHillsSteepness(), track.GetHillsWaves(), track.GetLanesMin(), track.GetLanesMax(), track.GetLanesRandomness(), track.GetTrafficAmount(), track.GetPoliceState() },
                 new[] { copy.GetTheme(), copy.GetLength(), copy.GetStraightsAmount(), copy.GetCurvesAmount(), copy.GetCurvesSharpness(), copy.GetCurvesExtent(), copy.GetHillsAmount(), copy.GetHillsSteepness(), copy.GetHillsWaves(), copy.GetLanesMin(), copy.GetLanesMax(), copy.GetLanesRandomness(), copy.GetTrafficAmount(), copy.GetPoliceState() });
-            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
         }
 
         [Fact]
@@ -109,8 +96,8 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_LEVELEDITOR_LEVELS);
             int empty = Save.GetNumberOfEmptySavedTrack();
             Send(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_ENTER_CODE, TargetConstantsId.TCI_LEVELEDITOR_CREATE);
-            var yes = Element(ScreenEnum.SE_POPUP_ENTER_CODE, "btn_yes");
-            var error = Element(ScreenEnum.SE_POPUP_ENTER_CODE, "error");
+            var yes = GameFixture.Element(ScreenEnum.SE_POPUP_ENTER_CODE, "btn_yes");
+            var error = GameFixture.Element(ScreenEnum.SE_POPUP_ENTER_CODE, "error");
             TypeCode("HH5LAHHRHH555H");
             Assert.True(yes.Enable);
             Assert.False(error.Visible);
@@ -123,7 +110,6 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GENERIC_NO);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_ENTER_CODE));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
-            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
         }
 
         [Fact]
@@ -141,7 +127,6 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GENERIC_YES);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
-            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
         }
 
         [Fact]
@@ -158,7 +143,6 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GENERIC_YES);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
-            Send(EInkPressAction.EIPA_GOTO_BACK_SCREEN, ScreenEnum.SE_PROFILES);
         }
     }
 }
