@@ -97,7 +97,7 @@ namespace Racer.Tests
         private int DriveOnto(GamePlayState race, GamePlayState.EnumRoadKind kind)
         {
             List<BasicSegment> segments = race.GetSegments();
-            int idx = segments.FindIndex(s => Field<GamePlayState.EnumRoadKind>(s, "m_startOfNewRoadKind") == kind);
+            int idx = IndexOf(race, kind);
             Assert.True(idx > 0, kind + " not on the road");
             Car car = race.GetPlayerCar();
             car.m_position.X = -0.3f;
@@ -112,6 +112,11 @@ namespace Racer.Tests
             return timeLeft;
         }
 
+        private static int IndexOf(GamePlayState race, GamePlayState.EnumRoadKind kind)
+        {
+            return race.GetSegments().FindIndex(s => Field<GamePlayState.EnumRoadKind>(s, "m_startOfNewRoadKind") == kind);
+        }
+
         [Fact]
         public void AForkTakenToTheLeftAddsTimeAndMovesToTheNextTheme()
         {
@@ -122,8 +127,11 @@ namespace Racer.Tests
             BasicRoadFactory road = Field<BasicRoadFactory>(race, "m_basicRoadFactory");
             Assert.Equal((int)GamePlayState.EnumSegmentScheme.ESS_SEASIDE, road.GetNextTheme());
 
+            int split = IndexOf(race, GamePlayState.EnumRoadKind.ERK_SPLIT_FINAL);
             DriveOnto(race, GamePlayState.EnumRoadKind.ERK_SPLIT_FINAL);
             DriveOnto(race, GamePlayState.EnumRoadKind.ERK_LEFT_CHANGE_BG);
+            // The turn counts, with its extra time, within the distance the game allows past a fork.
+            Assert.InRange(IndexOf(race, GamePlayState.EnumRoadKind.ERK_CHANGE_END) - split, 1, Field<int>(race, "m_distanceRealMax") - Field<int>(race, "m_distanceToChange"));
             int before = DriveOnto(race, GamePlayState.EnumRoadKind.ERK_CHANGE_END);
 
             Assert.InRange(TimeLeft(race), before + GamePlayState.TIMEATTACK_AFTER_TURN_TIME - 1, before + GamePlayState.TIMEATTACK_AFTER_TURN_TIME);

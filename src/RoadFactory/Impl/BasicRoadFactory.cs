@@ -28,6 +28,11 @@ namespace GameEngine.RoadFactory.Impl
         private const int FORK_TAIL_LENGTH = 100;
         private const int BRANCH_DRIFT_LENGTH = 40;
         /// <summary>
+        /// Segments from the branch decision to where the turn counts and its extra time arrives:
+        /// the 80 that GamePlayState allows past a fork's 70 (m_distanceRealMax).
+        /// </summary>
+        private const int TURN_COUNT_LENGTH = 80;
+        /// <summary>
         /// Curve per segment for each step of curve strength, and the transition curve's length per
         /// step; long enough that the incoming background has slid fully in by its end.
         /// </summary>
@@ -146,7 +151,8 @@ namespace GameEngine.RoadFactory.Impl
         /// relaid as the chosen branch: the other branch drifts away and disappears while a curve of
         /// the given strength (1..4) and length (in steps of TRANSITION_CURVE_STEP segments) turns
         /// the road the chosen way, with the given hill height. The next theme is picked here; its
-        /// background change starts on the curve and the turn is counted at its end.
+        /// background change starts on the curve, and the turn is counted TURN_COUNT_LENGTH segments
+        /// past the decision while the curve goes on until the background has slid in.
         /// </summary>
         public void AddTransitionCurve(int curveStrength, int curveLength, float hill, EnumCurveDirection direction)
         {
@@ -181,7 +187,7 @@ namespace GameEngine.RoadFactory.Impl
             }
 
             m_segments[curveStart].SetStartOfANewRoadKind(direction == EnumCurveDirection.ECD_LEFT ? GamePlayState.EnumRoadKind.ERK_LEFT_CHANGE_BG : GamePlayState.EnumRoadKind.ERK_RIGHT_CHANGE_BG);
-            m_segments[m_segments.Count - 1].SetStartOfANewRoadKind(GamePlayState.EnumRoadKind.ERK_CHANGE_END);
+            m_segments[m_forkIdx + TURN_COUNT_LENGTH].SetStartOfANewRoadKind(GamePlayState.EnumRoadKind.ERK_CHANGE_END);
         }
 
         /// <summary>
