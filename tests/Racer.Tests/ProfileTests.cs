@@ -37,6 +37,21 @@ namespace Racer.Tests
         }
 
         [Fact]
+        public void MouseClickOnAnAvatarPicksItOnAScreenNot1080LinesHigh()
+        {
+            Assert.NotEqual(1f, Globals.s_mainScreen.m_realYToDefaultY);
+            m_game.EditProfile(2);
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLAYER_NAME, new ValueUpdateEvent("MICE"));
+
+            // Avatar 5's middle in the 1920x1080 layout: the group at 256,400, its option at 640,0, 128x108.
+            Globals.s_inputManager.CreateCursorTouchEvent(256 + 640 + 64, 400 + 54, ETouchEventState.ETES_PRESSED);
+            m_game.RunFrames(2);
+            Globals.s_inputManager.CreateCursorTouchEvent(256 + 640 + 64, 400 + 54, ETouchEventState.ETES_RELEASED);
+            m_game.Press(EInkPressAction.EIPA_SAVE_AND_HIDE, ScreenEnum.SE_UNKNOWN, TargetConstantsId.TCI_PROFILE_ACCEPT);
+            Assert.Equal(5, GameFixture.ReadSave().GetProfileAvatar(2));
+        }
+
+        [Fact]
         public void DeleteAfterConfirmationEmptiesTheSavedProfile()
         {
             m_game.CreateProfile(2, "BOB", 2);

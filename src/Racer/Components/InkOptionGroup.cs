@@ -93,7 +93,7 @@ namespace GameEngine.Racer.Components
 			// the Y align offset is left out because it is always 0.
 			if (X != 0f || Y != 0f)
 			{
-				touchEvent.RemoveOffset(X + AlignOffsetX, Y);
+				touchEvent.RemoveOffset(X + AlignOffsetX, Y, true);
 			}
 			// Elements are tested from last to first, so the topmost one drawn wins and only one
 			// option takes the touch.
@@ -107,7 +107,7 @@ namespace GameEngine.Racer.Components
 			}
 			if (X != 0f || Y != 0f)
 			{
-				touchEvent.AddOffset(X + AlignOffsetX, Y);
+				touchEvent.AddOffset(X + AlignOffsetX, Y, true);
 			}
 			return result;
 		}
@@ -126,7 +126,7 @@ namespace GameEngine.Racer.Components
 			bool result = false;
 			if (X != 0f || Y != 0f)
 			{
-				touchEvent.RemoveOffset(X + AlignOffsetX, Y);
+				touchEvent.RemoveOffset(X + AlignOffsetX, Y, true);
 			}
 			for (int num = m_optionButton.m_elements.Count - 1; num >= 0; num--)
 			{
@@ -138,7 +138,7 @@ namespace GameEngine.Racer.Components
 			}
 			if (X != 0f || Y != 0f)
 			{
-				touchEvent.AddOffset(X + AlignOffsetX, Y);
+				touchEvent.AddOffset(X + AlignOffsetX, Y, true);
 			}
 			return result;
 		}

@@ -387,14 +387,14 @@ namespace GameEngine.Racer.Components
                 {
                     // The touch is moved into content space so the content can hit-test. The same
                     // offset is added back below, so the caller's event is left as it was.
-                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
 
                 bool isComponentTouched = m_currentScrollableComponent.OnTouch(touchEvent);
 
                 if (X != 0f || Y != 0f)
                 {
-                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
                 m_isTouched = true;
 
@@ -419,14 +419,14 @@ namespace GameEngine.Racer.Components
             {
                 if (X != 0f || Y != 0f)
                 {
-                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
 
                 hasBeenHandled = m_currentScrollableComponent.OnMove(touchEvent);
 
                 if (X != 0f || Y != 0f)
                 {
-                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
             }
 
@@ -479,14 +479,14 @@ namespace GameEngine.Racer.Components
             {
                 if (X != 0f || Y != 0f)
                 {
-                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.RemoveOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
 
                 hasBeenHandled = m_currentScrollableComponent.OnRelease(touchEvent);
 
                 if (X != 0f || Y != 0f)
                 {
-                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY);
+                    touchEvent.AddOffset(X + AlignOffsetX + ScrollOffsetX, Y + ScrollOffsetY, true);
                 }
             }
 

@@ -93,14 +93,14 @@ namespace GameEngine.Racer.Components {
         // The button works in slider-local coordinates. The offset is removed for the call and
         // then added back, because the same event object continues on to other controls.
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.RemoveOffset(X, Y);
+          touchEvent.RemoveOffset(X, Y, true);
         }
         retValue = m_sliderButton.OnTouch(touchEvent);
         // Once touched, later moves and the release go to the button even if they land outside the
         // slider, so a drag is not lost.
         m_isTouched = true;
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.AddOffset(X, Y);
+          touchEvent.AddOffset(X, Y, true);
         }
       }
       return retValue;
@@ -118,11 +118,11 @@ namespace GameEngine.Racer.Components {
       bool retValue = false;
       if(m_isTouched) {
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.RemoveOffset(X, Y);
+          touchEvent.RemoveOffset(X, Y, true);
         }
         retValue = m_sliderButton.OnMove(touchEvent);
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.AddOffset(X, Y);
+          touchEvent.AddOffset(X, Y, true);
         }
 
       }
@@ -143,14 +143,14 @@ namespace GameEngine.Racer.Components {
       bool retValue = false;
       if(m_isTouched) {
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.RemoveOffset(X, Y);
+          touchEvent.RemoveOffset(X, Y, true);
         }
         retValue = m_sliderButton.OnRelease(touchEvent);
         // The flag is cleared before the offset is restored, so the next touch must hit the slider
         // again.
         m_isTouched = false;
         if(X != 0.0f || Y != 0.0f) {
-          touchEvent.AddOffset(X, Y);
+          touchEvent.AddOffset(X, Y, true);
         }
       }
       return retValue;

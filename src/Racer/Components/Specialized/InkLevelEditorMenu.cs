@@ -466,7 +466,7 @@ namespace GameEngine.Racer.Components.Specialized
 			// since the same event object is passed on afterwards.
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 
 			// A touch left or right of the selected element only records a direction; the slide
@@ -500,7 +500,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 
 			return b;
@@ -517,7 +517,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 
 			if(m_motionTouch == 0)
@@ -534,7 +534,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 			
 			return b;
@@ -551,7 +551,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.RemoveOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 
 			// A touch that began beside the selection is turned into one step of the carousel,
@@ -623,7 +623,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 			if(X != 0 || Y != 0)
 			{
-				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y);
+				touchEvent.AddOffset(X + AlignOffsetX + m_motionOffsetX, Y, true);
 			}
 
 			return b;
