@@ -575,6 +575,7 @@ namespace GameEngine.Racer
                                 HidePopup();
                                 break;
                             case PopupType.PT_EDITOR_ARE_YOU_SURE:
+                                UpdateLeveleditorInfo(InkLevelEditorMenu.s_forceSetDiskId);
                                 Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_BACK_SCREEN, 0));
                                 HidePopup();
                                 break;

@@ -8,7 +8,7 @@ using Xunit;
 namespace Racer.Tests
 {
     /// <summary>
-    /// The car shop (JOBS.md J5) through the events its screens send, on a new profile in slot 2
+    /// The car shop through the events its screens send, on a new profile in slot 2
     /// that each test makes anew.
     /// </summary>
     [Collection("game")]

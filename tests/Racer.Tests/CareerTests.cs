@@ -10,7 +10,7 @@ using Xunit;
 namespace Racer.Tests
 {
     /// <summary>
-    /// Career mode (JOBS.md J5, J12): race choice on the map, its checks, the mission offer, the
+    /// Career mode: race choice on the map, its checks, the mission offer, the
     /// music choice, the entry fee and the standings, driven by the events the screens send.
     /// </summary>
     [Collection("game")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace Racer.Tests
 {
     /// <summary>
-    /// The level editor (JOBS.md J7) through the events its screens send: the disks' buttons, the
+    /// The level editor through the events its screens send: the disks' buttons, the
     /// editor's sliders, name and theme popup, and the enter-code popup.
     /// </summary>
     [Collection("game")]
@@ -127,6 +127,21 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GENERIC_YES);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_POPUP_DEFAULT));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
+        }
+
+        [Fact]
+        public void LeavingAnEditedTrackWithoutSavingShowsItsStoredCode()
+        {
+            int slot = CreateTrack("KEEP");
+            string stored = Save.GetTrackStruct(slot).GetSavedTrackCode();
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVELEDITOR_CURRENT_TRACK, new ValueUpdateEvent(slot, ValueUpdateEvent.ValueUpdateType.VUT_INT));
+            Send(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT);
+            Set(TargetConstantsId.TCI_HILLS_WAVES, 3);
+            Send(EInkPressAction.EIPA_LE_DISK_BACK_SURE_SCREEN);
+            Send(EInkPressAction.EIPA_GENERIC_YES);
+
+            Assert.False(m_game.IsOnStack(ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT));
+            Assert.Equal(stored, GameFixture.Field<string>(GameFixture.Element(ScreenEnum.SE_LEVELEDITOR_INFO, "code"), "m_text"));
         }
 
         [Fact]

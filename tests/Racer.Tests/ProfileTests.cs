@@ -11,7 +11,7 @@ using Xunit;
 namespace Racer.Tests
 {
     /// <summary>
-    /// Profiles (JOBS.md J1, J11, J13) through the events the profile screens send, in slot 3,
+    /// Profiles through the events the profile screens send, in slot 3,
     /// emptied first.
     /// </summary>
     [Collection("game")]
