@@ -65,6 +65,11 @@ namespace Racer.Tests
         [Fact]
         public void FirstRaceFinishedSetsThePlaceAchievement()
         {
+            // A new career, whose points are not the 108 of a finished one, and the career
+            // achievement not had yet (a final race run before sets it).
+            GameFixture.CareerProfile();
+            typeof(SteamAchievement).GetField("m_isAchieved", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_WON_ALL), false);
             AchievementsChecker.RaceUpdate(3);
 
             Assert.True(IsAchieved(AchievementList.AL_RACE_4TH_PLACE));
