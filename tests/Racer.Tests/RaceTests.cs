@@ -193,6 +193,16 @@ namespace Racer.Tests
             Assert.Equal(points, Globals.s_saveGame.GetPlayerCareerRoadPoints());
         }
 
+        /// <summary>The final rival, faster than the player's top speed, races in the final race only.</summary>
+        [Fact]
+        public void NoRaceBeforeTheFinalListsTheFinalRival()
+        {
+            for (int raceId = 0; raceId < SaveGame.FINAL_RACE_ID; raceId++)
+            {
+                Assert.DoesNotContain((int)TextLabels.TEXT_BOBO, Globals.s_levelDataLoader.m_levelData[raceId].GetNpc());
+            }
+        }
+
         [Fact]
         public void FinalRaceWonShowsTheWinScreenPaysTheRewardThenTheEnding()
         {
