@@ -2589,7 +2589,7 @@ namespace GameEngine
                         }
                         else
                         {
-                            if (car.m_position.X - mePosX + Road.s_halfLaneWidth <= distance)
+                            if (car.m_position.X - mePosX - Road.s_halfLaneWidth <= distance)
                             {
                                 if (System.Math.Abs(mePosX - car.m_position.X) <= (me.GetWidth() + car.GetWidth()) / 2.0f)
                                 {
