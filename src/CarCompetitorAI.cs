@@ -265,9 +265,9 @@ namespace GameEngine
             grassTurnRight = false;
             List<BasicSegment> well = GamePlayState.GetInstance().GetSegments();
 
-            i = 0;
+            i = m_car.GetCurrentSegmentIdx();
 
-            // The lane-change check always runs on segment 0, using our nearby-car list.
+            // The lane-change check runs on the car's current segment, using our nearby-car list.
             well[i].CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft, ref grassNearOnRight, m_avoidingType);
 
             //grass
