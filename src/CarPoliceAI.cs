@@ -573,10 +573,9 @@ namespace GameEngine
                 grassTurnRight = false;
 
                 List<BasicSegment> segments = GamePlayState.GetInstance().GetSegments();
-                int handle = 0;
+                int handle = m_car.GetCurrentSegmentIdx();
                 int j = 0;  
 
-                // Segment 0 is checked here, not the car's own segment.
                 segments[handle].CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft, ref grassNearOnRight, 1);
 
                 // Grass look-ahead covers up to 10 segments and is clamped to the road end.
@@ -764,7 +763,7 @@ namespace GameEngine
 
         /// <summary>
         /// Steers away from grass found in the next 3 segments, ignoring cars. It indexes beyond
-        /// the current segment without a bounds check.
+        /// the current segment, stopping at the road end.
         /// </summary>
         void AdjustToGrass()
         {
@@ -776,7 +775,7 @@ namespace GameEngine
             int j = 0;
 
             handle = m_car.GetCurrentSegmentIdx();
-            for (; handle < m_car.GetCurrentSegmentIdx()+3; ++handle, ++j)
+            for (; handle < m_car.GetCurrentSegmentIdx()+3 && handle < segments.Count; ++handle, ++j)
             {
                 segments[handle].CanChangeLaneIgnoreCars(m_car, ref grassNearOnLeft, ref grassNearOnRight, 1);
             }
