@@ -93,7 +93,7 @@ namespace GameEngine
                 {
                     // Lane slot 1 is the right-hand side, so it is checked against the lane count
                     // of the current road kind.
-                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()))
+                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()) - 1)
                     {
                         m_turnRight = true;
                     }
@@ -188,7 +188,7 @@ namespace GameEngine
             //sprawdzanie zakrzywienia drogi zeby wyjechac na droge wprost
             List<BasicSegment> segments = GamePlayState.GetInstance().GetSegments();
             int idx = 0;
-            segments[idx].CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft,
+            m_car.GetCurrentSegment().CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft,
                 ref grassNearOnRight, 1f);
             // Grass is looked for up to 10 segments ahead, stopping at the last segment.
             int toCheck = (m_car.GetCurrentSegmentIdx() + 10) > segments.Count - 1
