@@ -395,7 +395,7 @@ namespace GameEngine.Engine
 
 				s_tmpDstRect.Width -= (s_dstRect.X + s_dstRect.Width) - (Globals.s_screenRealResolutionWidth - Globals.s_currentScreen.m_xOffsetPerTwo);
 
-				float percentOffset = (s_dstRect.Width - s_tmpDstRect.Width) / s_dstRect.Width;
+				float percentOffset = ((s_dstRect.X + s_dstRect.Width) - (Globals.s_screenRealResolutionWidth - Globals.s_currentScreen.m_xOffsetPerTwo)) / s_dstRect.Width;
 
 				s_tmpAtlasRect.m_uvW -= percentOffset * (atlasRect.m_uvW - atlasRect.m_uvX);
             }
@@ -637,7 +637,7 @@ namespace GameEngine.Engine
 
 					s_tmpDstRect.Width -= (s_dstRect.X + s_dstRect.Width) - (Globals.s_screenRealResolutionWidth - Globals.s_currentScreen.m_xOffsetPerTwo);
 
-					float percentOffset = (s_dstRect.Width - s_tmpDstRect.Width) / s_dstRect.Width;
+					float percentOffset = ((s_dstRect.X + s_dstRect.Width) - (Globals.s_screenRealResolutionWidth - Globals.s_currentScreen.m_xOffsetPerTwo)) / s_dstRect.Width;
 
 					s_tmpAtlasRect.m_uvW -= percentOffset * (atlasRect.m_uvW - atlasRect.m_uvX);
                 }
@@ -802,7 +802,7 @@ namespace GameEngine.Engine
             if (scaleX < 0)
             {
                 m_scaleX *= (-1);
-                FlipHorizontal();
+                FlipVertical();
             }
 
             // The width is truncated to an int: a source width of 33 at scale 1.5 gives 49, not
@@ -817,7 +817,7 @@ namespace GameEngine.Engine
             if (scaleY < 0)
             {
                 m_scaleY *= (-1);
-                FlipVertical();
+                FlipHorizontal();
             }
 
             m_dstRect.Height = (int)(m_srcRect.Height * m_scaleY);
