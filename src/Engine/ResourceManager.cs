@@ -35,7 +35,7 @@ namespace GameEngine.Engine
         {
             if (!IsAtlasLoaded(fileName))
             {
-                var atlas = new Atlas(fileName, "", "", "");
+                var atlas = new Atlas(fileName, prefixToAdd, pathToReplace, pathNew);
                 m_atlases.Add(fileName, atlas);
             }
         }
