@@ -107,7 +107,7 @@ namespace GameEngine.Engine
         {
             for (int i = (int)startIdx; i < (int)endIdx; i++)
             {
-                if (m_texts[i].CompareTo(textTofind) == 0)
+                if (m_texts[i] != null && m_texts[i].CompareTo(textTofind) == 0)
                 {
                     return i;
                 }
