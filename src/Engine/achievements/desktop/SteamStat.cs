@@ -110,6 +110,15 @@ namespace GameEngine.Engine.achievements.desktop
             return m_isLoadedSuccessfully;
         }
 
+        private bool EnsureLoaded()
+        {
+            if (!m_isLoadedSuccessfully)
+            {
+                LoadStat();
+            }
+            return m_isLoadedSuccessfully;
+        }
+
         /// <summary>
         /// The local value changes even when the platform write fails, so the two can disagree
         /// until the next successful write.
@@ -121,7 +130,7 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if ( s_manager.IsFullyInitialized() )
+            if ( s_manager.IsFullyInitialized() && EnsureLoaded() )
             {
                 m_intValue.Add( value );
                 if( SteamAPI.SteamUserStats_SetStatInt.Invoke( s_manager.GetSteamUserStatsPtr(), m_name, m_intValue.m_value ) )
@@ -158,7 +167,7 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if ( s_manager.IsFullyInitialized() )
+            if ( s_manager.IsFullyInitialized() && EnsureLoaded() )
             {
                 m_intValue.Set( value );
                 if(SteamAPI.SteamUserStats_SetStatInt.Invoke( s_manager.GetSteamUserStatsPtr(), m_name, m_intValue.m_value ) )
@@ -177,7 +186,7 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if ( s_manager.IsFullyInitialized() )
+            if ( s_manager.IsFullyInitialized() && EnsureLoaded() )
             {
                 m_intValue.SetHigher( value );
                 if ( SteamAPI.SteamUserStats_SetStatInt.Invoke( s_manager.GetSteamUserStatsPtr(), m_name, m_intValue.m_value ) )
@@ -196,7 +205,7 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if ( s_manager.IsFullyInitialized() )
+            if ( s_manager.IsFullyInitialized() && EnsureLoaded() )
             {
                 m_intValue.Remove( value );
                 if ( SteamAPI.SteamUserStats_SetStatInt.Invoke( s_manager.GetSteamUserStatsPtr(), m_name, m_intValue.m_value ) )
@@ -209,7 +218,7 @@ namespace GameEngine.Engine.achievements.desktop
         }
 
         /// <summary>
-        /// Float changes go straight to the value with no min/max clamping, unlike the int path.
+        /// Float changes are clamped to min/max, as on the int path.
         /// </summary>
         public bool Increase(float value)
         {
@@ -218,9 +227,9 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if (s_manager.IsFullyInitialized())
+            if (s_manager.IsFullyInitialized() && EnsureLoaded())
             {
-                m_floatValue.m_value += value;
+                m_floatValue.Add( value );
 
                 if (SteamAPI.SteamUserStats_SetStatFloat.Invoke(s_manager.GetSteamUserStatsPtr(), m_name, m_floatValue.m_value))
                 {
@@ -255,9 +264,9 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if (s_manager.IsFullyInitialized())
+            if (s_manager.IsFullyInitialized() && EnsureLoaded())
             {
-                m_floatValue.m_value = value;
+                m_floatValue.Set( value );
                 if ( SteamAPI.SteamUserStats_SetStatFloat.Invoke(s_manager.GetSteamUserStatsPtr(), m_name, m_floatValue.m_value))
                 {
                     s_manager.StatsWasChanged();
@@ -274,9 +283,9 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if (s_manager.IsFullyInitialized())
+            if (s_manager.IsFullyInitialized() && EnsureLoaded())
             {
-                m_floatValue.m_value = Math.Max( m_floatValue.m_value, value);
+                m_floatValue.SetHigher( value );
 
                 if (SteamAPI.SteamUserStats_SetStatFloat.Invoke(s_manager.GetSteamUserStatsPtr(), m_name, m_floatValue.m_value))
                 {
@@ -294,9 +303,9 @@ namespace GameEngine.Engine.achievements.desktop
                 throw new Exception("Incorrect internal type " + m_type);
             }
 
-            if (s_manager.IsFullyInitialized())
+            if (s_manager.IsFullyInitialized() && EnsureLoaded())
             {
-                m_floatValue.m_value -= value;
+                m_floatValue.Remove( value );
                 if (SteamAPI.SteamUserStats_SetStatFloat.Invoke(s_manager.GetSteamUserStatsPtr(), m_name, m_floatValue.m_value))
                 {
                     s_manager.StatsWasChanged();
