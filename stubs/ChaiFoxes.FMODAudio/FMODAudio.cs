@@ -41,6 +41,11 @@ namespace ChaiFoxes.FMODAudio
         {
             return new Channel(this, !paused);
         }
+
+        // The stand-in loads no audio data, so there is nothing to release.
+        public void Dispose()
+        {
+        }
     }
 
     public struct Channel

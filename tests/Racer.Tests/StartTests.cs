@@ -1,4 +1,5 @@
 using GameEngine;
+using GameEngine.Engine.audio;
 using GameEngine.Racer.Components;
 using Xunit;
 
@@ -19,6 +20,15 @@ namespace Racer.Tests
         {
             m_game.ToMainMenu();
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_PROFILES));
+        }
+
+        /// <summary>The menu music that the start plays before any volume is chosen is heard.</summary>
+        [Fact]
+        public void FirstMusicIsNotSilent()
+        {
+            var sound = new SoundManager();
+            sound.PlayMusic("snd/composer_starchaser", true);
+            Assert.NotEqual(0f, sound.GetMusicVolume());
         }
     }
 }

@@ -11,6 +11,8 @@ namespace GameEngine.Engine.audio
     {
         ChaiFoxes.FMODAudio.Channel m_channel;
         float m_lastVolue;
+        bool m_volumeChosen;
+        ChaiFoxes.FMODAudio.Sound m_sound;
         List<Sfx> m_sfxs = new List<Sfx>();
         public SoundManager()
         {
@@ -23,13 +25,22 @@ namespace GameEngine.Engine.audio
 
         public void PlayMusic( string musicFile, bool isLooped )
         {
+            if (m_sound != null)
+            {
+                m_channel.Stop();
+                m_sound.Dispose();
+            }
             ChaiFoxes.FMODAudio.Sound sound = ChaiFoxes.FMODAudio.CoreSystem.LoadStreamedSound(musicFile + ".ogg");
+            m_sound = sound;
             m_channel = sound.Play(false);
             m_channel.Looping = isLooped;
 
             // The new channel starts at the library default, so the last chosen volume is applied
             // again straight after Play.
-            SetMusicVolume(m_lastVolue);
+            if (m_volumeChosen)
+            {
+                SetMusicVolume(m_lastVolue);
+            }
         }
 
         /// <summary>
@@ -51,6 +62,7 @@ namespace GameEngine.Engine.audio
             // maps to index 10.
             m_channel.Volume = Sfx.s_volumeTable[(int)(musicVolume * 10)];
             m_lastVolue = musicVolume;
+            m_volumeChosen = true;
         }
 
         public float GetSfxVolume()
@@ -78,6 +90,10 @@ namespace GameEngine.Engine.audio
 
         public void RemoveAllSfxs()
         {
+            foreach (Sfx sfx in m_sfxs)
+            {
+                sfx.Stop();
+            }
             m_sfxs.Clear();
         }
 
