@@ -107,20 +107,22 @@ namespace GameEngine.Engine.save.PC
             {
                 using (FileStream fs = File.Create(fileName))
                 {
+                    byte[] output = m_data;
                     if (s_encode)
                     {
+                        output = (byte[])m_data.Clone();
                         int j = 0;
-                        for (int i = 0; i < m_data.Length; ++i)
+                        for (int i = 0; i < output.Length; ++i)
                         {
                             if (j >= s_code.Length)
                             {
                                 j = 0;
                             }
-                            m_data[i] ^= (byte)s_code[j];
+                            output[i] ^= (byte)s_code[j];
                             ++j;
                         }
                     }
-                    fs.Write(m_data, 0, m_data.Length);
+                    fs.Write(output, 0, output.Length);
                     fs.Flush();
                     fs.Close();
                 }
