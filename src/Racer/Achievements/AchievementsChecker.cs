@@ -22,7 +22,7 @@ namespace GameEngine.Racer.Achievements
             if (!achievementFirstRace.IsAchieved())
               for (int profileNr = 0; profileNr < 3; ++profileNr)
               {
-                  if (Globals.s_saveGame.IsProfileEmpty(profileNr))
+                  if (!Globals.s_saveGame.IsProfileEmpty(profileNr))
               {
                         achievementFirstRace.Achieved();
                         //and now we can break it, no reason to test other profiles
@@ -85,6 +85,13 @@ namespace GameEngine.Racer.Achievements
             CarOwnerHelper(carsBoughtStat, car3Achievement, CarType.ECT_AGRESSOR);
             CarOwnerHelper(carsBoughtStat, car4Achievement, CarType.ECT_PENETRATOR);
             CarOwnerHelper(carsBoughtStat, car5Achievement, CarType.ECT_TENSOR);
+
+            if (!maxedOutAchievement.IsAchieved() &&
+                car0Achievement.IsAchieved() && car1Achievement.IsAchieved() && car2Achievement.IsAchieved() &&
+                car3Achievement.IsAchieved() && car4Achievement.IsAchieved() && car5Achievement.IsAchieved())
+            {
+                maxedOutAchievement.Achieved();
+            }
 
 
             
@@ -155,6 +162,13 @@ namespace GameEngine.Racer.Achievements
             BestCarOwnerHelper(bestCarOwnerStat, car3Achievement, CarType.ECT_AGRESSOR);
             BestCarOwnerHelper(bestCarOwnerStat, car4Achievement, CarType.ECT_PENETRATOR);
             BestCarOwnerHelper(bestCarOwnerStat, car5Achievement, CarType.ECT_TENSOR);
+
+            if (!allCarsMaxedOutAchievement.IsAchieved() &&
+                car0Achievement.IsAchieved() && car1Achievement.IsAchieved() && car2Achievement.IsAchieved() &&
+                car3Achievement.IsAchieved() && car4Achievement.IsAchieved() && car5Achievement.IsAchieved())
+            {
+                allCarsMaxedOutAchievement.Achieved();
+            }
         }
 
         public static void EngineUpgrade()
@@ -320,7 +334,7 @@ namespace GameEngine.Racer.Achievements
 
         /// <summary>
         /// Positions are compared as the raw values 0, 3 and 9. Only exactly those values unlock
-        /// anything, so other placings do not count toward the top-3 achievement.
+        /// anything, so other placings do not count toward the fourth-place achievement.
         /// </summary>
         public static void RaceUpdate(int position)
         {
