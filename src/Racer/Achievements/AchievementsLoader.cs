@@ -14,7 +14,7 @@ namespace GameEngine.Racer.Achievements
     {
         /// <summary>
         /// Created once and reused; a second LoadAchievements call only starts it if it has not
-        /// completed.
+        /// been started yet.
         /// </summary>
         private static Task s_loadingTask = null;
 
@@ -35,9 +35,9 @@ namespace GameEngine.Racer.Achievements
                 s_loadingTask = new Task(InternalLoadAchievements);
             }
 
-            // Task.Start throws InvalidOperationException on a task that was already started, so a
-            // second call while the task is still running throws here.
-            if (s_loadingTask.IsCompleted == false)
+            // Task.Start throws InvalidOperationException on a task that was already started, so
+            // only a task that has not been started yet is started here.
+            if (s_loadingTask.Status == TaskStatus.Created)
             {
                 s_loadingTask.Start();
             }
