@@ -172,6 +172,8 @@ namespace GameEngine.Racer
                 // Uses the possibly scaled local Acceleration, so the gear-band shaping and the
                 // zeroing in neutral both take effect here.
                 m_carParams.SetCurrentSpeed(m_carParams.GetCurrentSpeed() + Acceleration * dt);
+                if (m_carParams.GetCurrentSpeed() < 0)
+                    m_carParams.SetCurrentSpeed(0);
             }
             // This clamp runs after both branches, so gear caps above 1.0 cannot push speed past
             // the current max.
