@@ -289,7 +289,7 @@ namespace GameEngine.Racer.Components
                         // raised to 21 so the remainder is picked up.
                         int toLoad = c.Value.Count / totalSteps * (step + 1);
 
-                        if (toLoad >= c.Value.Count - c.Value.Count / totalSteps)
+                        if (step == totalSteps - 1 || toLoad >= c.Value.Count - c.Value.Count / totalSteps)
                         {
                             toLoad = c.Value.Count;
                         }
