@@ -83,6 +83,7 @@ namespace GameEngine.Racer.Components
 					// Fields left unset keep their defaults: rate None (0), so the motion does not
 					// move, and direction 0.
 					InkBgItem.BgMotion bgMotion = new InkBgItem.BgMotion();
+					bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.DummyFunction);
 					string[] array2 = text.Split(new char[]
 					{
 						','
@@ -139,6 +140,8 @@ namespace GameEngine.Racer.Components
 							bgMotion.MotionType = InkBgItem.BgMotionType.CwRotation;
 							bgMotion.MotionDirection = InkBgItem.BgMotionDirection.Counter;
 							bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.CwRotateFunction);
+							break;
+						case 0:
 							break;
 						// Only the first letter is checked, so any longer word that starts with n,
 						// s, m or f sets the rate.
