@@ -166,7 +166,10 @@ namespace GameEngine.Racer.Components
         {
             for (EInkButtonState state = 0; state < EInkButtonState.EIBS_NUM; ++state)
             {
-                m_buttons[(int)state] = new InkLayer(this, m_buttons[(int)state], copyCodes);
+                if (m_navigable || (state != EInkButtonState.EIBS_SELECTED && state != EInkButtonState.EIBS_SELECTED_PRESS))
+                {
+                    m_buttons[(int)state] = new InkLayer(this, m_buttons[(int)state], copyCodes);
+                }
             }
         }
 
@@ -418,6 +421,8 @@ namespace GameEngine.Racer.Components
 
         public override void SetAlpha(float alpha)
         {
+            if (m_buttons[0] == null) return;
+
             m_buttons[0].SetAlpha(alpha);
             m_buttons[1].SetAlpha(alpha);
                         
@@ -432,11 +437,16 @@ namespace GameEngine.Racer.Components
         {
             base.SetEnable(enable);
             // Only the idle layer receives the enable flag.
-            m_buttons[0].SetEnable(enable);
+            if (m_buttons[0] != null)
+            {
+                m_buttons[0].SetEnable(enable);
+            }
         }
 
         public override void SetGlow(bool glow)
         {
+            if (m_buttons[0] == null) return;
+
             m_buttons[0].SetGlow(glow);
             m_buttons[1].SetGlow(glow);
 
