@@ -260,7 +260,7 @@ namespace GameEngine.Racer.Components
                 else if((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_WIDTH) != 0)
                 {
                     Rescale(Width / m_image.GetWidth(), -1f);
-                } else if ((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_WIDTH) != 0)
+                } else if ((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_RESCALE_BY_HEIGHT) != 0)
                 {
                     Rescale(-1f, Height / m_image.GetHeight());
                 } else
@@ -274,20 +274,20 @@ namespace GameEngine.Racer.Components
 
 
                 
-                // Flip state is compared against the stored flags. The result is only right if the
-                // newly loaded picture starts unflipped.
+                // The newly loaded picture starts unflipped, so the wanted flips are applied
+                // directly rather than compared against the stored flags.
                 if((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_FLIP) != 0)
                 {
-                    Flip(true, true);
+                    ForceFlip(true, true);
                 } else if((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_FLIP_X) != 0)
                 {
-                    Flip(true, false);
+                    ForceFlip(true, false);
                 } else if((valueUpdate.m_imageFlags & ValueUpdateEvent.ImageUpdateFlags.IUF_FLIP_Y) != 0)
                 {
-                    Flip(false, true);
+                    ForceFlip(false, true);
                 } else
                 {
-                    Flip(false, false);
+                    ForceFlip(false, false);
                 }
 
                 // Pushes the stored alpha onto the newly loaded picture.
