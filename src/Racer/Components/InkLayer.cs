@@ -427,11 +427,11 @@ namespace GameEngine.Racer.Components
 			float offsetY = GetOffsetY();
 
 			// The clip box is in the same space as the child X and Y values, made from this
-			// layer's position plus the fractions.
-			float clipX1 = X + Width * clipRectX;
-			float clipX2 = X + Width * clipRectW;
-			float clipY1 = Y + Height * clipRectY;
-			float clipY2 = Y + Height * clipRectH;
+			// layer's size times the fractions.
+			float clipX1 = Width * clipRectX;
+			float clipX2 = Width * clipRectW;
+			float clipY1 = Height * clipRectY;
+			float clipY2 = Height * clipRectH;
 			
 			float elementX = 0f;
 			float elementY = 0f;
@@ -786,12 +786,12 @@ namespace GameEngine.Racer.Components
 		}
 		
 		/// <summary>
-		/// When nothing shifts the layer, touch offsets are skipped; AlignOffset is not checked
-		/// here.
+		/// When nothing shifts the layer, touch offsets are skipped; AlignOffset is checked
+		/// here too.
 		/// </summary>
 		private bool IsOffsetChangedRequired()
 		{
-			return X != 0 || Y != 0 || AttachmentOffsetX != 0 || AttachmentOffsetY != 0;
+			return X != 0 || Y != 0 || AlignOffsetX != 0 || AlignOffsetY != 0 || AttachmentOffsetX != 0 || AttachmentOffsetY != 0;
 		}
 		
 		private float GetOffsetX()
