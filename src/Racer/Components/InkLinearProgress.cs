@@ -105,7 +105,7 @@ namespace GameEngine.Racer.Components
 			if(m_mode == EInkLinearProgressMode.EILPN_THREE_PART)
 			{
 				// End pieces taller than the bar shrink to fit; shorter ones are not stretched.
-				float tmp = m_left.Height / Height;
+				float tmp = Height / m_left.Height;
 				if(tmp < 1f)
 				{
 					m_left.Rescale(tmp);
