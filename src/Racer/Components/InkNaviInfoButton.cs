@@ -20,7 +20,7 @@ namespace GameEngine.Racer.Components
             // and entry 2 the gamepad image, as the activate handlers use those indexes.
             string[] images = decriptor.m_label.Split(';');
             string[] imageAttributes = null;
-            m_buttonImgs = new InkImage[images.Length];
+            m_buttonImgs = new InkImage[images.Length < 3 ? 3 : images.Length];
 
             for (int i = 0; i < images.Length; i++)
             {
@@ -85,8 +85,8 @@ namespace GameEngine.Racer.Components
                 return;
             }
 
-            // A label with fewer than three entries leaves no slot 2, so switching to the gamepad
-            // then indexes past the array.
+            // A label with fewer than three entries leaves slot 2 empty, so nothing is drawn
+            // for the gamepad.
             if (m_buttonImgs[m_currentImage] != null)
             {
                 m_buttonImgs[m_currentImage].OnRenderTest(x + X + AlignOffsetX, y + Y + AlignOffsetY);
