@@ -185,7 +185,7 @@ namespace GameEngine.Racer.Components {
         // 0.
         if((int)m_state > -1 && (int)m_state < (int)EInkPointerState.EICS_NUM && m_pointer[(int)m_state].Frames.Length > 1) {
           m_pointer[(int)m_state].Timer += dt * 5.0f;
-          if(m_pointer[(int)m_state].Timer >= m_pointer[(int)m_state].Frames.Length) {
+          while(m_pointer[(int)m_state].Timer >= m_pointer[(int)m_state].Frames.Length) {
             m_pointer[(int)m_state].Timer -= m_pointer[(int)m_state].Frames.Length;
           }
         }
