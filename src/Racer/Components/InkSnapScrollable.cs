@@ -237,11 +237,11 @@ namespace GameEngine.Racer.Components
     public override void SetSnapMoveOffset(float x, float y)
     {
       m_currentOffsetY = y;
-      // At most one step is counted per offset update, so a frame that jumps more than one spacing
-      // falls behind by a step.
-      if (Math.Abs(m_currentOffsetY - m_handledOffsetY) >= m_distanceBetweenTwoElements)
+      // Every whole spacing passed since the last update is counted, so a frame that jumps more
+      // than one spacing still advances by all of its steps.
+      while (m_distanceBetweenTwoElements > 0 && Math.Abs(m_currentOffsetY - m_handledOffsetY) >= m_distanceBetweenTwoElements)
       {
-        m_handledOffsetY += m_currentOffsetY > 0 ? m_distanceBetweenTwoElements : -m_distanceBetweenTwoElements;
+        m_handledOffsetY += m_currentOffsetY > m_handledOffsetY ? m_distanceBetweenTwoElements : -m_distanceBetweenTwoElements;
 
         OnStepUpdate();
       }
