@@ -70,10 +70,10 @@ namespace GameEngine.Racer.Components.Specialized
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
         {
-            // && binds tighter than ||, so the GamePlayState check guards only VUT_INFO; a
-            // VUT_EMPTY event reaches the code below even with no instance.
-            if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_EMPTY ||
-                valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INFO && GamePlayState.GetInstance() != null)
+            // The GamePlayState check guards both VUT_EMPTY and VUT_INFO, so the code below
+            // runs only when an instance exists.
+            if ((valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_EMPTY ||
+                valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INFO) && GamePlayState.GetInstance() != null)
             {
                 if (m_isPolice == true)
                 {
