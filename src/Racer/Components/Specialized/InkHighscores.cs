@@ -212,16 +212,16 @@ namespace GameEngine.Racer.Components.Specialized {
 
             //Sending touch event to all items if it wasn't swipe
             if ( ( Math.Abs( m_cumulativeSwipeOffset ) < ( 20f + s_touchLockThreshold ) ) && ( IsTouched( touchEvent ) ) ) {
-                if ( X != 0 || Y != 0 ) {
+                if ( X != 0 || Y != 0 || AlignOffsetX != 0 || AlignOffsetY != 0 || m_offsetY != 0 ) {
                     // Translates the event into list space for the child layer, then restores it
                     // so later handlers see the original.
-                    touchEvent.RemoveOffset( X + AlignOffsetX, Y + m_offsetY, true );
+                    touchEvent.RemoveOffset( X + AlignOffsetX, Y + AlignOffsetY + m_offsetY, true );
                 }
 
                 returnValue = m_inkScrollableComponent.OnRelease( touchEvent );
 
-                if ( X != 0 || Y != 0 ) {
-                    touchEvent.AddOffset( X + AlignOffsetX, Y + m_offsetY, true );
+                if ( X != 0 || Y != 0 || AlignOffsetX != 0 || AlignOffsetY != 0 || m_offsetY != 0 ) {
+                    touchEvent.AddOffset( X + AlignOffsetX, Y + AlignOffsetY + m_offsetY, true );
                 }
 
                 if ( returnValue ) {
