@@ -26,7 +26,7 @@ namespace GameEngine.Racer.Components.Specialized
                     string fileName = Globals.s_musicDataLoader.GetTrackData(valueUpdate.m_intValue).AuthorImage;
 
                     // Re-selecting the same picture leaves any running fade untouched.
-                    if(m_currentAlbum.Filename.CompareTo(fileName)!=0)
+                    if((m_newAlbum != null ? m_newAlbum : m_currentAlbum).Filename.CompareTo(fileName)!=0)
                     {
                         // When a new track is picked mid-fade, the half-faded incoming image
                         // becomes the current one at full opacity, and the next fade starts from
