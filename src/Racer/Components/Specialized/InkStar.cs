@@ -62,8 +62,9 @@ namespace GameEngine.Racer.Components.Specialized
                 m_starState = EInkStarState.EISS_SELECTED;
             }
             // CreateTooltip has already built this event; building it again here replaces that one
-            // and leaves its attachment direction unset.
+            // and sets its attachment direction again.
             m_raceSelectEvent = new ButtonEvent(EInkPressAction.EIPA_SHOW_POPUP, ScreenEnum.SE_POPUP_RACE, m_value, false);
+            m_raceSelectEvent.ButtonAttachmentDirection = EInkAttachmentDirection.EIAP_UP;
         }
 
         public InkStar(InkObject parent, global::GameEngine.Racer.Components.InkDecriptor decriptor, bool disabled = false) : base(parent, decriptor)
