@@ -188,7 +188,7 @@ namespace GameEngine.Racer
             Globals.s_eventManager.RegisterUpdateHandler(TargetConstantsId.TCI_UNITS_SLIDER, HandlePlayerUnits);
             Globals.s_eventManager.RegisterUpdateHandler(TargetConstantsId.TCI_TEXT_EDIT, HandleTextEdit);
             Globals.s_eventManager.RegisterUpdateHandler(TargetConstantsId.TCI_HUD_POPUP_POLICE_CATCH, HandlePoliceCatch);
-            // The track-code handler is registered here, but UnregisterHandlers does not remove
+            // The track-code handler is registered here, and UnregisterHandlers removes
             // it.
             Globals.s_eventManager.RegisterUpdateHandler(TargetConstantsId.TCI_TRACK_CODE_TMP, HandleEnterCodePopup);
 
@@ -219,6 +219,7 @@ namespace GameEngine.Racer
             Globals.s_eventManager.UnregisterUpdateHandler(TargetConstantsId.TCI_UNITS_SLIDER, HandlePlayerUnits);
             Globals.s_eventManager.UnregisterUpdateHandler(TargetConstantsId.TCI_TEXT_EDIT, HandleTextEdit);
             Globals.s_eventManager.UnregisterUpdateHandler(TargetConstantsId.TCI_HUD_POPUP_POLICE_CATCH, HandlePoliceCatch);
+            Globals.s_eventManager.UnregisterUpdateHandler(TargetConstantsId.TCI_TRACK_CODE_TMP, HandleEnterCodePopup);
 
             m_handlersRegistered = false;
         }
