@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using GameEngine;
 using GameEngine.Racer;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
+using GameEngine.Racer.RoadFactory;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -235,6 +237,28 @@ namespace Racer.Tests
             m_game.Settle();
             Assert.True(m_game.IsOnStack(ScreenEnum.SE_CAREERMODE_MAP));
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_FINAL_BG));
+        }
+
+        /// <summary>A race's theme ticks its own tunnels, each once, and the start's spectators.</summary>
+        [Fact]
+        public void EachThemeAnimatesItsOwnTunnelsAndSpectators()
+        {
+            var tunnels = new (GamePlayState.EnumSegmentScheme, string)[]
+            {
+                (GamePlayState.EnumSegmentScheme.ESS_DESERT, "desert_tunel01"),
+                (GamePlayState.EnumSegmentScheme.ESS_RESORT, "resort_tunel02"),
+                (GamePlayState.EnumSegmentScheme.ESS_ANCIENT, "anicent_tunel01"),
+            };
+            foreach (var (theme, tunnel) in tunnels)
+            {
+                var fancies = new FanciesContainer("levels/00/anims");
+                fancies.LoadFancies(theme);
+                fancies.SetFancies(theme);
+                var ticked = GameFixture.Field<List<AnimObject>>(fancies, "m_animsToUpdateDefault");
+                Assert.Single(ticked, anim => anim == fancies.GetAnimbject(tunnel));
+                Assert.Contains(fancies.GetAnimbject("people_03"), ticked);
+                fancies.Deinitialize();
+            }
         }
     }
 }

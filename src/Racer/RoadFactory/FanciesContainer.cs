@@ -125,9 +125,12 @@ namespace GameEngine.Racer.RoadFactory
             m_anims.Clear();
             m_animToUpdate.Clear();
 
-            // This runs before the other Clear calls and throws if SetFancies was never called or
-            // last hit the default case, because the field is then null.
-            m_animsToUpdateDefault.Clear();
+            // The field is null if SetFancies was never called or last hit the default case, so it
+            // is checked first.
+            if (m_animsToUpdateDefault != null)
+            {
+                m_animsToUpdateDefault.Clear();
+            }
             m_animsToUpdateCommon.Clear();
             m_animsToUpdateMeadow.Clear();
             m_animsToUpdateSeaside.Clear();
@@ -245,9 +248,7 @@ namespace GameEngine.Racer.RoadFactory
                     {                       
                         m_defaultSeqLeft = m_anicentSeqLeft;
                         m_defaultSeqRight = m_anicentSeqRight;
-                        // Ancient points at the resort update list, so its own animated props are
-                        // not ticked while it is current.
-                        m_animsToUpdateDefault = m_animsToUpdateResort;
+                        m_animsToUpdateDefault = m_animsToUpdateAnicent;
                         break;
                     }
                 case GamePlayState.EnumSegmentScheme.ESS_FINAL_RACE:
@@ -309,8 +310,7 @@ namespace GameEngine.Racer.RoadFactory
                         LoadSequence("levels/desert/desert_objects", true, out m_desertSeqRight);
                         AddPeopleOnStart(m_animsToUpdateDesert);
                         //ad tunels
-                        m_animsToUpdateNight.Add(GetAnimbject("desert_tunel01"));
-                        m_animsToUpdateNight.Add(GetAnimbject("desert_tunel01"));
+                        m_animsToUpdateDesert.Add(GetAnimbject("desert_tunel01"));
                         break;
                     }
                 case GamePlayState.EnumSegmentScheme.ESS_MOUNTAINS:
@@ -331,24 +331,21 @@ namespace GameEngine.Racer.RoadFactory
                     {
                         m_animsToUpdateResort = LoadSequence("levels/resort/resort_objects", false, out m_resortSeqLeft);
                         LoadSequence("levels/resort/resort_objects", true, out m_resortSeqRight);
-                        // The spectators and collectibles are added to the final-race list, so
-                        // resort's own list does not get them.
-                        AddPeopleOnStart(m_animsToUpdateFinal);
+                        AddPeopleOnStart(m_animsToUpdateResort);
 
                         //ad tunels
-                        m_animsToUpdateNight.Add(GetAnimbject("resort_tunel01"));
-                        m_animsToUpdateNight.Add(GetAnimbject("resort_tunel02"));
+                        m_animsToUpdateResort.Add(GetAnimbject("resort_tunel01"));
+                        m_animsToUpdateResort.Add(GetAnimbject("resort_tunel02"));
                         break;
                     }                
                 case GamePlayState.EnumSegmentScheme.ESS_ANCIENT:
                     {
                         m_animsToUpdateAnicent = LoadSequence("levels/anicent/anicent_objects", false, out m_anicentSeqLeft);
                         LoadSequence("levels/anicent/anicent_objects", true, out m_anicentSeqRight);
-                        AddPeopleOnStart(m_animsToUpdateFinal);
+                        AddPeopleOnStart(m_animsToUpdateAnicent);
 
                         //ad tunels
-                        m_animsToUpdateNight.Add(GetAnimbject("anicent_tunel01"));
-                        m_animsToUpdateNight.Add(GetAnimbject("anicent_tunel01"));
+                        m_animsToUpdateAnicent.Add(GetAnimbject("anicent_tunel01"));
                         break;
                     }
                 case GamePlayState.EnumSegmentScheme.ESS_FINAL_RACE:
@@ -361,9 +358,7 @@ namespace GameEngine.Racer.RoadFactory
                 case GamePlayState.EnumSegmentScheme.ESS_LAST_THEME:
                     {
                         // Loads every theme from meadow up to ESS_LAST_THEME, then night city,
-                        // which is presumably ordered after it. Night city reassigns
-                        // m_animsToUpdateNight, so the tunnels added to it earlier are replaced.
-                        // It then adds only its own tunnel.
+                        // which is presumably ordered after it.
                         for (var theme = GamePlayState.EnumSegmentScheme.ESS_MEADOW; theme < GamePlayState.EnumSegmentScheme.ESS_LAST_THEME; theme++)
                         {
                             LoadFancies(theme);
