@@ -78,9 +78,9 @@ namespace GameEngine.Racer
                 m_minutes = SaveGame.ClampValue(m_minutes, 0, 59);
                 m_hour = SaveGame.ClampValue(m_hour, 0, 23);
                 m_day = SaveGame.ClampValue(m_day, 0, 31);
-                // Months are clamped to 0 to 11 and days to 0 to 31, while the constructor stores
-                // calendar values of 1 to 12. So December (12) comes out as 11 after validation.
-                m_month = SaveGame.ClampValue(m_month, 0, 11);
+                // Months are clamped to 0 to 12 and days to 0 to 31, which keeps the calendar
+                // values of 1 to 12 that the constructor stores.
+                m_month = SaveGame.ClampValue(m_month, 0, 12);
                 m_year = SaveGame.ClampValue(m_year, 1, 9999);
 
                 // The time range is capped at 360000; -1 is kept, since that is the value for "no

@@ -159,5 +159,14 @@ namespace Racer.Tests
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
         }
+
+        /// <summary>A best time set in December keeps its month when the track's records are copied.</summary>
+        [Fact]
+        public void BestTimeFromDecemberKeepsItsMonth()
+        {
+            var record = new BestTimeRecord(61.5f);
+            record.m_month = 12;
+            Assert.Equal(12, new BestTimeRecord(record).m_month);
+        }
     }
 }
