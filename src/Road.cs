@@ -161,6 +161,7 @@ namespace GameEngine
             {
                 m_xDelta -= m_segments[baseSegmentIdx + 1].GetCurve();
                 m_lastBaseSegmentIdx = baseSegmentIdx;
+                m_wasSegmentChange = true;
             }
         }
 
