@@ -77,11 +77,11 @@ namespace GameEngine
 
         protected override void PutCarOnSegmentByIDX(int idx, int laneToAvoid0 = -1, int laneToAvoid1 = -1)
         {
-            List<BasicSegment> well = GamePlayState.GetInstance().GetSegments();
+            List<BasicSegment> segments = GamePlayState.GetInstance().GetSegments();
             
             // The first 20 segments drop lanes 3 to 6, so respawns near the start go only to the
             // remaining lanes.
-            List<int> freeLanes = well[idx].GetFreeLanes(-10, -1, 0);
+            List<int> freeLanes = segments[idx].GetFreeLanes(-10, -1, 0);
             if (idx < 20)
             {
                 freeLanes.Remove(3);
@@ -106,16 +106,16 @@ namespace GameEngine
                 // Both lane slots are set to one lane, so the car does not start mid lane change.
                 m_car.SetLane(m_car.GetLane(0), 1);//set both to match on put to the segment
 
-                m_car.m_position.Z = well[idx].m_p0.Z;
+                m_car.m_position.Z = segments[idx].m_p0.Z;
                 //because of some incorrect lane that is possible to get, we need to get new coordinate anyway
-                m_car.m_position.X = BasicSegment.GetPositionForLane(well[idx].GetRoadKind(), (int)m_car.GetLane(0));
+                m_car.m_position.X = BasicSegment.GetPositionForLane(segments[idx].GetRoadKind(), (int)m_car.GetLane(0));
 
                 //release from current segment
                 m_car.RemoveFromCurrentSegment();
 
                 //put to a new segment
                 m_car.SetCurrentSegmentIdx(idx);
-                m_car.SetCurrentSegment(well[idx]);
+                m_car.SetCurrentSegment(segments[idx]);
             }
         }
 
@@ -263,19 +263,19 @@ namespace GameEngine
             grassNearOnRight = false;
             grassTurnLeft = false;
             grassTurnRight = false;
-            List<BasicSegment> well = GamePlayState.GetInstance().GetSegments();
+            List<BasicSegment> segments = GamePlayState.GetInstance().GetSegments();
 
             i = m_car.GetCurrentSegmentIdx();
 
             // The lane-change check runs on the car's current segment, using our nearby-car list.
-            well[i].CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft, ref grassNearOnRight, m_avoidingType);
+            segments[i].CanChangeLane(m_car, s_tmpCarsNear, ref canTurnLeft, ref canTurnRight, ref grassNearOnLeft, ref grassNearOnRight, m_avoidingType);
 
             //grass
-            i = ((m_car.GetCurrentSegmentIdx() + 10) > well.Count) ? well.Count : m_car.GetCurrentSegmentIdx() + 10;
+            i = ((m_car.GetCurrentSegmentIdx() + 10) > segments.Count) ? segments.Count : m_car.GetCurrentSegmentIdx() + 10;
             // Looks up to 10 segments ahead for grass, stopping at the track end.
-            for (i = m_car.GetCurrentSegmentIdx(); i < (m_car.GetCurrentSegmentIdx() + 10) && i < well.Count; i++)
+            for (i = m_car.GetCurrentSegmentIdx(); i < (m_car.GetCurrentSegmentIdx() + 10) && i < segments.Count; i++)
             {
-                well[i].HowToAvoidGrass(m_car, ref grassTurnLeft, ref grassTurnRight, Road.s_halfLaneWidth * 1.25f);//<- will avoid grass before it appear
+                segments[i].HowToAvoidGrass(m_car, ref grassTurnLeft, ref grassTurnRight, Road.s_halfLaneWidth * 1.25f);//<- will avoid grass before it appear
             }
             
             //check if i need to break off the limits
