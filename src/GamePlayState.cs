@@ -919,10 +919,10 @@ namespace GameEngine
 				}
 			}
 
-			// Fixed camera height above the car. box3 is the distance back from the car; the
-			// camera offset added to it slides between 0 and 160.
-			float delta = 836.75f;
-			float box3 = m_positionZ;
+			// Fixed camera height above the car, and the distance back from the car; the camera
+			// offset added to that distance slides between 0 and 160.
+			float cameraHeight = 836.75f;
+			float cameraDistance = m_positionZ;
 
 			if (m_logicStep == 0)
 			{
@@ -1015,7 +1015,7 @@ namespace GameEngine
 
 				// Set new chase camera position
 				Globals.s_camera.SetFov(m_fov);
-				Globals.s_camera.SetPosition(s_currentPlayer.m_position.X, s_currentPlayer.m_position.Y + delta, s_currentPlayer.m_position.Z - box3 + m_cameraOffset);
+				Globals.s_camera.SetPosition(s_currentPlayer.m_position.X, s_currentPlayer.m_position.Y + cameraHeight, s_currentPlayer.m_position.Z - cameraDistance + m_cameraOffset);
 				Globals.s_camera.UpdateCameraShake(dt);
 
 				// update acceleration progress (traction, direction and camera)
