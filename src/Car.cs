@@ -4059,16 +4059,16 @@ namespace GameEngine
             }
             else
             {
-                float zPos = m_xDistaneceToPlayer;
+                float xDistance = m_xDistaneceToPlayer;
                 float lastPan = s_lastEnginePan;
                 // When the X offset crosses to the other side of the stored pan, the pan moves a
                 // tenth of the way per call instead of jumping.
-                if (zPos > 0f && lastPan < 0f)
+                if (xDistance > 0f && lastPan < 0f)
                 {
                     //player is on the lside and  new car is on the rside ->
                     s_lastEnginePan += (m_xDistaneceToPlayer - s_lastEnginePan) / 10f;
                 }
-                else if (zPos < 0f && lastPan > 0f)
+                else if (xDistance < 0f && lastPan > 0f)
                 {
                     //player is on the rside and  new car is on the lside ->
                     s_lastEnginePan += (m_xDistaneceToPlayer - s_lastEnginePan) / 10f;

@@ -16,10 +16,10 @@ namespace GameEngine
         public MusicDataLoader()
         {
             // The path is relative to the working directory, not the executable's folder.
-            String saveFile = "ContentWin/music.dat";
-            if (File.Exists(saveFile))
+            String path = "ContentWin/music.dat";
+            if (File.Exists(path))
             {
-                using (Stream fileStream = File.OpenRead(saveFile))
+                using (Stream fileStream = File.OpenRead(path))
                 {
                     Byte[] buffer = new Byte[fileStream.Length];
 
