@@ -2868,7 +2868,7 @@ namespace GameEngine
 
             //not precise method
             //temporary messure to avoid collisions with edges
-            int x = 0;
+            int edgesOffRoad = 0;
             bool RoadIsOnLeft = false;
             bool RoadIsOnRight = false;
             //magic constant of half segment width
@@ -2876,19 +2876,19 @@ namespace GameEngine
             if (s_carPoint.X - carWidth / 2.0f < -m_currentRaodHalfWidth || s_carPoint.X - carWidth / 2.0f > m_currentRaodHalfWidth) //we check currentRoadHalfWidth cauz there must be maximum of width points on the road and it is our region of interest
             {
                 car.OnCollisionFeedback(CarCollisionType.ECCT_GRASS_LEFT, 0.0f, m_grass.GetColor());
-                x += 1;
+                edgesOffRoad += 1;
                 RoadIsOnLeft = true;
             }
             //if right edge of car is out of boundaries
             if (s_carPoint.X + carWidth / 2.0f < -m_currentRaodHalfWidth || s_carPoint.X + carWidth / 2.0f > m_currentRaodHalfWidth)
             {
                 car.OnCollisionFeedback(CarCollisionType.ECCT_GRASS_RIGHT, 0.0f, m_grass.GetColor());
-                x += 1;
+                edgesOffRoad += 1;
                 RoadIsOnRight = true;
             }
-            if (x > 0)
+            if (edgesOffRoad > 0)
             {
-                if (x == 2)
+                if (edgesOffRoad == 2)
                 {
                     // Fully off on the left: the correction target puts the car's centre half a
                     // car width outside the left edge, e.g. half width 300 and car width 80 give
@@ -2903,7 +2903,7 @@ namespace GameEngine
                         car.OnCollisionFeedback(CarCollisionType.ECCT_GRASS_RIGHT_ROAD_CORRECTION, m_currentRaodHalfWidth + carWidth / 2.0f, m_grass.GetColor());
                     }
                 }
-                else if (x == 1)
+                else if (edgesOffRoad == 1)
                 {
                     // Exactly one edge is off the road, so the car is told which side to escape
                     // from rather than being corrected.

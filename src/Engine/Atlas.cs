@@ -36,7 +36,7 @@ offset += read; size -= read;
 size = (int)bytes.Length;
 // numbers - texture WIDTH HEIGHT
 int offs = 0;
-int iptr;
+int nameLength;
 int texSizeW = BitConverter.ToInt32(bytes, offs);
 offs += 4;
 int texSizeH = BitConverter.ToInt32(bytes, offs);
@@ -47,10 +47,10 @@ int numOfOutputs = BitConverter.ToInt32(bytes, offs);
 offs += 4;
 
 for (int count = 0; count < numOfOutputs; count++) {
-iptr = BitConverter.ToInt32(bytes, offs);
+nameLength = BitConverter.ToInt32(bytes, offs);
 offs += 4;
-string imageName = Encoding.ASCII.GetString(bytes, offs, iptr);
-offs += iptr;
+string imageName = Encoding.ASCII.GetString(bytes, offs, nameLength);
+offs += nameLength;
 int totalWidth = BitConverter.ToInt32(bytes, offs);
 offs += 4;
 int totalHeight = BitConverter.ToInt32(bytes, offs);

@@ -149,42 +149,42 @@ namespace GameEngine.Engine
             if (File.Exists(filePath))
             {
                 FileStream fileStream = File.OpenRead(filePath);
-                byte[] array = new byte[fileStream.Length];
-                int num = (int)fileStream.Length;
-                int num2 = 0;
+                byte[] fileBytes = new byte[fileStream.Length];
+                int remaining = (int)fileStream.Length;
+                int offset = 0;
                 // A single Read may return fewer bytes than asked, so keep reading until the whole
                 // file is in. A zero return ends the loop early.
-                while (num > 0)
+                while (remaining > 0)
                 {
-                    int num3 = fileStream.Read(array, num2, num);
-                    if (num3 == 0)
+                    int read = fileStream.Read(fileBytes, offset, remaining);
+                    if (read == 0)
                     {
                         break;
                     }
-                    num2 += num3;
-                    num -= num3;
+                    offset += read;
+                    remaining -= read;
                 }
                 // The first four bytes are replaced with fixed values before decoding. Files
                 // shorter than four bytes throw here.
-                array[0] = 137;
-                array[1] = 80;
-                array[2] = 78;
-                array[3] = 71;
-                MemoryStream stream = new MemoryStream(array);
+                fileBytes[0] = 137;
+                fileBytes[1] = 80;
+                fileBytes[2] = 78;
+                fileBytes[3] = 71;
+                MemoryStream stream = new MemoryStream(fileBytes);
                 result = Texture2D.FromStream(Globals.s_graphicsDevice, stream);
                 fileStream.Dispose();
                 // Rewrites every pixel through FromNonPremultiplied, so the colour channels are
                 // scaled by alpha after loading.
-                Color[] array2 = new Color[result.Width * result.Height];
-                result.GetData<Color>(array2);
-                int num4 = 0;
-                foreach (Color color in array2)
+                Color[] pixels = new Color[result.Width * result.Height];
+                result.GetData<Color>(pixels);
+                int index = 0;
+                foreach (Color color in pixels)
                 {
-                    array2[num4] = Color.FromNonPremultiplied((int)color.R, (int)color.G, (int)color.B, (int)color.A);
-                    num4++;
+                    pixels[index] = Color.FromNonPremultiplied((int)color.R, (int)color.G, (int)color.B, (int)color.A);
+                    index++;
                 }
-                result.SetData<Color>(array2);
-                array = null;
+                result.SetData<Color>(pixels);
+                fileBytes = null;
             }
             else
             {

@@ -82,20 +82,20 @@ namespace GameEngine.Engine.input
 			}
 			if (this.m_vibrationSequence.Count > 0)
 			{
-				float num = dt;
+				float timeLeft = dt;
 				// Whole nodes shorter than this frame's time are consumed here, so a large dt can
 				// skip several steps. For example, with dt 0.5 and a pulse of 0.2, the 0.2 node is
 				// dropped and 0.3 remains for the next node.
-				while (this.m_vibrationSequence.Count > 0 && num > this.m_vibrationSequence[0].m_timeLeft)
+				while (this.m_vibrationSequence.Count > 0 && timeLeft > this.m_vibrationSequence[0].m_timeLeft)
 				{
-					num -= this.m_vibrationSequence[0].m_timeLeft;
+					timeLeft -= this.m_vibrationSequence[0].m_timeLeft;
 					this.m_vibrationSequence.Remove(this.m_vibrationSequence[0]);
 				}
 				if (this.m_vibrationSequence.Count > 0)
 				{
 					// A node that is reached exactly at zero gets removed, and the next node is
 					// then applied to the pad.
-					this.m_vibrationSequence[0].m_timeLeft -= num;
+					this.m_vibrationSequence[0].m_timeLeft -= timeLeft;
 					if (this.m_vibrationSequence[0].m_timeLeft <= 0f)
 					{
 						this.m_vibrationSequence.Remove(this.m_vibrationSequence[0]);
@@ -142,17 +142,17 @@ namespace GameEngine.Engine.input
 
 		private int GetNumberOfConnectedPads()
 		{
-			int num = 0;
+			int connectedCount = 0;
 			this.m_maxPadsCount = this.GetMaxPadsCount();
 			for (int i = 0; i < this.m_maxPadsCount; i++)
 			{
 				this.m_gamePadCapabilities = GamePad.GetCapabilities(i);
 				if (this.m_gamePadCapabilities.IsConnected)
 				{
-					num++;
+					connectedCount++;
 				}
 			}
-			return num;
+			return connectedCount;
 		}
 
 		/// <summary>
@@ -227,30 +227,30 @@ namespace GameEngine.Engine.input
 				KeyboardState keyboardState = new KeyboardState(this.ProcessGamepadInput());
 				if (this.m_lastGamepadState != keyboardState)
 				{
-					foreach (Keys keys in keyboardState.GetPressedKeys())
+					foreach (Keys key in keyboardState.GetPressedKeys())
 					{
-						if (!this.m_lastGamepadState.IsKeyDown(keys))
+						if (!this.m_lastGamepadState.IsKeyDown(key))
 						{
-							this.OnKeyPressedPrivate(keys);
+							this.OnKeyPressedPrivate(key);
 						}
 						else
 						{
-							this.OnKeyHoldPrivate(keys);
+							this.OnKeyHoldPrivate(key);
 						}
 					}
-					foreach (Keys keys2 in this.m_lastGamepadState.GetPressedKeys())
+					foreach (Keys key in this.m_lastGamepadState.GetPressedKeys())
 					{
-						if (keyboardState.IsKeyUp(keys2))
+						if (keyboardState.IsKeyUp(key))
 						{
-							this.OnKeyReleasedPrivate(keys2);
+							this.OnKeyReleasedPrivate(key);
 						}
 					}
 				}
 				else
 				{
-					foreach (Keys keys3 in this.m_lastGamepadState.GetPressedKeys())
+					foreach (Keys key in this.m_lastGamepadState.GetPressedKeys())
 					{
-						this.OnKeyHoldPrivate(keys3);
+						this.OnKeyHoldPrivate(key);
 					}
 				}
 				this.m_lastGamepadState = keyboardState;

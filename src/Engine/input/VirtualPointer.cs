@@ -83,9 +83,9 @@ namespace GameEngine.Engine.input
             VirtualPointer.EVirtualPointerState clicked = (mouseState.LeftButton != ButtonState.Pressed) ? VirtualPointer.EVirtualPointerState.EVPS_IDLE : VirtualPointer.EVirtualPointerState.EVPS_CLICKED;
             // The frame index wraps by modulo, so frames cycle within the current state. Both
             // states must have been added, or this throws.
-            int num = (int)m_frameTimer % m_pointerAnims[(int)clicked].Frames.Length;
+            int frame = (int)m_frameTimer % m_pointerAnims[(int)clicked].Frames.Length;
 
-            m_pointerAnims[(int)clicked].Frames[num].OnRender((float)mouseState.Position.X, (float)mouseState.Position.Y, false);
+            m_pointerAnims[(int)clicked].Frames[frame].OnRender((float)mouseState.Position.X, (float)mouseState.Position.Y, false);
         }
     }
 }
