@@ -83,7 +83,7 @@ namespace GameEngine.Racer.Components
                 m_pressActionType = EInkPressActionType.EIPAT_EMPTY;
             }
 
-            if (at == EInkEventTargetVisibility.EIETV_HIDE)
+            if (m_targetVisibility == EInkEventTargetVisibility.EIETV_HIDE)
             {
                 Visible = false;
             }
@@ -142,7 +142,7 @@ namespace GameEngine.Racer.Components
                 m_pressActionType = EInkPressActionType.EIPAT_EMPTY;
             }
 
-            if (at == EInkEventTargetVisibility.EIETV_HIDE)
+            if (m_targetVisibility == EInkEventTargetVisibility.EIETV_HIDE)
             {
                 Visible = false;
             }

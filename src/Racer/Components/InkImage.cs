@@ -153,11 +153,11 @@ namespace GameEngine.Racer.Components
             // names and do not subscribe.
             if (decriptor.m_label != null && decriptor.m_label.Length > 0 && !decriptor.m_label.Contains("."))
             {
-                ar = TargetConstants.GetTargetId(decriptor.m_label);
-                if (ar != TargetConstantsId.TCI_UNKNOWN && ar != 0)
+                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
+                if (m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != 0)
                 {
-                    at = decriptor.m_eventTargetVisibility;
-                    Globals.s_eventManager.RegisterUpdateHandler(ar, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
+                    m_targetVisibility = decriptor.m_eventTargetVisibility;
+                    Globals.s_eventManager.RegisterUpdateHandler(m_targetId, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
                 }
                 
             }
@@ -175,13 +175,13 @@ namespace GameEngine.Racer.Components
         /// </summary>
         public override void SetSubtarget(TargetConstantsId subtarget)
         {
-            if (ar != TargetConstantsId.TCI_UNKNOWN && ar != 0)
+            if (m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != 0)
             {
-                Globals.s_eventManager.UnregisterUpdateHandler(ar, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
-                ar = TargetConstants.GetTargetId(ar, subtarget);
-                if (ar != TargetConstantsId.TCI_UNKNOWN && ar != 0)
+                Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
+                m_targetId = TargetConstants.GetTargetId(m_targetId, subtarget);
+                if (m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != 0)
                 {
-                    Globals.s_eventManager.RegisterUpdateHandler(ar, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
+                    Globals.s_eventManager.RegisterUpdateHandler(m_targetId, new EventsManager.HandlerList<ValueUpdateEvent>.HandlerDelegate(HandleEvent), true);
                 }
             }
         }
@@ -196,9 +196,9 @@ namespace GameEngine.Racer.Components
 
             if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_BOOL)
             {
-                if(at != 0)
+                if(m_targetVisibility != 0)
                 {
-                    Visible = (valueUpdate.m_boolValue == (at == EInkEventTargetVisibility.EIETV_SHOW));
+                    Visible = (valueUpdate.m_boolValue == (m_targetVisibility == EInkEventTargetVisibility.EIETV_SHOW));
                 }
                 else
                 {

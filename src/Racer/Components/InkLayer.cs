@@ -174,7 +174,7 @@ namespace GameEngine.Racer.Components
 			m_objectType = EInkType.EIK_LAYER;
 			
 			// A layer made for a specific target (not unknown or normal) starts hidden.
-			if(ar != TargetConstantsId.TCI_UNKNOWN && ar != TargetConstantsId.TCI_EMPTY)
+			if(m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != TargetConstantsId.TCI_EMPTY)
 			{
 				Visible = false;
 			}

@@ -25,9 +25,9 @@ namespace GameEngine.Racer.Components
 
 		private EInkPositionAlign m_eInkPositionAlign;
 
-		protected TargetConstantsId ar = TargetConstantsId.TCI_UNKNOWN;
+		protected TargetConstantsId m_targetId = TargetConstantsId.TCI_UNKNOWN;
 
-		protected EInkEventTargetVisibility at;
+		protected EInkEventTargetVisibility m_targetVisibility;
 
 		private InkObject m_parent;
 
@@ -58,11 +58,11 @@ namespace GameEngine.Racer.Components
 			Rect = new Rect(inkObject.Rect);
 			m_eInkPositionAlign = inkObject.m_eInkPositionAlign;
 			// Zero and TCI_UNKNOWN both mean "no event target"; only a real target gets a handler.
-			if (inkObject.ar != 0 && inkObject.ar != TargetConstantsId.TCI_UNKNOWN)
+			if (inkObject.m_targetId != 0 && inkObject.m_targetId != TargetConstantsId.TCI_UNKNOWN)
 			{
-				ar = inkObject.ar;
-				at = inkObject.at;
-				Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent);
+				m_targetId = inkObject.m_targetId;
+				m_targetVisibility = inkObject.m_targetVisibility;
+				Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent);
 			}
 			// This clears the parent assigned on the first line, so a copied object always starts
 			// with no parent.
@@ -87,9 +87,9 @@ namespace GameEngine.Racer.Components
 			m_eInkPositionAlign = decriptor.m_positionAlign;
 			if (decriptor.m_eventTarget != 0 && decriptor.m_eventTarget != TargetConstantsId.TCI_UNKNOWN)
 			{
-				ar = decriptor.m_eventTarget;
-				at = decriptor.m_eventTargetVisibility;
-				Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent);
+				m_targetId = decriptor.m_eventTarget;
+				m_targetVisibility = decriptor.m_eventTargetVisibility;
+				Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent);
 			}
 			m_objectType = decriptor.m_type;
 			if (decriptor.m_decriptorGroups != null)
@@ -108,9 +108,9 @@ namespace GameEngine.Racer.Components
 		/// </summary>
 		~InkObject()
 		{
-			if (ar != 0 && ar != TargetConstantsId.TCI_UNKNOWN)
+			if (m_targetId != 0 && m_targetId != TargetConstantsId.TCI_UNKNOWN)
 			{
-				Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent);
+				Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent);
 			}
 			if (m_groups != null && m_groups.Count > 0)
 			{
@@ -395,7 +395,7 @@ namespace GameEngine.Racer.Components
 		{
 			get
 			{
-				return ar;
+				return m_targetId;
 			}
 			private set
 			{
@@ -467,9 +467,9 @@ namespace GameEngine.Racer.Components
 			// A bool event sets visibility when a visibility mode is set: in SHOW mode the object
 			// is visible when the value is true, in the other mode it is visible when the value is
 			// false.
-			if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_BOOL && at != 0)
+			if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_BOOL && m_targetVisibility != 0)
 			{
-				Visible = (valueUpdate.m_boolValue == (at == EInkEventTargetVisibility.EIETV_SHOW));
+				Visible = (valueUpdate.m_boolValue == (m_targetVisibility == EInkEventTargetVisibility.EIETV_SHOW));
 			}
 			return true;
 		}

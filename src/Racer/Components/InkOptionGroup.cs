@@ -29,26 +29,26 @@ namespace GameEngine.Racer.Components
 				// positions relative to the group.
 				m_optionButton.m_elements[i].Value.Parent = this;
 			}
-			// The guard checks the option target but registers the visibility target; ar is then
+			// The guard checks the option target but registers the visibility target; m_targetId is then
 			// set to the option target, and the finalizer unregisters only that one.
 			if (decriptor.m_optionTarget != 0 && decriptor.m_optionTarget != TargetConstantsId.TCI_UNKNOWN)
 			{
-				ar = decriptor.m_eventTarget;
-				at = decriptor.m_eventTargetVisibility;
-				Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent);
+				m_targetId = decriptor.m_eventTarget;
+				m_targetVisibility = decriptor.m_eventTargetVisibility;
+				Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent);
 			}
-			ar = decriptor.m_optionTarget;
-			if (ar != TargetConstantsId.TCI_UNKNOWN)
+			m_targetId = decriptor.m_optionTarget;
+			if (m_targetId != TargetConstantsId.TCI_UNKNOWN)
 			{
-				Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent);
+				Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent);
 			}
 		}
 
 		~InkOptionGroup()
 		{
-			if (ar != TargetConstantsId.TCI_UNKNOWN)
+			if (m_targetId != TargetConstantsId.TCI_UNKNOWN)
 			{
-				Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent);
+				Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace GameEngine.Racer.Components {
             // When the descriptor gives no event target, the target is looked up from the label
             // instead.
             if(decriptor.m_eventTarget <= 0 && decriptor.m_label.Length > 0) {
-                ar = TargetConstants.GetTargetId(decriptor.m_label);
+                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
             }
             m_progressValue = 1.0f;
         }

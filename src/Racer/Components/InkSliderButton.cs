@@ -271,8 +271,8 @@ namespace GameEngine.Racer.Components
             switch (m_sliderValueType)
             {
                 case EInkSliderValueType.EISV_DEFAULT:
-                    int step = (m_sliderCurrentStep * m_sliderStep + m_baseSliderMin);
-                    SetSliderButtonText(step.ToString());
+                    int value = (m_sliderCurrentStep * m_sliderStep + m_baseSliderMin);
+                    SetSliderButtonText(value.ToString());
                     break;
 
                 case EInkSliderValueType.EISV_SWITCH:
@@ -364,7 +364,7 @@ namespace GameEngine.Racer.Components
         {
             if (changed)
             {
-                switch (ar)
+                switch (m_targetId)
                 {
                      case TargetConstantsId.TCI_UNITS_SLIDER:
                      case TargetConstantsId.TCI_MUSIC_AMOUNT:
@@ -374,7 +374,7 @@ namespace GameEngine.Racer.Components
                 }
                 // Sends the value to the slider's own target, which is also where HandleEvent is
                 // registered; m_ignoreEvents is the only guard against handling its own update.
-                Globals.s_eventManager.DispatchEvent(ar, new GameEngine.Racer.Events.ValueUpdateEvent(m_sliderCurrentStep * m_sliderStep + m_baseSliderMin, GameEngine.Racer.Events.ValueUpdateEvent.ValueUpdateType.VUT_INT));
+                Globals.s_eventManager.DispatchEvent(m_targetId, new GameEngine.Racer.Events.ValueUpdateEvent(m_sliderCurrentStep * m_sliderStep + m_baseSliderMin, GameEngine.Racer.Events.ValueUpdateEvent.ValueUpdateType.VUT_INT));
                 Globals.s_soundManager.PlaySfx(MainMenuState.s_click);
             }
         }
@@ -386,9 +386,9 @@ namespace GameEngine.Racer.Components
             m_sliderCurrentStep = GameEngine.Engine.Tools.Clamp(m_sliderCurrentStep, (m_sliderMin - m_baseSliderMin) / m_sliderStep, (m_sliderMax - m_baseSliderMin) / m_sliderStep);
         }
 
-        public void SetType(EInkType m_type)
+        public void SetType(EInkType type)
         {
-            switch(m_type)
+            switch(type)
             {
                 case EInkType.EIK_SLIDER:
                     m_sliderValueType = EInkSliderValueType.EISV_DEFAULT;
@@ -408,10 +408,10 @@ namespace GameEngine.Racer.Components
         {
             if (targetId != TargetConstantsId.TCI_UNKNOWN && targetId != TargetConstantsId.TCI_EMPTY)
             {
-                ar = targetId;
+                m_targetId = targetId;
                 // Menu and unknown targets are never registered, so those sliders update no
                 // setting.
-                Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+                Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
             }
         }
 

@@ -41,11 +41,11 @@ namespace GameEngine.Racer.Components
             }
             if (decriptor.m_label != null && decriptor.m_label.Length > 0)
             {
-                ar = TargetConstants.GetTargetId(decriptor.m_label);
-                at = decriptor.m_eventTargetVisibility;
-                if (ar != TargetConstantsId.TCI_UNKNOWN && ar != TargetConstantsId.TCI_EMPTY)
+                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
+                m_targetVisibility = decriptor.m_eventTargetVisibility;
+                if (m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != TargetConstantsId.TCI_EMPTY)
                 {
-                    Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+                    Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
                 }
             }
         }

@@ -253,11 +253,11 @@ namespace GameEngine.Racer.Components
 		/// </summary>
 		public override void SetSubtarget(TargetConstantsId subtarget)
 		{
-			if (ar != TargetConstantsId.TCI_UNKNOWN && ar != 0)
+			if (m_targetId != TargetConstantsId.TCI_UNKNOWN && m_targetId != 0)
 			{
-				Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent);
-				ar = TargetConstants.GetTargetId(ar, subtarget);
-				Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent);
+				Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent);
+				m_targetId = TargetConstants.GetTargetId(m_targetId, subtarget);
+				Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent);
 			}
 		}
 

@@ -147,9 +147,9 @@ namespace GameEngine.Racer.Components
 							originalHeight |= (UInt16)(data[i] << 8);
 							i++;
 
-							byte colorR = data[i];
+							byte flipX = data[i];
 							i++;
-							byte colorG = data[i];
+							byte flipY = data[i];
 							i++;
 							byte opacity = data[i];
 							i++;
@@ -160,7 +160,7 @@ namespace GameEngine.Racer.Components
 							string imageFile = System.Text.Encoding.ASCII.GetString(data, i, size3);
 							i += size3-1;
 
-							InkImage img = new InkImage(mainLayer, imageFile, x, y, originalHeight, originalWidth, colorR, colorG, opacity);
+							InkImage img = new InkImage(mainLayer, imageFile, x, y, originalHeight, originalWidth, flipX, flipY, opacity);
 
 							// Name
 							i++;
@@ -193,12 +193,12 @@ namespace GameEngine.Racer.Components
 							InkDecriptor desc = new InkDecriptor();
 							desc.m_rect = new Rect(x, y, originalWidth, originalHeight);
 
-							// groupsEndIndex marks the first attribute byte. The loop runs until
+							// attributesStartIndex marks the first attribute byte. The loop runs until
 							// groupsSize bytes have been consumed. Each attribute is a type byte,
 							// a length byte and that many ASCII bytes. For example, one attribute
 							// with a 3-character value takes 5 bytes, so groupsSize is 5.
-							int groupsEndIndex = i + 1;
-							while (i - groupsEndIndex < groupsSize - 1)
+							int attributesStartIndex = i + 1;
+							while (i - attributesStartIndex < groupsSize - 1)
 							{
 								i++;
 								EInkDataType type = (EInkDataType)data[i];

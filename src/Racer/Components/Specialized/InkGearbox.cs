@@ -22,28 +22,28 @@ namespace GameEngine.Racer.Components.Specialized
             // Slots 1 to 5 hold gear lights, indexed by each image's Value; slot 0 stays empty and
             // stands for no gear.
             m_gear = new InkImage[6];
-            ar = TargetConstantsId.TCI_HUD_GEAR;
-            at = decriptor.m_eventTargetVisibility;
-            Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+            m_targetId = TargetConstantsId.TCI_HUD_GEAR;
+            m_targetVisibility = decriptor.m_eventTargetVisibility;
+            Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
             m_gearbox = Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(decriptor.m_label)).m_layers[0].Value;
 
-            int im;
+            int gear;
             foreach (KeyValuePair<string, InkObject> ink in m_gearbox.m_elements)
             {
-                im = (ink.Value as InkImage).Value;
+                gear = (ink.Value as InkImage).Value;
 
                 // Images with a Value below 1 are the gearbox background and stay visible.
-                if (im >= 1)
+                if (gear >= 1)
                 {
-                    m_gear[im] = ink.Value as InkImage;
-                    m_gear[im].Visible = false;
+                    m_gear[gear] = ink.Value as InkImage;
+                    m_gear[gear].Visible = false;
                 }
             }
         }
 
         ~InkGearbox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)

@@ -125,9 +125,9 @@ namespace GameEngine.Racer.Components.Specialized {
 
                 // Fraction of the whole motion done this frame; e.g. dt 0.016 over a 0.2 s motion
                 // moves 8% of m_motionDistance.
-                float distance = deltaTime / m_motionTime;
+                float fraction = deltaTime / m_motionTime;
 
-                m_offsetY -= ( m_motionDir * distance * m_motionDistance );
+                m_offsetY -= ( m_motionDir * fraction * m_motionDistance );
                 // m_offsetY is zero or negative; its size is limited to list height minus view
                 // height, e.g. 10 rows × 80 - 400 = 400.
                 m_offsetY = -Tools.Clamp( -m_offsetY, 0, ( 1f * ( m_inkScrollableComponent.m_elements.Count * m_distanceBetweenTwoElements - Height ) ) );

@@ -20,21 +20,21 @@ namespace GameEngine.Racer.Components.Specialized
             // visibility.
             if (decriptor.m_label.Length > 0)
             {
-                ar = TargetConstants.GetTargetId(decriptor.m_label);
-                Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
+                Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
             }
             
             m_nearPodium = Globals.s_compLoader.GetScreen(ScreenEnum.SE_RACE_FINISHED_NEAR_PODIUM).m_layers[0].Value;
 
             // Updatable texts in the shared layer are bound to this object's target, so their
             // updates are routed through it.
-            foreach (KeyValuePair<string, InkObject> abc in m_nearPodium.m_elements)
+            foreach (KeyValuePair<string, InkObject> ink in m_nearPodium.m_elements)
             {
-                EInkType abcType = abc.Value.ObjectType;
+                EInkType inkType = ink.Value.ObjectType;
 
-                if (abcType == EInkType.EIK_TEXT_UPDATABLE)
+                if (inkType == EInkType.EIK_TEXT_UPDATABLE)
                 {
-                    abc.Value.SetSubtarget(EventTargetId);
+                    ink.Value.SetSubtarget(EventTargetId);
                 }
             }
         }

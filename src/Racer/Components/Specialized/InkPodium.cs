@@ -51,8 +51,8 @@ namespace GameEngine.Racer.Components.Specialized
 
             if (decriptor.m_label.Length > 0)
             {
-                ar = TargetConstants.GetTargetId(decriptor.m_label);
-                Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+                m_targetId = TargetConstants.GetTargetId(decriptor.m_label);
+                Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
             }
 
             InkLayer posLayer = Globals.s_compLoader.GetScreen(ScreenEnum.SE_RACE_FINISHED_PODIUM).m_layers[0].Value;

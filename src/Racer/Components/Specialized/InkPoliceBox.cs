@@ -24,7 +24,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         ~InkPoliceBox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
@@ -75,14 +75,14 @@ namespace GameEngine.Racer.Components.Specialized
         }
 
         /// <summary>
-        /// Shows the first segId elements and hides the rest; a count above the element total shows
-        /// them all, zero hides them all.
+        /// Shows the first segmentCount elements and hides the rest; a count above the element
+        /// total shows them all, zero hides them all.
         /// </summary>
-        private void ShowSegments(int segId)
+        private void ShowSegments(int segmentCount)
         {
             for (int i = 0; i < m_policeBox.m_elements.Count; ++i)
             {
-                if (i < segId)
+                if (i < segmentCount)
                 {
                     m_policeBox.m_elements[i].Value.Visible = true;
                 }

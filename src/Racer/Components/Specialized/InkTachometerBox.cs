@@ -18,9 +18,9 @@ namespace GameEngine.Racer.Components.Specialized
         public InkTachometerBox(InkObject parent, global::GameEngine.Racer.Components.InkDecriptor decriptor) : base(parent, decriptor)
         {
             // Always listens on the HUD RPM target whatever the descriptor says.
-            this.ar = TargetConstantsId.TCI_HUD_RPM;
-            this.at = decriptor.m_eventTargetVisibility;
-            Globals.s_eventManager.RegisterUpdateHandler(ar, HandleEvent, true);
+            this.m_targetId = TargetConstantsId.TCI_HUD_RPM;
+            this.m_targetVisibility = decriptor.m_eventTargetVisibility;
+            Globals.s_eventManager.RegisterUpdateHandler(m_targetId, HandleEvent, true);
             m_tachometer = new InkImage(this, decriptor.m_label, false);
 
             m_tachometer.Width = decriptor.Rect.m_w;
@@ -29,7 +29,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         ~InkTachometerBox()
         {
-            Globals.s_eventManager.UnregisterUpdateHandler(ar, HandleEvent, true);
+            Globals.s_eventManager.UnregisterUpdateHandler(m_targetId, HandleEvent, true);
         }
 
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
