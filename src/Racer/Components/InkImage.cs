@@ -66,7 +66,7 @@ namespace GameEngine.Racer.Components
         /// and rescale, because Rescale derives its scale from Width and Height.
         /// </summary>
         public InkImage(InkObject parent, InkImage image) : 
-            base(parent, (InkObject) image)
+            base(parent, image)
         {
             LoadImage(image.m_fileName);
             Height = image.Height;

@@ -251,9 +251,9 @@ namespace GameEngine.Racer.Components {
           }
 
           if(m_directY == EInkVerticalDirection.EIHD_UP && PointerY < m_verticalEdge) {
-            scrollPowerY = 1.0f - (PointerY / (float)m_verticalEdge);
+            scrollPowerY = 1.0f - (PointerY / m_verticalEdge);
           } else if(m_directY == EInkVerticalDirection.EIHD_DOWN && Height - m_verticalEdge < PointerY) {
-            scrollPowerY = -(1.0f - (Height - (float)PointerY) / (float)m_verticalEdge);
+            scrollPowerY = -(1.0f - (Height - PointerY) / m_verticalEdge);
           }
 
           // Values near zero are dropped, so OnEdge is not raised for a barely-entered edge zone.

@@ -53,7 +53,9 @@ namespace GameEngine.Racer.Components
         public override bool HandleEvent(ValueUpdateEvent valueUpdate)
         {
             // The car stats come as VUT_MAX_FLOAT_CHECK (shown as they are) and, after an upgrade,
-            // VUT_MAX_FLOAT_EQUAL (the new step blinks in), DataController.cs:245-278.
+            // VUT_MAX_FLOAT_EQUAL (the new step blinks in), as DataController's
+            // UpdateBumberCarInformation, UpdateEngineCarInformation and
+            // UpdateSteeringCarInformation send them.
             if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT || valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_CHECK)
             {
                 // m_intValue greater than the number of fill elements throws here.

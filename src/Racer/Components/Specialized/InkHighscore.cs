@@ -151,7 +151,6 @@ namespace GameEngine.Racer.Components.Specialized
 		{
 			// Hiding sends no id, so whatever track the map shows is hidden.
 			base.Unselect();
-			RoadStruct data = Globals.s_saveGame.GetTimeAtackHighscore(m_position);
 			Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_TIMEATTACK_MAP, new ValueUpdateEvent(ValueUpdateEvent.ValueUpdateType.VUT_INT_HIDE_TRACK));
 		}
 	}

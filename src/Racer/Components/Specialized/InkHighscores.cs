@@ -156,7 +156,7 @@ namespace GameEngine.Racer.Components.Specialized {
             }
 
             // The horizontal skew offset grows with scroll, at -20 per row of spacing scrolled.
-            m_inkScrollableComponent.OnHorizontalSkewRenderTest( -20f, x + X + AlignOffsetX, y + Y + AlignOffsetY, ( float )( -20f * m_offsetY / m_distanceBetweenTwoElements ), m_offsetY );
+            m_inkScrollableComponent.OnHorizontalSkewRenderTest( -20f, x + X + AlignOffsetX, y + Y + AlignOffsetY, ( -20f * m_offsetY / m_distanceBetweenTwoElements ), m_offsetY );
         }
 
         public override bool OnTouch( TouchEvent touchEvent ) {
@@ -187,8 +187,6 @@ namespace GameEngine.Racer.Components.Specialized {
                 return false;
             }
 
-            bool returnValue = false;
-
             float diff = m_lastPosition.Position.Y - touchEvent.Position.Y;
 
             if (Math.Abs(diff) > 1f)
@@ -198,7 +196,7 @@ namespace GameEngine.Racer.Components.Specialized {
             }
 
             m_lastPosition = new TouchEvent(touchEvent);
-            return returnValue;
+            return false;
         }
 
         public override bool OnRelease( TouchEvent touchEvent ) {

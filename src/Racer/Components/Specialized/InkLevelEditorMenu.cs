@@ -671,9 +671,9 @@ namespace GameEngine.Racer.Components.Specialized
 					m_menu.m_elements.Insert(diskIdx + 1, new KeyValuePair<string, InkObject>(string.Format("fdd-{0}", diskIdx), m_disks[nonEmptyDisks[diskIdx]]));
 				}
 
-				// Read before the insertion loop ends? No: element 1 here is now the first disk,
-				// so this is the first disk's offset from the left button plus one pitch per disk,
-				// the full scroll range.
+				// This runs after the insertion loop, so element 1 is the first disk and this is
+				// the first disk's offset from the left button plus one pitch per disk, the full
+				// scroll range.
 				m_disksWidth                                = m_menu.m_elements[1].Value.X - m_menu.m_elements[0].Value.X + (m_diskWidth - DISK_BUTTONS_WIDTH + DISK_SPACE_BETWEEN) * nonEmptyDisks.Count;
 
 				// Non-short-circuit & is used; both operands are plain bools, so the result equals
