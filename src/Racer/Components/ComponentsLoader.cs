@@ -10,7 +10,7 @@ namespace GameEngine.Racer.Components
         /// This is the size of m_screens and the bound of every screen loop. Each ScreenEnum used
         /// as an index must be below it, and ScreensList needs at least this many names.
         /// </summary>
-        private const int ScreenCount = 174;
+        private const int ScreenCount = (int)ScreenEnum.SE_NUM;
 
         /// <summary>
         /// Each entry pairs a folder name with (file name, first layer) pairs. A folder may have

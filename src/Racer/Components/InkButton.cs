@@ -13,7 +13,7 @@ namespace GameEngine.Racer.Components
         private ButtonEvent m_pressAction;
         private ButtonEvent m_pressActionEmpty;
         
-        protected InkLayer[] m_buttons = new InkLayer[4];
+        protected InkLayer[] m_buttons = new InkLayer[(int)EInkButtonState.EIBS_NUM];
         protected EInkPressActionType m_pressActionType;
 
         private EInkAttachmentDirection m_buttonAttachmentDirection = EInkAttachmentDirection.EIAP_NONE;

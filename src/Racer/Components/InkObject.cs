@@ -38,7 +38,7 @@ namespace GameEngine.Racer.Components
 		/// <summary>
 		/// Indexed by InkEffectType, so the slot count has to cover every value below IET_NUM.
 		/// </summary>
-		private InkEffect[] m_effects = new InkEffect[4];
+		private InkEffect[] m_effects = new InkEffect[(int)InkEffect.InkEffectType.IET_NUM];
 
 		public InkObject(InkObject parent)
 		{

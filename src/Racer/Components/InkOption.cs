@@ -14,7 +14,7 @@ namespace GameEngine.Racer.Components
 	{
 		private int m_optionValue = -1;
 
-		protected InkLayer[] m_options = new InkLayer[4];
+		protected InkLayer[] m_options = new InkLayer[(int)EInkButtonState.EIBS_NUM];
 
 		public InkOption(InkObject parent, InkDecriptor decriptor)
 			: base(parent, decriptor)

@@ -63,10 +63,9 @@ namespace GameEngine.Racer.Components {
       private float m_verticalEdge                                = 0.4f;
 
       /// <summary>
-      /// One animation per pointer state, indexed by EInkPointerState; the size 2 must match
-      /// EICS_NUM.
+      /// One animation per pointer state, indexed by EInkPointerState and sized by EICS_NUM.
       /// </summary>
-      private InkPointerAnim[] m_pointer                          = new InkPointerAnim[2];
+      private InkPointerAnim[] m_pointer                          = new InkPointerAnim[(int)EInkPointerState.EICS_NUM];
 
       private InkPointer.EInkPointerState m_state;
       private InkPointer.EInkHorizontalDirection m_directX;

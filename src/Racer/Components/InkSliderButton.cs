@@ -41,7 +41,7 @@ namespace GameEngine.Racer.Components
         }
 
         private EInkSliderValueType m_sliderValueType = EInkSliderValueType.EISV_HIDDEN;
-        private InkText[] m_sliderButtonTexts = new InkText[4];
+        private InkText[] m_sliderButtonTexts = new InkText[(int)EInkButtonState.EIBS_NUM];
 
         private bool m_changeOnSelect;
 
@@ -55,7 +55,7 @@ namespace GameEngine.Racer.Components
 
         public InkSliderButton(InkObject parent, InkDecriptor decriptor) : base(parent, decriptor)
         {
-            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; (int)state < 4; state = (EInkButtonState)((int)state + 1))
+            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; state < EInkButtonState.EIBS_NUM; state = (EInkButtonState)((int)state + 1))
             {
                 // Each state's last element is taken as its value text, so every state's layout
                 // must end with an InkText.
@@ -65,7 +65,7 @@ namespace GameEngine.Racer.Components
 
         public InkSliderButton(InkObject parent, InkSliderButton sliderButton) : base(parent, sliderButton)
         {
-            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; (int)state < 4; state = (EInkButtonState)((int)state + 1))
+            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; state < EInkButtonState.EIBS_NUM; state = (EInkButtonState)((int)state + 1))
             {
                 // The copy constructor duplicates the text and swaps it into the element list so
                 // the copy does not draw or edit the source's text objects.
@@ -257,7 +257,7 @@ namespace GameEngine.Racer.Components
 
         public void SetSliderButtonText(string text)
         {
-            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; (int)state < 4; state = (EInkButtonState)((int)state + 1))
+            for (EInkButtonState state = EInkButtonState.EIBS_IDLE; state < EInkButtonState.EIBS_NUM; state = (EInkButtonState)((int)state + 1))
             {
                 if (m_sliderButtonTexts[(int)state] != null)
                 {

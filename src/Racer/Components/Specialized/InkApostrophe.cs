@@ -75,7 +75,7 @@ namespace GameEngine.Racer.Components.Specialized
 
 				// At this exact value the mark is hidden; the next timer tick still re-evaluates
 				// visibility.
-				if(m_playerPoints == 111)
+				if(m_playerPoints == SaveGame.AFTER_FINAL_RACE_POINTS)
 				{
 					Visible                                 = false;
 

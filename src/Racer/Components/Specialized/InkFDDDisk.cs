@@ -206,7 +206,7 @@ namespace GameEngine.Racer.Components.Specialized
 		{
 			string name = Globals.s_saveGame.GetTrackStruct(TrackId).GetName();
 			// An empty or missing name falls back to a default text from the dictionary.
-			if (name == null || name.Length <= 0) name = Globals.s_textDict.GetStringById(475);
+			if (name == null || name.Length <= 0) name = Globals.s_textDict.GetStringById((int)TextLabels.TEXT_EMPTY_NAME);
 
 			((InkText)m_disk.m_elements[LEVEL_NAME_POS].Value).SetText(name);
 			((InkText)m_disk.m_elements[LEVEL_NUMBER_POS].Value).SetText($"{TrackId + 1}/{Globals.s_saveGame.GetTotalNumberOfSavedTrack()}");

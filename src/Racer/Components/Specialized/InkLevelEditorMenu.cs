@@ -256,7 +256,7 @@ namespace GameEngine.Racer.Components.Specialized
 			}
 
 			float               leftBorder                  = (0);
-			float               rightBorder                 = (1920);
+			float               rightBorder                 = Globals.s_screenDefaultResolutionWidth;
 
 			// During a screen transition the menu is drawn clipped to the stack's border; which
 			// side is clipped depends on whether this screen enters or leaves and on the slide

@@ -156,13 +156,13 @@ namespace GameEngine.Racer.Components.Specialized
             // background image throws here.
             bool isPlayer = podiumType == PodiumType.PT_PLAYER;
 
-            m_textBg[0, (int)BGPosition.BGP_LEFT].Visible  = isPlayer;
-            m_textBg[0, (int)BGPosition.BGP_MIDDLE].Visible= isPlayer;
-            m_textBg[0, (int)BGPosition.BGP_RIGHT].Visible = isPlayer;
+            m_textBg[(int)PodiumColor.PC_GREEN, (int)BGPosition.BGP_LEFT].Visible  = isPlayer;
+            m_textBg[(int)PodiumColor.PC_GREEN, (int)BGPosition.BGP_MIDDLE].Visible= isPlayer;
+            m_textBg[(int)PodiumColor.PC_GREEN, (int)BGPosition.BGP_RIGHT].Visible = isPlayer;
 
-            m_textBg[1, (int)BGPosition.BGP_LEFT].Visible  = !isPlayer;
-            m_textBg[1, (int)BGPosition.BGP_MIDDLE].Visible= !isPlayer;
-            m_textBg[1, (int)BGPosition.BGP_RIGHT].Visible = !isPlayer;
+            m_textBg[(int)PodiumColor.PC_PURPLE, (int)BGPosition.BGP_LEFT].Visible  = !isPlayer;
+            m_textBg[(int)PodiumColor.PC_PURPLE, (int)BGPosition.BGP_MIDDLE].Visible= !isPlayer;
+            m_textBg[(int)PodiumColor.PC_PURPLE, (int)BGPosition.BGP_RIGHT].Visible = !isPlayer;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace GameEngine.Racer.Components.Specialized
         /// <summary>
         /// Indexed by colour (four colours) and state; every cell is filled by either constructor.
         /// </summary>
-        private global::GameEngine.Racer.Components.InkImage[,] m_star = new global::GameEngine.Racer.Components.InkImage[4, (int)EInkStarState.EISS_NUM];
+        private global::GameEngine.Racer.Components.InkImage[,] m_star = new global::GameEngine.Racer.Components.InkImage[(int)EInkStarColor.EISC_NUM, (int)EInkStarState.EISS_NUM];
         private int m_value = -1;
 
         /// <summary>
@@ -42,22 +42,22 @@ namespace GameEngine.Racer.Components.Specialized
         public InkStar(InkObject parent, InkStar star) : base(parent, star)
         {
             m_value = star.m_value;
-            for (EInkStarColor k = EInkStarColor.EISC_RED; (int)k < 4; ++k)
+            for (EInkStarColor k = EInkStarColor.EISC_RED; k < EInkStarColor.EISC_NUM; ++k)
             {
                 for (EInkStarState l = EInkStarState.EISS_IDLE; l <InkStar.EInkStarState.EISS_NUM; ++l)
                 {
 
-                    // Image list entries from 3 upward follow the state order, idle then selected,
-                    // with the colour as variant.
-                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
+                    // Image list entries from ILC_STAR_IDLE upward follow the state order, idle
+                    // then selected, with the colour as variant.
+                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage(ImageListConstants.ILC_STAR_IDLE + (int)l, (int)k), false);
                     m_star[(int)k, (int)l].Height = star.Height;
                     m_star[(int)k, (int)l].Width = star.Width;
                     m_star[(int)k, (int)l].Rescale();
                 }
             }
             CreateTooltip();
-            // The star with value 36 starts in the selected state.
-            if (m_value == 36)
+            // The star with value FINAL_RACE_ID (36) starts in the selected state.
+            if (m_value == SaveGame.FINAL_RACE_ID)
             {
                 m_starState = EInkStarState.EISS_SELECTED;
             }
@@ -74,11 +74,11 @@ namespace GameEngine.Racer.Components.Specialized
             int.TryParse(decriptor.m_label, out m_value);
             m_value--;
 
-            for (EInkStarColor k = EInkStarColor.EISC_RED; (int)k < 4; ++k)
+            for (EInkStarColor k = EInkStarColor.EISC_RED; k < EInkStarColor.EISC_NUM; ++k)
             {
                 for (EInkStarState l = EInkStarState.EISS_IDLE; l < EInkStarState.EISS_NUM; ++l)
                 {
-                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage((ImageListConstants)(3 + (int)l), (int)k), false);
+                    m_star[(int)k, (int)l] = new global::GameEngine.Racer.Components.InkImage(this, ImageConstants.GetImage(ImageListConstants.ILC_STAR_IDLE + (int)l, (int)k), false);
                     m_star[(int)k, (int)l].Height = decriptor.Height;
                     m_star[(int)k, (int)l].Width = decriptor.Width;
                     m_star[(int)k, (int)l].Rescale();
@@ -86,7 +86,7 @@ namespace GameEngine.Racer.Components.Specialized
             }
             Enable = !disabled;
             CreateTooltip();
-            if (m_value == 36)
+            if (m_value == SaveGame.FINAL_RACE_ID)
             {
                 m_starState = EInkStarState.EISS_SELECTED;
             }
@@ -205,7 +205,7 @@ namespace GameEngine.Racer.Components.Specialized
             X *= newScale;
             Y *= newScale;
 
-            for (EInkStarColor k = EInkStarColor.EISC_RED; (int)k < 4; ++k)
+            for (EInkStarColor k = EInkStarColor.EISC_RED; k < EInkStarColor.EISC_NUM; ++k)
             {
                 m_star[(int)k, (int)EInkStarState.EISS_IDLE].SetScale(newScale);
                 m_star[(int)k, (int)EInkStarState.EISS_SELECTED].SetScale(newScale);
@@ -214,7 +214,7 @@ namespace GameEngine.Racer.Components.Specialized
 
         public override void SetAlpha(float alpha)
         {
-            for (EInkStarColor k = EInkStarColor.EISC_RED; (int)k < 4; ++k)
+            for (EInkStarColor k = EInkStarColor.EISC_RED; k < EInkStarColor.EISC_NUM; ++k)
             {
                 m_star[(int)k, (int)EInkStarState.EISS_IDLE].SetAlpha(alpha);
                 m_star[(int)k, (int)EInkStarState.EISS_SELECTED].SetAlpha(alpha);

@@ -264,7 +264,7 @@ namespace GameEngine.Racer.Components.Specialized
             }
 
             float minX = 0.0f;
-            float maxX = 1920.0f;
+            float maxX = Globals.s_screenDefaultResolutionWidth;
 
             // While the screen slides in or out, only the part on the incoming or outgoing side of
             // the stack border is drawn; the side depends on whether this is entering or leaving
@@ -872,7 +872,7 @@ namespace GameEngine.Racer.Components.Specialized
                 var segmentHeight = GetHeight();
 
                 // Vertical cull against a 1080-pixel-high screen.
-                if (renY + segmentHeight < 0 || renY > 1080)
+                if (renY + segmentHeight < 0 || renY > Globals.s_screenDefaultResolutionHeight)
                 {
                     if (m_renderable != Renderable.No)
                     {
