@@ -770,14 +770,14 @@ namespace GameEngine.Racer
 
                         TrackStruct trackStruct = Globals.s_saveGame.GetTrackStruct();
 
-                        string trackCode = trackStruct.GetName() as string;
+                        string trackName = trackStruct.GetName() as string;
                         // Tracks with no name fall back to text entry 475 for the title.
-                        if (trackCode == null || trackCode.Length == 0)
+                        if (trackName == null || trackName.Length == 0)
                         {
-                            trackCode = Globals.s_textDict.GetStringById(475);
+                            trackName = Globals.s_textDict.GetStringById(475);
                         }
 
-                        Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVEL_NAME, new ValueUpdateEvent(trackCode, ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+                        Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVEL_NAME, new ValueUpdateEvent(trackName, ValueUpdateEvent.ValueUpdateType.VUT_STRING));
 
                         Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RACE_THEME, new ValueUpdateEvent(ImageListConstants.ILC_RACE_THEME, trackStruct.GetTheme(), ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
 

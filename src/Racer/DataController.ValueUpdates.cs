@@ -285,19 +285,18 @@ namespace GameEngine.Racer
         {
             if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_STRING)
             {
-                bool wasSwitch = false;
+                bool needsConversion = false;
                 // Both results start as Unknown, so any path that skips a step ends up as not Ok.
                 TrackStructCodeError convertSwitch = TrackStructCodeError.Unknown;
                 TrackStructCodeError checkCode = TrackStructCodeError.Unknown;
 
                 m_tmpTrackStructCode = valueUpdate.m_stringValue;
 
-                // wasSwitch is true when IsCodeForSwitch reports false. Codes in that state are
-                // passed to ConvertCodeToSwtich, which may rewrite m_tmpTrackStructCode in place
-                // through ref.
-                wasSwitch = !TrackStruct.IsCodeForSwitch(m_tmpTrackStructCode);
+                // Codes not in Switch format are passed to ConvertCodeToSwtich, which may rewrite
+                // m_tmpTrackStructCode in place through ref.
+                needsConversion = !TrackStruct.IsCodeForSwitch(m_tmpTrackStructCode);
 
-                if (wasSwitch)
+                if (needsConversion)
                 {
                     convertSwitch = TrackStruct.ConvertCodeToSwtich(ref m_tmpTrackStructCode);
                 }
@@ -305,11 +304,11 @@ namespace GameEngine.Racer
                 // Only codes that needed no conversion go through IsCodeCorrect. A converted code
                 // counts as Ok exactly when the conversion returned Ok; otherwise checkCode keeps
                 // Unknown and the entry is rejected.
-                if (!wasSwitch)
+                if (!needsConversion)
                 {
                     checkCode = TrackStruct.IsCodeCorrect(m_tmpTrackStructCode);
                 }
-                else if (wasSwitch && convertSwitch == TrackStructCodeError.Ok)
+                else if (needsConversion && convertSwitch == TrackStructCodeError.Ok)
                 {
                     checkCode = TrackStructCodeError.Ok;
                 }

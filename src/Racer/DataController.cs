@@ -226,25 +226,26 @@ namespace GameEngine.Racer
 
         void UpdateCarPaintButton()
         {
-            // Car index 6 is handled apart from the others here and in UpdateCarMaxStats. It never
-            // shows the paint group and gets the full max scale instead of the 30 scale.
-            bool newCar = m_tmpSelectedCar == 6;
+            // The ultimate car (index 6) is handled apart from the others here and in
+            // UpdateCarMaxStats. It never shows the paint group and gets the full max scale instead
+            // of the 30 scale.
+            bool ultimateCar = m_tmpSelectedCar == (int)CarType.ECT_PENETRATOR_8080;
             bool carPurchased = GetSaveGame().IsCarPurchased(m_tmpSelectedCar);
 
-            bool visible = !newCar && carPurchased;
+            bool visible = !ultimateCar && carPurchased;
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_GROUP_CAR_PENETRATOR, new ValueUpdateEvent(visible, ValueUpdateEvent.ValueUpdateType.VUT_VISIBLE));
         }
 
         void UpdateCarMaxStats()
         {
-            bool newCar = m_tmpSelectedCar == 6;
+            bool ultimateCar = m_tmpSelectedCar == (int)CarType.ECT_PENETRATOR_8080;
             
             // The max scale is sent first with the value 1. The Update...CarInformation calls that
             // run after it send the real stats against this scale, so this call has to come first
             // in UpdateCarInformation.
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BUMPERS_STATS, new ValueUpdateEvent(1, newCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_ENGINE_STATS, new ValueUpdateEvent(1, newCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_STEERING_STATS, new ValueUpdateEvent(1, newCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BUMPERS_STATS, new ValueUpdateEvent(1, ultimateCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_ENGINE_STATS, new ValueUpdateEvent(1, ultimateCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_STEERING_STATS, new ValueUpdateEvent(1, ultimateCar ? ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_FULL : ValueUpdateEvent.ValueUpdateType.VUT_MAX_FLOAT_30));
         }
 
         void UpdateBumberCarInformation(bool afterPurchase = false)

@@ -709,7 +709,7 @@ namespace GameEngine.Racer
 
 					bool policeCarBeaconsTurnedOn = policeCarActive.IsBeaconsTurnedOn();
 					bool playerIsTargeted = playerCarToStop == GamePlayState.GetCurrentPlayer();
-					bool playerSpeedBelowHalfMaxSpeed =
+					bool policeSpeedBelowHalfMaxSpeed =
 						policeCarActive.GetCarParams().GetCurrentSpeed() < policeCarActive.GetCarParams().GetMaxSpeed() / 2;
 					bool allowShowPolicePopup = ((CarPoliceAI)policeCarActive.GetAi()).AllowShowPolicePopup();
 					bool catchProgressActive = Globals.s_dataController.IsPoliceCatchProgressActive();
@@ -736,7 +736,7 @@ namespace GameEngine.Racer
 							policeCarBeaconsTurnedOn &
 							playerIsTargeted &
 							allowShowPolicePopup &
-							playerSpeedBelowHalfMaxSpeed &
+							policeSpeedBelowHalfMaxSpeed &
 							!playerMoreThanHalfMaxSpeed)
 					{
 						Globals.s_eventManager.DispatchEvent(

@@ -1864,7 +1864,7 @@ namespace GameEngine.Racer
         public int GetNewColorForSavedTrack()
         {
             TrackStruct[] savedTracks = GetProfile().m_savedTracks;
-            int emptySlot = -1;
+            int lastColor = -1;
             for (int i = 0; i < savedTracks.Length; i++)
             {
                 if (savedTracks[i].m_code.Length == 0)
@@ -1872,15 +1872,15 @@ namespace GameEngine.Racer
                     break;
                 }
 
-                emptySlot = savedTracks[i].GetColor();
+                lastColor = savedTracks[i].GetColor();
             }
 
-            if (emptySlot == -1)
+            if (lastColor == -1)
             {
                 return 0;
             }
 
-            return (emptySlot + 1) % 3;
+            return (lastColor + 1) % 3;
         }
 
         public int GetSelectedSavedTrackId()

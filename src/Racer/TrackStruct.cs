@@ -176,7 +176,7 @@ namespace GameEngine.Racer
 				}
 
 				// stub code from swtich
-				string code3DS = "HH5LAHHRHH555H";
+				string codeSwitch = "HH5LAHHRHH555H";
 				// Starts from the default code and overwrites every one of the 14 positions. The
 				// start value only matters if a value has no letter in TRACK_INT_TO_CHAR, because
 				// SetValueFromCode then leaves that position unchanged.
@@ -186,13 +186,13 @@ namespace GameEngine.Racer
 					if (minMaxValue.Min > intsSwitch[i] || intsSwitch[i] > minMaxValue.Max) {
 						return TrackStructCodeError.ValueOutsideOfTheRange;
 					}
-					SetValueFromCode(ref code3DS, i, intsSwitch[i]);
+					SetValueFromCode(ref codeSwitch, i, intsSwitch[i]);
 				}
 
 				if (intsSwitch[(int)SaveGame.TrackStructFieldTypesForSwitch.LanesMin] > intsSwitch[(int)SaveGame.TrackStructFieldTypesForSwitch.LanesMax]) {
 					return TrackStructCodeError.ValueOutsideOfTheRange;
 				}
-				code = code3DS;
+				code = codeSwitch;
 				return TrackStructCodeError.Ok;
 			}
 			return TrackStructCodeError.IncorrectLength;

@@ -75,7 +75,7 @@ namespace GameEngine.Racer.Achievements
             IAchievement car5Achievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_TENSOR_V12);
 
             IAchievement ultimateAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_PENETRATOR_8080);
-            IAchievement maxedOutAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_OWNER);
+            IAchievement ownerAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_OWNER);
             IAchievement allCarsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_OWN_ULTIMATE_OWNER);
                                                                 
 
@@ -86,11 +86,11 @@ namespace GameEngine.Racer.Achievements
             CarOwnerHelper(carsBoughtStat, car4Achievement, CarType.ECT_PENETRATOR);
             CarOwnerHelper(carsBoughtStat, car5Achievement, CarType.ECT_TENSOR);
 
-            if (!maxedOutAchievement.IsAchieved() &&
+            if (!ownerAchievement.IsAchieved() &&
                 car0Achievement.IsAchieved() && car1Achievement.IsAchieved() && car2Achievement.IsAchieved() &&
                 car3Achievement.IsAchieved() && car4Achievement.IsAchieved() && car5Achievement.IsAchieved())
             {
-                maxedOutAchievement.Achieved();
+                ownerAchievement.Achieved();
             }
 
 
@@ -104,9 +104,9 @@ namespace GameEngine.Racer.Achievements
                 }
             }
 
-            // The all-cars achievement requires the maxed-out and ultimate achievements. The
+            // The all-cars achievement requires the owner and ultimate achievements. The
             // ultimate check above must therefore run first in the same call.
-            if (!allCarsAchievement.IsAchieved() && maxedOutAchievement.IsAchieved() && ultimateAchievement.IsAchieved())
+            if (!allCarsAchievement.IsAchieved() && ownerAchievement.IsAchieved() && ultimateAchievement.IsAchieved())
             {
                 allCarsAchievement.Achieved();
             }
@@ -272,7 +272,7 @@ namespace GameEngine.Racer.Achievements
         {
 
             IAchievement firstRefuelAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REFUEL);
-            IAchievement twoRefuelsAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REFUEL_10K);
+            IAchievement refuelSpending10kAchievement = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_SPEND_REFUEL_10K);
 
             IStat totalRefuelsPerformedStat = Globals.s_achievementsManager.GetStat((int)StatList.SL_REFUEL_SPENDING);
 
@@ -284,14 +284,14 @@ namespace GameEngine.Racer.Achievements
                 firstRefuelAchievement.Achieved();
             }
 
-            if (!twoRefuelsAchievement.IsAchieved())
+            if (!refuelSpending10kAchievement.IsAchieved())
             {
                 int valueHolder = 0;
 
                 totalRefuelsPerformedStat.Get(ref valueHolder);
                 if (valueHolder > 10000)
                 {
-                    twoRefuelsAchievement.Achieved();
+                    refuelSpending10kAchievement.Achieved();
                 }
             }
         }
@@ -340,7 +340,7 @@ namespace GameEngine.Racer.Achievements
         {
 
             IAchievement last = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_10TH_PLACE);
-            IAchievement top = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_4TH_PLACE);
+            IAchievement fourthPlace = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_4TH_PLACE);
             IAchievement first = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_1ST_PLACE);
             IAchievement completeCareer = Globals.s_achievementsManager.GetAchievement((int)AchievementList.AL_RACE_WON_ALL);
 
@@ -352,11 +352,11 @@ namespace GameEngine.Racer.Achievements
                 }
             }
 
-            if (!top.IsAchieved())
+            if (!fourthPlace.IsAchieved())
             {
                 if (position == 3)
                 {
-                    top.Achieved();
+                    fourthPlace.Achieved();
                 }
             }
 
