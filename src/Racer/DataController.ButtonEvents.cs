@@ -378,8 +378,8 @@ namespace GameEngine.Racer
                         {
                             int id = saveGame.CloneCurrentlySelectedSavedTrack();
 
-                            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVELEDITOR_CHANGE, new ValueUpdateEvent((int)id, ValueUpdateEvent.ValueUpdateType.VUT_INT));
-                            UpdateLeveleditorInfo((int)id);
+                            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVELEDITOR_CHANGE, new ValueUpdateEvent(id, ValueUpdateEvent.ValueUpdateType.VUT_INT));
+                            UpdateLeveleditorInfo(id);
                         }
                         else
                         {
@@ -597,7 +597,6 @@ namespace GameEngine.Racer
                         // Previous and next car. Once any car is owned, landing on an owned car
                         // also makes it the selected car. Before the first purchase only the
                         // display updates and, in the tutorial, the buy step is refreshed.
-                        bool lastState = GetSaveGame().IsCarPurchased(GetCurrentlySelectedCar());
                         PreviousCar();
                         bool currentState = GetSaveGame().IsCarPurchased(GetCurrentlySelectedCar());
 
@@ -623,7 +622,6 @@ namespace GameEngine.Racer
 
                 case EInkPressAction.EIPA_CAR_NEXT:
                     {
-                        bool lastState = GetSaveGame().IsCarPurchased(GetCurrentlySelectedCar());
                         NextCar();
                         bool currentState = GetSaveGame().IsCarPurchased(GetCurrentlySelectedCar());
 
@@ -770,7 +768,7 @@ namespace GameEngine.Racer
 
                         TrackStruct trackStruct = Globals.s_saveGame.GetTrackStruct();
 
-                        string trackName = trackStruct.GetName() as string;
+                        string trackName = trackStruct.GetName();
                         // Tracks with no name fall back to text entry 475 for the title.
                         if (trackName == null || trackName.Length == 0)
                         {

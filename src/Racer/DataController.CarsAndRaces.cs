@@ -92,7 +92,7 @@ namespace GameEngine.Racer
             if (valueUpdate.m_valueUpdateType == ValueUpdateEvent.ValueUpdateType.VUT_INT)
             {
                 TrackStruct trackConfig = Globals.s_saveGame.GetTmpTrackStruct();
-                trackConfig.SetPoliceState((int)valueUpdate.m_intValue);
+                trackConfig.SetPoliceState(valueUpdate.m_intValue);
 
                 Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVELEDITOR_TRACK_CODE, new ValueUpdateEvent(trackConfig.GetSavedTrackCode(), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
             }

@@ -168,7 +168,7 @@ namespace GameEngine.Racer
 		{
 			// A negative best time is shown as 0; a time of exactly zero or above is shown as it
 			// is.
-			if (bestTime < -0f)
+			if (bestTime < 0f)
 			{
 				Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVELEDITOR_BEST_TIME, new ValueUpdateEvent(0, ValueUpdateEvent.ValueUpdateType.VUT_FLOAT_TIME));
 				return;

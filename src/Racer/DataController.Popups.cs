@@ -159,9 +159,6 @@ namespace GameEngine.Racer
 
         private void UpdateOutOfFuelPopup()
         {
-            GamePlayState gameState = GamePlayState.GetInstance();
-            Car car = gameState.GetPlayerCar();
-
             // Damage, fuel and cash are refreshed with true here, the same as in the wrecked
             // popup.
             UpdateDamageCarInformation(true);
@@ -177,9 +174,6 @@ namespace GameEngine.Racer
 
         private void UpdateCarWreckedPopup()
         {
-            GamePlayState gameState = GamePlayState.GetInstance();
-            Car car = gameState.GetPlayerCar();
-
             UpdateDamageCarInformation(true);
             UpdateFuelCarInformation(true);
 

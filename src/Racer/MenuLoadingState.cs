@@ -52,8 +52,8 @@ namespace GameEngine.Racer
 			m_logoID = 0;
 			m_logoTime = 0.0f;
 
-			m_screens[0] = (SVGParser)(Globals.s_compLoader.GetScreen(ScreenEnum.SE_SPLASH_LOGOS)); 		
-			m_screens[1] = (SVGParser)(Globals.s_compLoader.GetScreen(ScreenEnum.SE_SPLASH_IMAGE));
+			m_screens[0] = Globals.s_compLoader.GetScreen(ScreenEnum.SE_SPLASH_LOGOS); 		
+			m_screens[1] = Globals.s_compLoader.GetScreen(ScreenEnum.SE_SPLASH_IMAGE);
 			// Frames of the loading animation, cycled in order by OnUpdate; OnRender indexes this
 			// list with m_currentFrame, so it must not be empty.
 			m_loadingImgs.Add(ResourceManager.GetInstance().GetImage("loading_1.png"));

@@ -1033,7 +1033,6 @@ namespace GameEngine.Racer
         public List<EnemyStruct> GetAllCompetitorsList()
         {
             PlayerStruct player = GetProfile();
-            int competitorsCount = player.m_competitors.Length;
             List<EnemyStruct> competitorsList = new List<EnemyStruct>(player.m_competitors);
 
             return competitorsList;
@@ -1650,7 +1649,6 @@ namespace GameEngine.Racer
             oppPositions.Initialize();
 
             PlayerStruct player = GetProfile();
-            int competitorsCount = player.m_competitors.Length;
             for (int i = 0; i < player.m_competitors.Length; i++)
             {
                 if(player.m_competitors[i].m_playerNameID == oppIds[0])

@@ -122,12 +122,12 @@ namespace GameEngine.Racer.Level
 			this.m_enemyParam2 = enemyParam2;
 			// Scaled once on construction; the copy constructor copies the scaled value, so copies
 			// are not scaled again.
-			this.m_trafficSpeed = trafficSpeed * (float)Defines.CAR_MULT_FACTOR;
+			this.m_trafficSpeed = trafficSpeed * Defines.CAR_MULT_FACTOR;
 			this.m_trafficDens = trafficDens;
 			this.m_policeDens = policeDens;
 			this.m_waveStrength = (float)waveStrength;
-			this.m_enemyMinSpeed = enemyMinSpeed * (float)Defines.CAR_MULT_FACTOR;
-			this.m_enemyMaxSpeed = enemyMaxSpeed * (float)Defines.CAR_MULT_FACTOR;
+			this.m_enemyMinSpeed = enemyMinSpeed * Defines.CAR_MULT_FACTOR;
+			this.m_enemyMaxSpeed = enemyMaxSpeed * Defines.CAR_MULT_FACTOR;
 			this.m_npc[0] = npc0;
 			this.m_npc[1] = npc1;
 			this.m_npc[2] = npc2;
