@@ -36,13 +36,12 @@ namespace GameEngine.Racer
                 case EInkPressAction.EIPA_GOTO_TAB_LEFT:
                 case EInkPressAction.EIPA_GOTO_TAB_RIGHT:
                     m_currentScreen = btnEvent.Screen;
-                    // The three profile targets map to profile ids by subtracting 2 from the
-                    // target enum value, so the profile constants must stay consecutive and offset
-                    // by exactly 2 from their slot index.
+                    // The three profile targets map to profile ids by subtracting TCI_PROFILE_1
+                    // from the target, so the profile constants must stay consecutive.
                     if (btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_1 || btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_2 || btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_3)
                     {
                         //select profile
-                        GetSaveGame().SetSelectedProfileId((int)btnEvent.EventTarget - 2);
+                        GetSaveGame().SetSelectedProfileId(btnEvent.EventTarget - TargetConstantsId.TCI_PROFILE_1);
                         // The profile must be marked selected before the data update is dispatched
                         // so listeners see a selected profile.
                         GetSaveGame().SetProfileSelected(true);
@@ -208,9 +207,9 @@ namespace GameEngine.Racer
                     m_currentScreen = btnEvent.Screen;
                     if (btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_1 || btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_2 || btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_3)
                     {
-                        // Same profile index mapping as profile selection: the target id minus 2
-                        // gives the profile slot passed to the edit popup.
-                        ShowPopup(PopupType.PT_EDIT_PROFILE, (int)btnEvent.EventTarget - 2);
+                        // Same profile index mapping as profile selection: the target minus
+                        // TCI_PROFILE_1 gives the profile slot passed to the edit popup.
+                        ShowPopup(PopupType.PT_EDIT_PROFILE, btnEvent.EventTarget - TargetConstantsId.TCI_PROFILE_1);
                     }
                     else if (btnEvent.Screen == ScreenEnum.SE_POPUP_MOCKING_GAME)
                     {
@@ -359,7 +358,7 @@ namespace GameEngine.Racer
                     if (btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_1 || btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_2 ||
                         btnEvent.EventTarget == TargetConstantsId.TCI_PROFILE_3)
                     {
-                        ShowPopup(PopupType.PT_DELETE_PROFILE, (int)btnEvent.EventTarget - 2);
+                        ShowPopup(PopupType.PT_DELETE_PROFILE, btnEvent.EventTarget - TargetConstantsId.TCI_PROFILE_1);
                     }
                     else if (btnEvent.EventTarget == TargetConstantsId.TCI_UNKNOWN)
                     {
@@ -769,10 +768,10 @@ namespace GameEngine.Racer
                         TrackStruct trackStruct = Globals.s_saveGame.GetTrackStruct();
 
                         string trackName = trackStruct.GetName();
-                        // Tracks with no name fall back to text entry 475 for the title.
+                        // Tracks with no name fall back to the TEXT_EMPTY_NAME text for the title.
                         if (trackName == null || trackName.Length == 0)
                         {
-                            trackName = Globals.s_textDict.GetStringById(475);
+                            trackName = Globals.s_textDict.GetStringById((int)TextLabels.TEXT_EMPTY_NAME);
                         }
 
                         Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_LEVEL_NAME, new ValueUpdateEvent(trackName, ValueUpdateEvent.ValueUpdateType.VUT_STRING));
@@ -921,7 +920,7 @@ namespace GameEngine.Racer
                                     // Race 36 on its finished popup leaves without a quit
                                     // confirmation, and so do the end-of-race popups listed above.
                                     // In all other cases a quit confirmation is shown first.
-                                    if ((GetSelectedRace() == 36 && pType != PopupType.PT_FINISHED) || GetSelectedRace() != 36)
+                                    if ((GetSelectedRace() == SaveGame.FINAL_RACE_ID && pType != PopupType.PT_FINISHED) || GetSelectedRace() != SaveGame.FINAL_RACE_ID)
                                     {
                                         ShowPopup(PopupType.PT_QUIT);
                                         return false;
@@ -936,7 +935,7 @@ namespace GameEngine.Racer
                             pType == PopupType.PT_EDITOR_FINISHED ||
                             pType == PopupType.PT_OUT_OF_FUEL ||
                             pType == PopupType.PT_CAR_WRECKED ||
-                            (pType == PopupType.PT_FINISHED && GetSelectedRace() == 36)
+                            (pType == PopupType.PT_FINISHED && GetSelectedRace() == SaveGame.FINAL_RACE_ID)
                            )
                         {
                             UpdateCashCurrentPlayerInformation(false);

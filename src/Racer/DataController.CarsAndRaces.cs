@@ -5,6 +5,7 @@ using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;
 using GameEngine.Racer.Events;
 using GameEngine.Racer.Missions;
+using GameEngine.Racer.MockingGames;
 using Microsoft.Xna.Framework;
 
 namespace GameEngine.Racer
@@ -182,7 +183,7 @@ namespace GameEngine.Racer
         public void MockingGameFinished()
         {
             // A finished minigame always pays a fixed 50.
-            GivePlayerCashWrapper(50);
+            GivePlayerCashWrapper(MockingGamesManager.MOCKING_GAME_REWARD);
         }
 
         void ShowMockingGameButton(bool show)
@@ -838,7 +839,7 @@ namespace GameEngine.Racer
         int GetPlayerPointsForRace()
         {
             // Race index 36 is scored differently: only first place earns points there.
-            if (GetSelectedRace() == 36)
+            if (GetSelectedRace() == SaveGame.FINAL_RACE_ID)
             {
                 return GetPointsForFinalRace(GetPlayerPosition());
             }

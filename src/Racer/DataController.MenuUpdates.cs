@@ -50,10 +50,10 @@ namespace GameEngine.Racer
 		{
 			// Race 36 is the final race. It is only raised from state 0 to 1, so calling this
 			// again never lowers a state already reached.
-			if (GetSaveGame().GetRaceState(36) == 0)
+			if (GetSaveGame().GetRaceState(SaveGame.FINAL_RACE_ID) == 0)
 			{
-				GetSaveGame().SetRaceState(36, 1);
-				UpdateRaceInformation(36);
+				GetSaveGame().SetRaceState(SaveGame.FINAL_RACE_ID, 1);
+				UpdateRaceInformation(SaveGame.FINAL_RACE_ID);
 			}
 		}
 
@@ -88,14 +88,14 @@ namespace GameEngine.Racer
 		{
 			// The chat appears once, when career road points are exactly 108, and stops after the
 			// save marks the last screen as seen.
-			return GetSaveGame().GetPlayerCareerRoadPoints() == 108 && !GetSaveGame().WasLastScreenSeen();
+			return GetSaveGame().GetPlayerCareerRoadPoints() == SaveGame.BEFORE_FINAL_RACE_POINTS && !GetSaveGame().WasLastScreenSeen();
 		}
 
 		public bool CanShowAnimAfterFinalRace()
 		{
 			// Race state 3 on the final race enables the ending animation, once, until the save
 			// marks it seen.
-			return GetSaveGame().GetRaceState(36) == 3 && !GetSaveGame().WasLastAnimSeen();
+			return GetSaveGame().GetRaceState(SaveGame.FINAL_RACE_ID) == 3 && !GetSaveGame().WasLastAnimSeen();
 		}
 
 		private void UpdateStandings()
@@ -412,7 +412,7 @@ namespace GameEngine.Racer
 			Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RACE_LOCALS, new ValueUpdateEvent(data.GetTrafficDifficulty(), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
 			Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RACE_FEE, new ValueUpdateEvent(data.GetFee(), ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
 			// The final race hides its prize behind "???".
-			if (GetSelectedRace() == 36)
+			if (GetSelectedRace() == SaveGame.FINAL_RACE_ID)
 			{
 				Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RACE_PRIZE, new ValueUpdateEvent("???", ValueUpdateEvent.ValueUpdateType.VUT_STRING));
 			}

@@ -240,7 +240,7 @@ namespace GameEngine.Racer
             UpdatePodiumInformation(0);
             UpdatePodiumInformation(1);
             // Race 36 gets only the first two podium places filled; every other race fills three.
-            if(GetSelectedRace() != 36)
+            if(GetSelectedRace() != SaveGame.FINAL_RACE_ID)
             {
                 UpdatePodiumInformation(2);
             }

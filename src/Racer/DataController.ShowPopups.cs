@@ -120,7 +120,7 @@ namespace GameEngine.Racer
         {
             // Race 36 is treated as the final race; every other race goes to the normal
             // career-mode result screen.
-            if (GetSelectedRace() != 36)
+            if (GetSelectedRace() != SaveGame.FINAL_RACE_ID)
             {
                 Globals.s_eventManager.DispatchEvent(new ButtonEvent(EInkPressAction.EIPA_GOTO_SCREEN, ScreenEnum.SE_RACE_FINISHED_CAREERMODE, TargetConstantsId.TCI_UNKNOWN));
             }

@@ -85,14 +85,14 @@ namespace GameEngine.Racer
         {
             switch (m_levelEditorRoadTheme)
             {
-                case GamePlayState.EnumSegmentScheme.ESS_MEADOW: return Globals.s_textDict.GetStringById(176);
-                case GamePlayState.EnumSegmentScheme.ESS_MOUNTAINS: return Globals.s_textDict.GetStringById(179);
-                case GamePlayState.EnumSegmentScheme.ESS_SEASIDE: return Globals.s_textDict.GetStringById(177);
-                case GamePlayState.EnumSegmentScheme.ESS_DESERT: return Globals.s_textDict.GetStringById(178);
-                case GamePlayState.EnumSegmentScheme.ESS_FOREST: return Globals.s_textDict.GetStringById(180);
-                case GamePlayState.EnumSegmentScheme.ESS_RESORT: return Globals.s_textDict.GetStringById(181);
-                case GamePlayState.EnumSegmentScheme.ESS_ANCIENT: return Globals.s_textDict.GetStringById(182);
-                case GamePlayState.EnumSegmentScheme.ESS_NIGHT_CITY: return Globals.s_textDict.GetStringById(184);
+                case GamePlayState.EnumSegmentScheme.ESS_MEADOW: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_MEADOW);
+                case GamePlayState.EnumSegmentScheme.ESS_MOUNTAINS: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_MOUNTAINS);
+                case GamePlayState.EnumSegmentScheme.ESS_SEASIDE: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_SEASIDE);
+                case GamePlayState.EnumSegmentScheme.ESS_DESERT: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_DESERT);
+                case GamePlayState.EnumSegmentScheme.ESS_FOREST: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_FOREST);
+                case GamePlayState.EnumSegmentScheme.ESS_RESORT: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_RESORT);
+                case GamePlayState.EnumSegmentScheme.ESS_ANCIENT: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_ANCIENT);
+                case GamePlayState.EnumSegmentScheme.ESS_NIGHT_CITY: return Globals.s_textDict.GetStringById((int)TextLabels.TEXT_NIGHT_CITY);
                 default: break;
             }
             return "";

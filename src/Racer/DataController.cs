@@ -74,22 +74,23 @@ namespace GameEngine.Racer
         void DispatchProfileDataUpdate(int profileId)
         {
             bool isEmpty = GetSaveGame().IsProfileEmpty(profileId);
-            // Per-profile targets are laid out in blocks of three from the constant offsets 2, 5,
-            // 8 and 11, one id per slot. Adding profileId lands on that slot's target, so
-            // profileId must stay in 0..2 or the cast reaches into the next block.
-            Globals.s_eventManager.DispatchEvent((TargetConstantsId)(2 + profileId), new ValueUpdateEvent(isEmpty, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
+            // Per-profile targets are laid out in blocks of three starting at TCI_PROFILE_1,
+            // TCI_PROFILE_1_PLAYER_NAME, TCI_PROFILE_1_AVATAR and TCI_PROFILE_1_TEXT, one id per
+            // slot. Adding profileId lands on that slot's target, so profileId must stay in 0..2
+            // or the sum reaches into the next block.
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1 + profileId, new ValueUpdateEvent(isEmpty, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
             if (!isEmpty)
             {
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(5 + profileId), new ValueUpdateEvent(GetSaveGame().GetProfileName(profileId), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(8 + profileId), new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, GetSaveGame().GetProfileAvatar(profileId), ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(11 + profileId), new ValueUpdateEvent(TextLabels.TEXT_PLAY, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_PLAYER_NAME + profileId, new ValueUpdateEvent(GetSaveGame().GetProfileName(profileId), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_AVATAR + profileId, new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, GetSaveGame().GetProfileAvatar(profileId), ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_TEXT + profileId, new ValueUpdateEvent(TextLabels.TEXT_PLAY, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
             }
             else
             {
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(5 + profileId), new ValueUpdateEvent(Globals.s_textDict.GetStringById(2), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_PLAYER_NAME + profileId, new ValueUpdateEvent(Globals.s_textDict.GetStringById((int)TextLabels.TEXT_EMPTY), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
                 // Avatar -1 is sent for an empty slot in place of a real avatar index.
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(8 + profileId), new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, -1, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(11 + profileId), new ValueUpdateEvent(TextLabels.TEXT_CREATE, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_AVATAR + profileId, new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, -1, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1_TEXT + profileId, new ValueUpdateEvent(TextLabels.TEXT_CREATE, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
             }
         }
 
@@ -103,9 +104,9 @@ namespace GameEngine.Racer
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_INFO, new ValueUpdateEvent(isEmpty, ValueUpdateEvent.ValueUpdateType.VUT_VISIBLE));
 
 
-            // Sends the empty flag for the selected profile's slot. It uses the same 2 + id block
-            // as DispatchProfileDataUpdate.
-            Globals.s_eventManager.DispatchEvent((TargetConstantsId)(2 + GetSaveGame().GetSelectedProfileId()), new ValueUpdateEvent(isEmpty, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
+            // Sends the empty flag for the selected profile's slot. It uses the same
+            // TCI_PROFILE_1 + id block as DispatchProfileDataUpdate.
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PROFILE_1 + GetSaveGame().GetSelectedProfileId(), new ValueUpdateEvent(isEmpty, ValueUpdateEvent.ValueUpdateType.VUT_BOOL));
             
             if (!isEmpty)
             {
@@ -257,10 +258,10 @@ namespace GameEngine.Racer
 
             int TCI_Cost = GetSaveGame().GetCarBumperUpgradeCost(GetCurrentlySelectedCar());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BUMPERS_UPGRADE_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            // A cost of -2 disables the button. The cost is still sent first, so the label
-            // receives -2 as well. The same rule applies to every upgrade, repair and refuel
-            // button below.
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_BUMPERS, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            // A cost of SaveGame.SPECIAL_COST (-2) disables the button. The cost is still sent
+            // first, so the label receives -2 as well. The same rule applies to every upgrade,
+            // repair and refuel button below.
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_BUMPERS, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateEngineCarInformation(bool afterPurchase = false)
@@ -270,7 +271,7 @@ namespace GameEngine.Racer
 
             int TCI_Cost = GetSaveGame().GetCarEngineUpgradeCost(GetCurrentlySelectedCar());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_ENGINE_UPGRADE_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_ENGINE, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_ENGINE, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateSteeringCarInformation(bool afterPurchase = false)
@@ -280,18 +281,18 @@ namespace GameEngine.Racer
 
             int TCI_Cost = GetSaveGame().GetCarSteeringUpgradeCost(GetCurrentlySelectedCar());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_STEERING_UPGRADE_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_STEERING, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_UPGRADE_STEERING, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateOtherUpgradesCarInformation()
         {
             int TCI_Cost = GetSaveGame().GetCarRadarUpgradeCost(GetCurrentlySelectedCar());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_RADAR_UPGRADE_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_RADAR, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_RADAR, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
 
             TCI_Cost = GetSaveGame().GetCarNitroUpgradeCost(GetCurrentlySelectedCar());
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_NITRO_UPGRADE_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_NITRO, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_NITRO, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateDamageCarInformation(bool ingame = false)
@@ -314,7 +315,7 @@ namespace GameEngine.Racer
             
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_DAMAGE_SCALE, new ValueUpdateEvent(TCI_Value, ValueUpdateEvent.ValueUpdateType.VUT_FLOAT_PERCENT));
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_REPAIR_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_REPAIR, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_REPAIR, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateFuelCarInformation(bool ingame = false)
@@ -334,7 +335,7 @@ namespace GameEngine.Racer
             
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_FUEL_STATS, new ValueUpdateEvent(TCI_Value, ValueUpdateEvent.ValueUpdateType.VUT_FLOAT));
             Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_REFUEL_COST, new ValueUpdateEvent(TCI_Cost, ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_REFUEL, new ValueUpdateEvent(TCI_Cost != -2, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_BTN_CAR_REFUEL, new ValueUpdateEvent(TCI_Cost != SaveGame.SPECIAL_COST, ValueUpdateEvent.ValueUpdateType.VUT_ENABLE));
         }
 
         void UpdateCurrentPlayerConfig()
@@ -435,25 +436,27 @@ namespace GameEngine.Racer
             // the local type, with no name or avatar sent.
             if (ownerId == -20)
             {
-                // Podium targets use blocks at offsets 14, 18, 22, 25 and 28 plus pos. The 22 and
-                // 25 blocks are only three wide, which limits the pos values that avoid overlap.
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(14 + pos), new ValueUpdateEvent(InkPodium.PodiumType.PT_PLAYER));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(18 + pos), new ValueUpdateEvent(GetSaveGame().GetProfileName(), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(28 + pos), new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, GetSaveGame().GetProfileAvatar(), ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC | ValueUpdateEvent.ImageUpdateFlags.IUF_PARTIAL));
+                // Podium targets use the blocks starting at TCI_PLACE_01, TCI_PLACE_01_NAME,
+                // TCI_PLACE_01_REWARD, TCI_PLACE_01_POINTS and TCI_PLACE_01_AVATAR plus pos. The
+                // reward and points blocks are only three wide, which limits the pos values that
+                // avoid overlap.
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01 + pos, new ValueUpdateEvent(InkPodium.PodiumType.PT_PLAYER));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_NAME + pos, new ValueUpdateEvent(GetSaveGame().GetProfileName(), ValueUpdateEvent.ValueUpdateType.VUT_STRING));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_AVATAR + pos, new ValueUpdateEvent(ImageListConstants.ILC_AVATAR, GetSaveGame().GetProfileAvatar(), ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC | ValueUpdateEvent.ImageUpdateFlags.IUF_PARTIAL));
             }
             else if (ownerId > 0)
             {
                 EnemyStruct enemy = GetSaveGame().GetOpponentByName(ownerId);
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(14 + pos), new ValueUpdateEvent(InkPodium.PodiumType.PT_OPP));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(18 + pos), new ValueUpdateEvent((TextLabels)ownerId, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(28 + pos), new ValueUpdateEvent(ImageListConstants.ILC_MISSION_OPP_AVATAR, (int)enemy.m_avatarID, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC | ValueUpdateEvent.ImageUpdateFlags.IUF_PARTIAL));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01 + pos, new ValueUpdateEvent(InkPodium.PodiumType.PT_OPP));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_NAME + pos, new ValueUpdateEvent((TextLabels)ownerId, ValueUpdateEvent.ValueUpdateType.VUT_LABEL));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_AVATAR + pos, new ValueUpdateEvent(ImageListConstants.ILC_MISSION_OPP_AVATAR, (int)enemy.m_avatarID, ValueUpdateEvent.ImageUpdateFlags.IUF_SPECIFIC | ValueUpdateEvent.ImageUpdateFlags.IUF_PARTIAL));
             }
             else
             {
-                Globals.s_eventManager.DispatchEvent((TargetConstantsId)(14 + pos), new ValueUpdateEvent(InkPodium.PodiumType.PT_LOCAL));
+                Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01 + pos, new ValueUpdateEvent(InkPodium.PodiumType.PT_LOCAL));
             }
-            Globals.s_eventManager.DispatchEvent((TargetConstantsId)(22 + pos), new ValueUpdateEvent(GetRaceReward(pos), ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
-            Globals.s_eventManager.DispatchEvent((TargetConstantsId)(25 + pos), new ValueUpdateEvent(GetPointsForRace(pos), ValueUpdateEvent.ValueUpdateType.VUT_INT));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_REWARD + pos, new ValueUpdateEvent(GetRaceReward(pos), ValueUpdateEvent.ValueUpdateType.VUT_INT_CASH));
+            Globals.s_eventManager.DispatchEvent(TargetConstantsId.TCI_PLACE_01_POINTS + pos, new ValueUpdateEvent(GetPointsForRace(pos), ValueUpdateEvent.ValueUpdateType.VUT_INT));
         }
         #endregion
     }

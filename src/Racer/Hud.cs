@@ -437,7 +437,7 @@ namespace GameEngine.Racer
 			{
 				// A time-attack race starts with 90 on the time-left counter, without the special
 				// colour.
-				UpdateTimeLeft(90);
+				UpdateTimeLeft(GamePlayState.TIMEATTACK_START_TIME);
 				Globals.s_eventManager.DispatchEvent(
 						TargetConstantsId.TCI_HUD_TIME_LEFT,
 						new ValueUpdateEvent(false, ValueUpdateEvent.ValueUpdateType.VUT_TEXT_SPECIAL_COLOR));

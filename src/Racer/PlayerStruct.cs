@@ -17,7 +17,7 @@ namespace GameEngine.Racer
 		public void Validate()
 		{
 			m_tutorialState = SaveGame.ClampValue(m_tutorialState, 0, (int)SaveGame.TutorialState.TS_FINISHED);
-			m_selectedSavedTrackId = SaveGame.ClampValue(m_selectedSavedTrackId, -1, 19);
+			m_selectedSavedTrackId = SaveGame.ClampValue(m_selectedSavedTrackId, -1, SaveGame.NUMBER_OF_SAVED_TRACKS - 1);
 		}
 
 		public int m_tutorialState = 0;
@@ -68,9 +68,9 @@ namespace GameEngine.Racer
 		/// The rival drivers taken from EnemyDefaultConfigs tables and the player (no name id, zero
 		/// points), kept in standings order.
 		/// </summary>
-		public EnemyStruct[] m_competitors = new EnemyStruct[21];
-		public RoadStruct[] m_road = new RoadStruct[20];
-		public TrackStruct[] m_savedTracks = new TrackStruct[20];
+		public EnemyStruct[] m_competitors = new EnemyStruct[SaveGame.NUMBER_OF_COMPETITORS];
+		public RoadStruct[] m_road = new RoadStruct[SaveGame.NUMBER_OF_ROADS];
+		public TrackStruct[] m_savedTracks = new TrackStruct[SaveGame.NUMBER_OF_SAVED_TRACKS];
 		public int m_cameraDirection = -1;
 
 		public int m_timeSeed = 1234;
@@ -241,7 +241,7 @@ namespace GameEngine.Racer
 			}
 
 			m_lastPlayedMusic = SaveGame.ClampValue(m_lastPlayedMusic, 0, SaveGame.NUMBER_OF_MUSIC_TRACKS - 1);
-			m_cash = SaveGame.ClampValue(m_cash, 0, 100000000);
+			m_cash = SaveGame.ClampValue(m_cash, 0, SaveGame.MAX_CASH);
 			m_selectedCar = SaveGame.ClampValue(m_selectedCar, 0, (int)CarType.ECT_LAST_CAR - 1);
 			m_avatarID = SaveGame.ClampValue(m_avatarID, 0, 21);
 

@@ -100,7 +100,7 @@ namespace GameEngine.Racer
         /// One entry per road segment, 30 in all, matching the 0 to 29 range of m_lastSegment. Each
         /// holds -1, 0 or 1 as set by SetTurn, and -1 after a clear.
         /// </summary>
-        public int[] m_wasLeft = new int[30];
+        public int[] m_wasLeft = new int[SaveGame.TIME_ATTACK_COLUMNS_NUM];
 
         public RoadStruct()
         {
@@ -121,7 +121,7 @@ namespace GameEngine.Racer
             m_currentTime = input.m_currentTime;
             m_lastSegment = input.m_lastSegment;
             m_points = input.m_points;
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < SaveGame.TIME_ATTACK_COLUMNS_NUM; i++)
             {
                 m_wasLeft[i] = input.m_wasLeft[i];
             }
@@ -142,7 +142,7 @@ namespace GameEngine.Racer
 
             if (cleanWasLeft)
             {
-                for (int i = 0; i < 30; i++)
+                for (int i = 0; i < SaveGame.TIME_ATTACK_COLUMNS_NUM; i++)
                 {
                     m_wasLeft[i] = -1;
                 }
@@ -154,7 +154,7 @@ namespace GameEngine.Racer
             m_currentTime = roadStruct.m_currentTime;
             m_lastSegment = roadStruct.m_lastSegment;
             m_points = roadStruct.m_points;
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < SaveGame.TIME_ATTACK_COLUMNS_NUM; i++)
             {
                 m_wasLeft[i] = roadStruct.m_wasLeft[i];
             }

@@ -2099,7 +2099,7 @@ namespace GameEngine.Racer
 
         void VerifyProfileTrack()
         {
-            GetProfile().m_lastPlayedMusic = ClampValue(GetProfile().m_lastPlayedMusic, 0, DEFAULT_SAVED_TRACK_LENGTH_FOR_3DS);
+            GetProfile().m_lastPlayedMusic = ClampValue(GetProfile().m_lastPlayedMusic, 0, NUMBER_OF_MUSIC_TRACKS - 1);
         }
 
         public void SetProfileTmpVolumeMusic(float value)

@@ -28,7 +28,7 @@ namespace GameEngine.Racer
 			if (color == -1) { color = m_color; }
 			TrackStruct clone = new TrackStruct(color);
 			clone.m_bestTime = m_bestTime;
-			clone.m_bestTimes = new BestTimeRecord[10];
+			clone.m_bestTimes = new BestTimeRecord[SaveGame.TIME_RECORDS_PER_DISK_NUM];
 			for (int i = 0; i < m_bestTimes.Length; ++i) {
 				clone.m_bestTimes[i] = new BestTimeRecord(m_bestTimes[i]);
 			}
@@ -78,7 +78,7 @@ namespace GameEngine.Racer
 			// further down dereferences a null slot.
 			if (m_code.Length == 0 || m_bestTimes == null || m_bestTimes.Length == 0 || (m_bestTimes.Length != 0 && m_bestTimes[0] == null)) {
 				m_bestTime = input.m_bestTime;
-				m_bestTimes = new BestTimeRecord[10];
+				m_bestTimes = new BestTimeRecord[SaveGame.TIME_RECORDS_PER_DISK_NUM];
 				for (int i = 0; i < m_bestTimes.Length; ++i) {
 					m_bestTimes[i] = new BestTimeRecord(input.m_bestTimes[i]);
 				}
@@ -92,7 +92,7 @@ namespace GameEngine.Racer
 				// A changed code makes every stored time refer to another layout, so the whole
 				// table is reset.
 				if (m_code.CompareTo(input.m_code) != 0) {
-					m_bestTimes = new BestTimeRecord[10];
+					m_bestTimes = new BestTimeRecord[SaveGame.TIME_RECORDS_PER_DISK_NUM];
 					for (int i = 0; i < m_bestTimes.Length; ++i) {
 						m_bestTimes[i] = new BestTimeRecord();
 					}
@@ -108,7 +108,7 @@ namespace GameEngine.Racer
 		public void ClearData(int color)
 		{
 			m_bestTime = -1.0f;
-			m_bestTimes = new BestTimeRecord[10];
+			m_bestTimes = new BestTimeRecord[SaveGame.TIME_RECORDS_PER_DISK_NUM];
 			for (int i = 0; i < m_bestTimes.Length; ++i) {
 				m_bestTimes[i] = new BestTimeRecord();
 			}
@@ -135,7 +135,7 @@ namespace GameEngine.Racer
 		/// </summary>
 		public static bool IsCodeForSwitch(string code)
 		{
-			return (code.Length == 14);
+			return (code.Length == SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH);
 		}
 
 		/// <summary>
@@ -145,11 +145,11 @@ namespace GameEngine.Racer
 		/// </summary>
 		public static TrackStructCodeError ConvertCodeToSwtich(ref string code)
 		{
-			if (code.Length == 17) {
-				int[] ints3DS = new int[17];
-				int[] intsSwitch = new int[14];
+			if (code.Length == SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_3DS) {
+				int[] ints3DS = new int[SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_3DS];
+				int[] intsSwitch = new int[SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH];
 				int skipFor3DsValuesWith2Numerals = 0;
-				for (int i = 0; i < 17; ++i) {
+				for (int i = 0; i < SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_3DS; ++i) {
 					if (!GetValueFromCode(code, i, out ints3DS[i])) {
 						return TrackStructCodeError.UnknownLetter;
 					}
@@ -176,11 +176,11 @@ namespace GameEngine.Racer
 				}
 
 				// stub code from swtich
-				string codeSwitch = "HH5LAHHRHH555H";
+				string codeSwitch = SaveGame.DEFAULT_SAVED_TRACK;
 				// Starts from the default code and overwrites every one of the 14 positions. The
 				// start value only matters if a value has no letter in TRACK_INT_TO_CHAR, because
 				// SetValueFromCode then leaves that position unchanged.
-				for (int i = 0; i < 14; ++i) {
+				for (int i = 0; i < SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH; ++i) {
 					SaveGame.TrackStructFieldTypesForSwitch fieldType = (SaveGame.TrackStructFieldTypesForSwitch)i;
 					SaveGame.TrackStructFieldMinMaxValue minMaxValue = SaveGame.SWITCH_TRACK_STRUCT_FIELD_MIN_MAX_VALUES[fieldType];
 					if (minMaxValue.Min > intsSwitch[i] || intsSwitch[i] > minMaxValue.Max) {
@@ -205,9 +205,9 @@ namespace GameEngine.Racer
 		/// </summary>
 		public static TrackStructCodeError IsCodeCorrect(string code)
 		{
-			if (code.Length == 14) {
-				int[] ints = new int[14];
-				for (int i = 0; i < 14; ++i) {
+			if (code.Length == SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH) {
+				int[] ints = new int[SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH];
+				for (int i = 0; i < SaveGame.DEFAULT_SAVED_TRACK_LENGTH_FOR_SWITCH; ++i) {
 					if (!GetValueFromCode(code, i, out ints[i])) {
 						return TrackStructCodeError.UnknownLetter;
 					}
@@ -255,7 +255,7 @@ namespace GameEngine.Racer
 
 		public void CreateBasicTrackCode()
 		{
-			m_code = new string("HH5LAHHRHH555H".ToCharArray());
+			m_code = new string(SaveGame.DEFAULT_SAVED_TRACK.ToCharArray());
 		}
 
 		private static bool GetValueFromCode(string code, int fieldType, out int value)
@@ -567,6 +567,6 @@ namespace GameEngine.Racer
 		/// </summary>
 		public float m_bestTime = -1.0f;//obsolete
 		public bool m_createdByCode = false;
-		public BestTimeRecord[] m_bestTimes = new BestTimeRecord[10];
+		public BestTimeRecord[] m_bestTimes = new BestTimeRecord[SaveGame.TIME_RECORDS_PER_DISK_NUM];
 	}
 }

@@ -371,7 +371,7 @@ namespace GameEngine.Racer.Achievements
             if (!completeCareer.IsAchieved())
             {
                 // Requires career road points of exactly 108. A higher total does not unlock it.
-                if (Globals.s_saveGame.GetPlayerCareerRoadPoints() == 108)
+                if (Globals.s_saveGame.GetPlayerCareerRoadPoints() == SaveGame.BEFORE_FINAL_RACE_POINTS)
                 {
                     completeCareer.Achieved();
                 }

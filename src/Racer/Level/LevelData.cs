@@ -187,7 +187,7 @@ namespace GameEngine.Racer.Level
 			// Wave probability is waves times hills amount divided by 4, using integer division;
 			// waves 2 and amount 3 give 6 / 4 = 1. Police state is doubled into the 0..4 police
 			// density range.
-			return new LevelData((GamePlayState.EnumSegmentScheme)levelGenData.GetTheme(), 0, levelGenData.GetLength(), TextLabels.TEXT_MEDIUM, levelGenData.GetCurvesAmount(), levelGenData.GetCurvesSharpness(), levelGenData.GetCurvesExtent(), levelGenData.GetStraightsAmount(), levelGenData.GetHillsSteepness(), levelGenData.GetHillsWaves() * levelGenData.GetHillsAmount() / 4, straight3Prob, straight4Prob, straight5Prob, 0, straight7Prob, straight7SplitProb, 0f, 0f, Globals.s_textDict.GetStringById(78), 0, 0, 0, 0f, 0f, 0.83f, levelGenData.GetTrafficAmount(), levelGenData.GetPoliceState() * 2, - 1, - 1, - 1, - 1, 0, 0, levelGenData.GetHillsWaves(), (float)levelGenData.GetHillsAmount());
+			return new LevelData((GamePlayState.EnumSegmentScheme)levelGenData.GetTheme(), 0, levelGenData.GetLength(), TextLabels.TEXT_MEDIUM, levelGenData.GetCurvesAmount(), levelGenData.GetCurvesSharpness(), levelGenData.GetCurvesExtent(), levelGenData.GetStraightsAmount(), levelGenData.GetHillsSteepness(), levelGenData.GetHillsWaves() * levelGenData.GetHillsAmount() / 4, straight3Prob, straight4Prob, straight5Prob, 0, straight7Prob, straight7SplitProb, 0f, 0f, Globals.s_textDict.GetStringById((int)TextLabels.TEXT_MEDIUM), 0, 0, 0, 0f, 0f, 0.83f, levelGenData.GetTrafficAmount(), levelGenData.GetPoliceState() * 2, - 1, - 1, - 1, - 1, 0, 0, levelGenData.GetHillsWaves(), (float)levelGenData.GetHillsAmount());
 		}
 		public TextLabels GetRaceTextLabel()
 		{

@@ -81,7 +81,7 @@ namespace GameEngine.Racer.Missions
             int pointsForActivation = saveGame.GetPlayerCareerRoadPoints();
             int raceForActivation = Globals.s_dataController.GetSelectedRace();
             // Race 36 never offers a mission, whatever points or race entries would match.
-            if (raceForActivation == 36)
+            if (raceForActivation == SaveGame.FINAL_RACE_ID)
             {
                 return false; //final race
             }

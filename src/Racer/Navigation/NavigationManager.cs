@@ -499,9 +499,9 @@ namespace GameEngine.Racer.Navigation
 		}
 		private void StartFromBottom() {
 			int gridX = 7;
-			// The scan starts at row index ARRAY_WIDTH, which is 15 and equals the bottom row of
-			// the 16-row grid, so every row is still visited from the bottom up.
-			for (int y = ARRAY_WIDTH; y >= 0; --y) {
+			// The scan starts at the bottom row, ARRAY_HEIGHT - 1, so every row is visited from the
+			// bottom up.
+			for (int y = ARRAY_HEIGHT - 1; y >= 0; --y) {
 				for (int deltaX = 0; (gridX - deltaX) >= 0; deltaX++) {
 					if (gridX + deltaX == gridX) {
 						if (m_navigationArray[gridX, y] != null && m_navigationArray[gridX, y].IsSelectable()) {
@@ -637,10 +637,9 @@ namespace GameEngine.Racer.Navigation
 					// Nothing selectable was found above, so the search wraps around to the bottom
 					// of the grid, widening the columns in the same way.
 					if (!m_currentPostion.m_isSet) {
-						// Wrapping upward restarts at index ARRAY_WIDTH (15), which is also the
-						// last valid row of the 16-row grid, so the wrap scan covers rows 15 down
-						// to just below the start row.
-						for (int y = ARRAY_WIDTH; y > m_lastPosition.m_yPost; --y) {
+						// Wrapping upward restarts at the last row, ARRAY_HEIGHT - 1 (15), so the
+						// wrap scan covers rows 15 down to just below the start row.
+						for (int y = ARRAY_HEIGHT - 1; y > m_lastPosition.m_yPost; --y) {
 							if (deltaX == 0) {
 								if (m_navigationArray[gridX + deltaX,y] != null && m_navigationArray[gridX + deltaX, y].IsSelectable()) {
 									m_currentPostion.Set(gridX, y);
