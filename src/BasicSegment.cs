@@ -146,8 +146,8 @@ namespace GameEngine
 
                 float slope = diff / Racer.Defines.ROAD_TOTAL_STEPS_WHILE_WIDTH_CHANGE;
 
-                m_lastRoadHalfWidth = (RoadLanes(lastRoadKind) + (slope) * (float)(part - 1)) *halfLaneWidth;
-                m_currentRaodHalfWidth = (RoadLanes(lastRoadKind) + (slope) * (float)(part)) * halfLaneWidth;
+                m_lastRoadHalfWidth = (RoadLanes(lastRoadKind) + slope * (part - 1)) *halfLaneWidth;
+                m_currentRaodHalfWidth = (RoadLanes(lastRoadKind) + slope * part) * halfLaneWidth;
                 // Fraction of the ramp still left, e.g. 1 - 1/N at step 1.
                 m_laneAlpha = 1.0f - part / Racer.Defines.ROAD_TOTAL_STEPS_WHILE_WIDTH_CHANGE;
             }
@@ -1550,7 +1550,7 @@ namespace GameEngine
         {
             // The Y scale stretches the band from yTop to the bottom of the default-resolution
             // screen. The extra 1 covers a partly visible last row.
-            s_solidBG.SetScaleY(((float)Globals.s_screenDefaultResolutionHeight - yTop + 0.0f) / s_solidBG.GetHeight() + 1.0f); //+1cause partial line will be visible
+            s_solidBG.SetScaleY((Globals.s_screenDefaultResolutionHeight - yTop) / s_solidBG.GetHeight() + 1.0f); //+1cause partial line will be visible
             s_solidBG.OnRender(-10, yTop, true);
         }
         /// <summary>
@@ -3422,7 +3422,7 @@ namespace GameEngine
 			{
 				// Lane centre across the road, e.g. 7 lanes and laceWidth 50: lane 0 → (0 - 3.5) ×
 				// 100 + 50 = -300, lane 6 → +300.
-				x = ((float)lanesMap[i] - (float)lacesNumber / 2.0f) * twoLaceWidths + laceWidth;
+				x = ((float)lanesMap[i] - lacesNumber / 2.0f) * twoLaceWidths + laceWidth;
 				if (System.Math.Abs(objX - x) < System.Math.Abs((objX - foundX)))
 				{
 					foundX = x;

@@ -94,9 +94,9 @@ namespace GameEngine
             
             // Screen X maps camera-space X to pixels around the screen centre. For example, a
             // scale of 0.5 and X of 1 gives 1.5 times the half width, plus the shake offset.
-            outPoint.X = (float)(Globals.s_screenHalfDefaultResolutionWidth * (1.0f + m_lastPointScale * m_tmpCam.X) + m_xOffset);
+            outPoint.X = Globals.s_screenHalfDefaultResolutionWidth * (1.0f + m_lastPointScale * m_tmpCam.X) + m_xOffset;
             // Y is subtracted because world Y points up while screen Y points down.
-            outPoint.Y = (float)(Globals.s_screenHalfDefaultResolutionHeight * (1.0f - m_lastPointScale * m_tmpCam.Y) + m_yOffset);
+            outPoint.Y = Globals.s_screenHalfDefaultResolutionHeight * (1.0f - m_lastPointScale * m_tmpCam.Y) + m_yOffset;
 
             // Z holds the projected half width in pixels, not a depth.
             outPoint.Z = m_lastPointScale * halfWidth * Globals.s_screenHalfDefaultResolutionWidth;

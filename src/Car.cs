@@ -3823,22 +3823,22 @@ namespace GameEngine
                 {
                     if (side == NearMiss.EnumNearMiss.ENM_LEFT)
                     {
-                        ((CurseComponent)m_curseComponent).SetCurse((int)(m_rng.Next() % Car.s_cursePoliceImgs.Length));
+                        ((CurseComponent)m_curseComponent).SetCurse(m_rng.Next() % Car.s_cursePoliceImgs.Length);
                     }
                     else
                     {
-                        ((CurseComponent)m_curseComponent).SetCurse((int)(m_rng.Next() % Car.s_cursePoliceImgs.Length));
+                        ((CurseComponent)m_curseComponent).SetCurse(m_rng.Next() % Car.s_cursePoliceImgs.Length);
                     }
                 }
                 else
                 {
                     if (side == NearMiss.EnumNearMiss.ENM_LEFT)
                     {
-                        ((CurseComponent)m_curseComponent).SetCurse((int)(m_rng.Next() % Car.s_curseImgs.Length));
+                        ((CurseComponent)m_curseComponent).SetCurse(m_rng.Next() % Car.s_curseImgs.Length);
                     }
                     else
                     {
-                        ((CurseComponent)m_curseComponent).SetCurse((int)(m_rng.Next() % Car.s_curseImgs.Length));
+                        ((CurseComponent)m_curseComponent).SetCurse(m_rng.Next() % Car.s_curseImgs.Length);
                     }
                 }
             }

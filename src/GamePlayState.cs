@@ -1095,7 +1095,7 @@ namespace GameEngine
 
 						if ((m_spareBgs[i].GetPositionX() + m_spareBgs[i].GetXOffset()) > 0.0f)
 						{
-							SpareBgPercent = 1.0f - (m_spareBgs[i].GetPositionX() + m_spareBgs[i].GetXOffset()) / (float)Globals.s_screenDefaultResolutionWidth;
+							SpareBgPercent = 1.0f - (m_spareBgs[i].GetPositionX() + m_spareBgs[i].GetXOffset()) / Globals.s_screenDefaultResolutionWidth;
 
 							if (SpareBgPercent < 0.0f)
 							{
@@ -1242,7 +1242,7 @@ namespace GameEngine
 
 				// The closest car is chosen by summing forward distance and absolute sideways
 				// distance. Only values above 0 count, which leaves out the player's own car.
-				float temp= car.GetDistanceToPlayer() + (float)Math.Abs(car.GetDistanceXToPlayer());
+				float temp= car.GetDistanceToPlayer() + Math.Abs(car.GetDistanceXToPlayer());
 				if ((temp > 0) && (minLenVal > temp))
 				{
 					minLenVal = temp;
@@ -1954,7 +1954,7 @@ namespace GameEngine
 			// This decides whether rival speeds scale from the player's car (97% of its max speed)
 			// or from the level's own enemy max speed.
 			bool backStepSpeedRacing = data.GetMaxSpeed() * Defines.CAR_SPEED_DECISSION_MULT > m_gameParams.GetLevelData().GetEnemyMaxSpeed();
-			float rnd = (float)(m_rndPrv.Next(100) / 100.0f);
+			float rnd = m_rndPrv.Next(100) / 100.0f;
 
 			float newDefaultSpeedOpponent = data.GetMaxSpeed() * 0.97f;
 
@@ -1977,11 +1977,11 @@ namespace GameEngine
 			// The NPC list ends at the first -1 entry or at the end of the array.
 			for (int count = 0; (count < npcIDs.Length) && (npcIDs[count] != -1); ++count)
 			{
-				int vehicleIDInSrc = (int)EnemyDefaultConfigs.FindIDByNameTextLabel((TextLabels)npcIDs[count]);
+				int vehicleIDInSrc = EnemyDefaultConfigs.FindIDByNameTextLabel((TextLabels)npcIDs[count]);
 
 				var npc = Globals.s_saveGame.GetEnemyByNameId(npcIDs[count], out playerKey);
 
-				rnd = (float)(m_rndPrv.Next(100) / 100.0f);
+				rnd = m_rndPrv.Next(100) / 100.0f;
 
 				if (backStepSpeedRacing)
 				{
@@ -2032,7 +2032,7 @@ namespace GameEngine
 			float chasingSpeed = data.GetMaxSpeed() * m_gameParams.GetLevelData().GetTrafficSpeed() * 0.9f;
 
 			bool backStepSpeedRacing = data.GetMaxSpeed() * Defines.CAR_SPEED_DECISSION_MULT > m_gameParams.GetLevelData().GetEnemyMaxSpeed();
-			float rnd = (float)(m_rndPrv.Next(100) / 100.0f);
+			float rnd = m_rndPrv.Next(100) / 100.0f;
 
 			float newDefaultSpeedOpponent = data.GetMaxSpeed() * 0.97f;
 
@@ -2056,11 +2056,11 @@ namespace GameEngine
 			var npcIDs = m_gameParams.GetLevelData().GetNpc();
 			for (int count = 0; (count < npcIDs.Length) && (npcIDs[count] != -1); ++count)
 			{
-				int vehicleIDInSrc = (int)EnemyDefaultConfigs.FindIDByNameTextLabel((TextLabels)npcIDs[count]);
+				int vehicleIDInSrc = EnemyDefaultConfigs.FindIDByNameTextLabel((TextLabels)npcIDs[count]);
 
 				var npc = Globals.s_saveGame.GetEnemyByNameId(npcIDs[count], out playerKey);
 
-				rnd = (float)(m_rndPrv.Next(100) / 100.0f);
+				rnd = m_rndPrv.Next(100) / 100.0f;
 
 				if (backStepSpeedRacing)
 				{
@@ -2084,7 +2084,7 @@ namespace GameEngine
 
 					drivingFor.m_playerNameID = -2;
 
-					rnd = (float)(m_rndPrv.Next(100) / 100.0f);
+					rnd = m_rndPrv.Next(100) / 100.0f;
 
 					if (backStepSpeedRacing)
 					{

@@ -327,7 +327,7 @@ namespace GameEngine
                 }
             }
 
-            float posX = BasicSegment.GetPositionForLane(segm.GetRoadKind(), (int)randomLane);
+            float posX = BasicSegment.GetPositionForLane(segm.GetRoadKind(), randomLane);
             switch(collectible)
             {
                 case MissionCollectible.MC_PACKAGES:

@@ -33,7 +33,6 @@ if (read == 0) { break; }
 offset += read; size -= read;
 }
 
-size = (int)bytes.Length;
 // numbers - texture WIDTH HEIGHT
 int offs = 0;
 int nameLength;
@@ -62,12 +61,10 @@ for (int frames = 0; frames < totalFrames; frames++) {
 AtlasRect rect = new AtlasRect();
 rect.m_flip = BitConverter.ToInt32(bytes, offs) == 1;
 offs += 4;
-float uvX = (float)BitConverter.ToInt32(bytes, offs);
+rect.m_uvX = BitConverter.ToInt32(bytes, offs);
 offs += 4;
-rect.m_uvX = uvX;
-float uvY = (float)BitConverter.ToInt32(bytes, offs);
+rect.m_uvY = BitConverter.ToInt32(bytes, offs);
 offs += 4;
-rect.m_uvY = uvY;
 // Only the low 16 bits are read, yet the offset still advances by 4, keeping each field 4 bytes
 // wide.
 rect.m_x = BitConverter.ToUInt16(bytes, offs);
@@ -81,8 +78,8 @@ offs += 4;
 
 // Stores the right edge as a fraction: a 32 px frame at x=64 on a 256 px texture gives (32+64)/256
 // = 0.375.
-rect.m_uvW = (float)(rect.m_w + rect.m_uvX) / (float)texSizeW;
-rect.m_uvH = (float)(rect.m_h + rect.m_uvY) / (float)texSizeH;
+rect.m_uvW = (rect.m_w + rect.m_uvX) / (float)texSizeW;
+rect.m_uvH = (rect.m_h + rect.m_uvY) / (float)texSizeH;
 rect.m_uvX = rect.m_uvX / (float)texSizeW;
 rect.m_uvY = rect.m_uvY / (float)texSizeH;
 

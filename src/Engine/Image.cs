@@ -535,7 +535,7 @@ namespace GameEngine.Engine
                 // Offsets and position are in unscaled units. They are multiplied by the per-image
                 // scale, then mapped to the screen and shifted into the band.
                 s_dstRect.X = (atlasRect.m_x * m_scaleX + m_dstRect.X + x) * Globals.s_currentScreen.m_realYToDefaultY + Globals.s_currentScreen.m_xOffsetPerTwo;
-                s_dstRect.Y = (atlasRect.m_y * m_scaleY + m_dstRect.Y + y) * Globals.s_currentScreen.m_realYToDefaultY + 0;
+                s_dstRect.Y = (atlasRect.m_y * m_scaleY + m_dstRect.Y + y) * Globals.s_currentScreen.m_realYToDefaultY;
 
                 s_dstRect.Width = atlasRect.m_w * s_scaleX;
                 s_dstRect.Height = atlasRect.m_h * s_scaleY;

@@ -29,8 +29,7 @@ namespace GameEngine.Engine
         /// </summary>
         public static float InterpolateQuadratic(float value0, float value1, float progress)
         {
-            float num = progress * progress;
-            return value0 + (value1 - value0) * num;
+            return value0 + (value1 - value0) * (progress * progress);
         }
 
         /// <summary>

@@ -30,9 +30,8 @@ namespace GameEngine.Engine.audio
                 m_channel.Stop();
                 m_sound.Dispose();
             }
-            ChaiFoxes.FMODAudio.Sound sound = ChaiFoxes.FMODAudio.CoreSystem.LoadStreamedSound(musicFile + ".ogg");
-            m_sound = sound;
-            m_channel = sound.Play(false);
+            m_sound = ChaiFoxes.FMODAudio.CoreSystem.LoadStreamedSound(musicFile + ".ogg");
+            m_channel = m_sound.Play(false);
             m_channel.Looping = isLooped;
 
             // The new channel starts at the library default, so the last chosen volume is applied

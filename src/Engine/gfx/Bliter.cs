@@ -47,7 +47,7 @@ namespace GameEngine.Engine.gfx
 
         public Bliter()
         {
-            this.m_blend = ((BlendState)(BlendState.AlphaBlend));
+            this.m_blend = BlendState.AlphaBlend;
             this.m_tintColor = Color.White;
             this.m_texture = null;
             this.m_currentShader = null;
@@ -158,7 +158,7 @@ namespace GameEngine.Engine.gfx
             this.m_blend = state;
             // Maps pixels to clip space with y pointing down: (0,0) is the top-left corner and
             // (width,height) the bottom-right.
-            this.m_shaderMtx = Matrix.CreateOrthographicOffCenter(0, (float)Globals.s_screenRealResolutionWidth, (float)Globals.s_screenRealResolutionHeight, 0, -1, 1);
+            this.m_shaderMtx = Matrix.CreateOrthographicOffCenter(0, Globals.s_screenRealResolutionWidth, Globals.s_screenRealResolutionHeight, 0, -1, 1);
             // Forced setup makes the matrix reach the shader even when shader 0 is already active.
             this.SetActiveShader(0, true);
         }

@@ -924,7 +924,7 @@ namespace GameEngine.Engine.gfx
         {
             if (a > 1.0f)
             {
-                m_a = ((float)a) / 255.0f;
+                m_a = a / 255.0f;
             }
             else
             {

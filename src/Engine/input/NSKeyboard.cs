@@ -7,9 +7,7 @@ namespace GameEngine.Engine.input
 		/// </summary>
 		public static string ShowKeyboard(string text, int maxLength = 8)
 		{
-			string text2 = new string(text.ToCharArray());
-			new string(text.ToCharArray());
-			return text2;
+			return new string(text.ToCharArray());
 		}
 	}
 }

@@ -98,11 +98,10 @@ namespace GameEngine.Engine.input
 		/// <summary>
 		/// Removes the horizontal bars and then divides by the real-to-default ratio, so x = (x -
 		/// xOffsetPerTwo) / ratio; for example, with x 500, offset 100 and ratio 2 the result is
-		/// 200. num is never read.
+		/// 200.
 		/// </summary>
 		private void CalculatePosition(float x, float y)
 		{
-			float num = (float)TouchPanel.DisplayHeight / Globals.s_screenDefaultResolutionHeight;
 			this.m_position = new Vector2(x / Globals.s_mainScreen.m_realYToDefaultY - Globals.s_currentScreen.m_xOffsetPerTwo / Globals.s_mainScreen.m_realYToDefaultY, y / Globals.s_mainScreen.m_realYToDefaultY);
 		}
 
@@ -118,7 +117,6 @@ namespace GameEngine.Engine.input
 				this.m_offset += new Vector2(x, y);
 				return;
 			}
-			float num = (float)TouchPanel.DisplayHeight / Globals.s_screenDefaultResolutionHeight;
 			this.m_offset += new Vector2(x / Globals.s_mainScreen.m_realYToDefaultY - Globals.s_currentScreen.m_xOffsetPerTwo / Globals.s_mainScreen.m_realYToDefaultY, y / Globals.s_mainScreen.m_realYToDefaultY);
 		}
 
@@ -133,7 +131,6 @@ namespace GameEngine.Engine.input
 				this.m_offset -= new Vector2(x, y);
 				return;
 			}
-			float num = (float)TouchPanel.DisplayHeight / Globals.s_screenDefaultResolutionHeight;
 			this.m_offset -= new Vector2(x / Globals.s_mainScreen.m_realYToDefaultY - Globals.s_currentScreen.m_xOffsetPerTwo / Globals.s_mainScreen.m_realYToDefaultY, y / Globals.s_mainScreen.m_realYToDefaultY);
 		}
 

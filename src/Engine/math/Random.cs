@@ -56,7 +56,7 @@ namespace GameEngine.Engine.math
             m_state[0] = seed;
             for (UInt32 i = 1; i < 624; i++)
             {
-                m_state[i] = (UInt32)(1812433253 * (m_state[i - 1] ^ (m_state[i - 1] >> 30) + i));
+                m_state[i] = 1812433253 * (m_state[i - 1] ^ (m_state[i - 1] >> 30) + i);
             }
         }
 
@@ -65,7 +65,7 @@ namespace GameEngine.Engine.math
             UInt32 y;
             for (int i = 0; i < 624; i++)
             {
-                y = (m_state[i] & 0x80000000) | (UInt32)(m_state[(i + 1) % 624] & 0x7fffffff);
+                y = (m_state[i] & 0x80000000) | (m_state[(i + 1) % 624] & 0x7fffffff);
                 m_state[i] = m_state[(i + 397) % 624] ^ (y >> 1);
                 if ((y & 0x00000001) == 1)
                 {
