@@ -1059,7 +1059,7 @@ namespace GameEngine
 				{
 					if (m_transitionDirection == EnumTurnDirection.ETD_LEFT)
 					{
-						if ((m_currentBgs[i].GetXOffset() + m_currentBgs[i].GetPositionX()) < 1920.0f)
+						if ((m_currentBgs[i].GetXOffset() + m_currentBgs[i].GetPositionX()) < Globals.s_screenDefaultResolutionWidth)
 						{
 							m_currentBgs[i].OnUpdate(dt);
 							m_currentBgs[i].SetYOffset(bgYOffset);

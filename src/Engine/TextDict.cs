@@ -10,10 +10,11 @@ namespace GameEngine.Engine
     class TextDict
     {
         /// <summary>
-        /// Fixed at 494 slots, and any slot a file does not fill stays null.
+        /// Fixed at TextLabels.TEXT_END slots, one per label, and any slot a file does not fill stays
+        /// null.
         /// </summary>
-        string[] m_texts = new string[494];
-        string[] m_shortText = new string[494];
+        string[] m_texts = new string[(int)TextLabels.TEXT_END];
+        string[] m_shortText = new string[(int)TextLabels.TEXT_END];
         public TextDict(string langFile)
         {
             string langFName = "ContentWin/" + langFile;

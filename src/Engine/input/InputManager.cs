@@ -57,7 +57,7 @@ namespace GameEngine.Engine.input
             {
             }
 
-            public virtual void CancelVibrations(PlayerIndex lastPlayerIndex = 0)
+            public virtual void CancelVibrations(PlayerIndex lastPlayerIndex = PlayerIndex.One)
             {
             }
         }
@@ -69,7 +69,7 @@ namespace GameEngine.Engine.input
                 Globals.s_inputManager.SetVibration(playerIndex, vibrationKind);
             }
 
-            public override void CancelVibrations(PlayerIndex lastPlayerIndex = 0)
+            public override void CancelVibrations(PlayerIndex lastPlayerIndex = PlayerIndex.One)
             {
                 Globals.s_inputManager.CancelVibrations(lastPlayerIndex);
             }
@@ -136,7 +136,7 @@ namespace GameEngine.Engine.input
             m_padHandler.SetVibration(playerIndex, vibrationKind);
         }
 
-        public void CancelVibrations(PlayerIndex lastPlayerIndex = 0)
+        public void CancelVibrations(PlayerIndex lastPlayerIndex = PlayerIndex.One)
         {
             m_padHandler.CancelVibrations(lastPlayerIndex);
         }

@@ -26,7 +26,7 @@ namespace GameEngine.Engine.input
 
         private float m_timerMultiplier = 5f;
 
-        private VirtualPointerAnim[] m_pointerAnims = new VirtualPointerAnim[2];
+        private VirtualPointerAnim[] m_pointerAnims = new VirtualPointerAnim[(int)EVirtualPointerState.EVPS_NUM];
 
         /// <summary>
         /// Hides the system cursor as soon as this is built.
