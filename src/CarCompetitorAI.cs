@@ -297,17 +297,17 @@ namespace GameEngine
                         //too close to avoid curve grass
                         if (segmentsDistance < 10 && segmentsDistance >= 1)
                         {
-                            bool emp0 = false;
-                            bool emp1 = false;
-                            tmpCar.GetCurrentSegment().HowToAvoidGrass(m_car, ref emp0, ref emp1, Road.s_halfLaneWidth * 2.0f);
+                            bool blockerGrassTurnLeft = false;
+                            bool blockerGrassTurnRight = false;
+                            tmpCar.GetCurrentSegment().HowToAvoidGrass(m_car, ref blockerGrassTurnLeft, ref blockerGrassTurnRight, Road.s_halfLaneWidth * 2.0f);
 
-                            if (emp0 == true)
+                            if (blockerGrassTurnLeft == true)
                             {
                                 //left grass side
                                 m_turnRight = false;
                             }
 
-                            if (emp1 == true)
+                            if (blockerGrassTurnRight == true)
                             {
                                 //right grass side
                                 m_turnLeft = false;

@@ -2080,9 +2080,9 @@ namespace GameEngine
 			{
 				if (m_enemies[count] == null)
 				{
-					EnemyStruct drivingFor = new EnemyStruct();
+					EnemyStruct fillerEnemy = new EnemyStruct();
 
-					drivingFor.m_playerNameID = -2;
+					fillerEnemy.m_playerNameID = -2;
 
 					rnd = m_rndPrv.Next(100) / 100.0f;
 
@@ -2101,7 +2101,7 @@ namespace GameEngine
 					minSpeedValue = globalRandomSpeed * m_gameParams.GetLevelData().GetEnemyMinSpeed();
 					maxSpeedValue = globalRandomSpeed * m_gameParams.GetLevelData().GetEnemyRacingSpeed();
 
-					AddEnemy(drivingFor, count, data.GetBreakingforce(), data.GetAcceleration(), 0.0f, data.GetTurnDelay(), minSpeedValue, maxSpeedValue, data.GetFuelLeft(), 0.0f, data.GetHandlingFactor(), data.GetSteeringFactor(), 0.0f, 0.0f);
+					AddEnemy(fillerEnemy, count, data.GetBreakingforce(), data.GetAcceleration(), 0.0f, data.GetTurnDelay(), minSpeedValue, maxSpeedValue, data.GetFuelLeft(), 0.0f, data.GetHandlingFactor(), data.GetSteeringFactor(), 0.0f, 0.0f);
 				}
 			}
 
