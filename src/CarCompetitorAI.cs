@@ -143,7 +143,7 @@ namespace GameEngine
                 else
                 {
                     //right
-                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()))
+                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()) - 1)
                     {
                         m_turnRight = true;
                     }

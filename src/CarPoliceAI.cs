@@ -433,9 +433,7 @@ namespace GameEngine
                 }
                 else
                 {
-                    // Compared against the lane count, not the count minus 1, so this test passes
-                    // even in the rightmost lane.
-                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()))
+                    if (m_car.GetLane(1) < BasicSegment.GetLanesNumber(m_car.GetCurrentSegment().GetRoadKind()) - 1)
                         m_turnRight = true;
                 }
             }
