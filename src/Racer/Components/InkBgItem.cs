@@ -73,28 +73,28 @@ namespace GameEngine.Racer.Components
 			// letter (n, s, m, f).
 			if (decriptor.m_bgMotion != null && decriptor.m_bgMotion.Length > 0)
 			{
-				string[] array = decriptor.m_bgMotion.Split(new char[]
+				string[] motionTexts = decriptor.m_bgMotion.Split(new char[]
 				{
 					';'
 				});
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < motionTexts.Length; i++)
 				{
-					string text = array[i];
+					string motionText = motionTexts[i];
 					// Fields left unset keep their defaults: rate None (0), so the motion does not
 					// move, and direction 0.
 					InkBgItem.BgMotion bgMotion = new InkBgItem.BgMotion();
 					bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.DummyFunction);
-					string[] array2 = text.Split(new char[]
+					string[] fields = motionText.Split(new char[]
 					{
 						','
 					});
-					for (int j = 0; j < array2.Length; j++)
+					for (int j = 0; j < fields.Length; j++)
 					{
-						string text2 = array2[j];
-						switch (text2.Length)
+						string field = fields[j];
+						switch (field.Length)
 						{
 						case 1:
-							if (text2[0] == 'x')
+							if (field[0] == 'x')
 							{
 								// Records the index this motion will get when it is added at the
 								// end of the loop.
@@ -103,7 +103,7 @@ namespace GameEngine.Racer.Components
 								bgMotion.MotionDirection = InkBgItem.BgMotionDirection.Normal;
 								bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.XMoveFunction);
 							}
-							else if (text2[0] == 'y')
+							else if (field[0] == 'y')
 							{
 								this.m_yMoveId = this.m_motions.Count;
 								bgMotion.MotionType = InkBgItem.BgMotionType.YMove;
@@ -112,21 +112,21 @@ namespace GameEngine.Racer.Components
 							}
 							break;
 						case 2:
-							if (text2[1] == 'x')
+							if (field[1] == 'x')
 							{
 								this.m_xMoveId = this.m_motions.Count;
 								bgMotion.MotionType = InkBgItem.BgMotionType.XMove;
 								bgMotion.MotionDirection = InkBgItem.BgMotionDirection.Counter;
 								bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.XMoveFunction);
 							}
-							else if (text2[1] == 'y')
+							else if (field[1] == 'y')
 							{
 								this.m_yMoveId = this.m_motions.Count;
 								bgMotion.MotionType = InkBgItem.BgMotionType.YMove;
 								bgMotion.MotionDirection = InkBgItem.BgMotionDirection.Counter;
 								bgMotion.MotionFunc = new InkBgItem.MotionFunc(this.YMoveFunction);
 							}
-							else if (text2[1] == 'w')
+							else if (field[1] == 'w')
 							{
 								this.m_cwRotateId = this.m_motions.Count;
 								bgMotion.MotionType = InkBgItem.BgMotionType.CwRotation;
@@ -146,19 +146,19 @@ namespace GameEngine.Racer.Components
 						// Only the first letter is checked, so any longer word that starts with n,
 						// s, m or f sets the rate.
 						default:
-							if (text2[0] == 'n')
+							if (field[0] == 'n')
 							{
 								bgMotion.MotionRate = InkBgItem.BgMotionRate.None;
 							}
-							else if (text2[0] == 's')
+							else if (field[0] == 's')
 							{
 								bgMotion.MotionRate = InkBgItem.BgMotionRate.Slow;
 							}
-							else if (text2[0] == 'm')
+							else if (field[0] == 'm')
 							{
 								bgMotion.MotionRate = InkBgItem.BgMotionRate.Medium;
 							}
-							else if (text2[0] == 'f')
+							else if (field[0] == 'f')
 							{
 								bgMotion.MotionRate = InkBgItem.BgMotionRate.Fast;
 							}
@@ -189,19 +189,19 @@ namespace GameEngine.Racer.Components
 			}
 			if (this.m_bgItem != null)
 			{
-				float x2 = x;
-				float y2 = y;
+				float drawX = x;
+				float drawY = y;
 				// Only the x and y offsets move the drawn position. They are added to the x and y
 				// passed in by the parent.
 				if (this.m_xMoveId != -1)
 				{
-					x2 += this.m_motions[this.m_xMoveId].Value;
+					drawX += this.m_motions[this.m_xMoveId].Value;
 				}
 				if (this.m_yMoveId != -1)
 				{
-					y2 += this.m_motions[this.m_yMoveId].Value;
+					drawY += this.m_motions[this.m_yMoveId].Value;
 				}
-				this.m_bgItem.OnRenderTest(x2, y2);
+				this.m_bgItem.OnRenderTest(drawX, drawY);
 			}
 		}
 		public override void SetAlpha(float alpha)
@@ -216,8 +216,8 @@ namespace GameEngine.Racer.Components
 		/// </summary>
 		public void XMoveFunction(float dt, InkBgItem.BgMotionRate motionRate, InkBgItem.BgMotionDirection motionDirection, ref float value)
 		{
-			float num = (float)motionDirection * (float)motionRate * 1f / 2f;
-			value += num * 100f * dt;
+			float speed = (float)motionDirection * (float)motionRate / 2f;
+			value += speed * 100f * dt;
 			if (value + this.m_bgItem.X > this.m_parentLayer.GetWidth())
 			{
 				// Shifts by exactly one width per update, so a step larger than the width takes
@@ -234,15 +234,15 @@ namespace GameEngine.Racer.Components
 		{
 			// Same speed as the x move, for example Medium gives 100 px/s. There is no wrapping,
 			// so the offset grows without limit.
-			float num = (float)motionDirection * (float)motionRate * 1f / 2f;
-			value += num * 100f * dt;
+			float speed = (float)motionDirection * (float)motionRate / 2f;
+			value += speed * 100f * dt;
 		}
 		public void CwRotateFunction(float dt, InkBgItem.BgMotionRate motionRate, InkBgItem.BgMotionDirection motionDirection, ref float value)
 		{
 			// Turns at direction times rate divided by 2, times 0.785 per second. For example,
 			// Medium gives 0.785 per second and Fast gives 1.57.
-			float num = (float)motionDirection * (float)motionRate * 1f / 2f;
-			value += num * 0.785f * dt;
+			float speed = (float)motionDirection * (float)motionRate / 2f;
+			value += speed * 0.785f * dt;
 		}
 		private void DummyFunction(float dt, InkBgItem.BgMotionRate motionRate, InkBgItem.BgMotionDirection motionDirection, ref float value)
 		{

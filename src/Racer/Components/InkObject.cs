@@ -344,10 +344,10 @@ namespace GameEngine.Racer.Components
 				// The alignment enum value multiplies the half offset, scaled to the default
 				// height. It applies only when m_xOffsetPerTwo is negative; otherwise the offset
 				// is 0.
-				float num = (float)m_eInkPositionAlign * (Globals.s_currentScreen.m_xOffsetPerTwo / Globals.s_currentScreen.m_realYToDefaultY);
+				float offset = (float)m_eInkPositionAlign * (Globals.s_currentScreen.m_xOffsetPerTwo / Globals.s_currentScreen.m_realYToDefaultY);
 				if (Globals.s_currentScreen.m_xOffsetPerTwo < 0f)
 				{
-					return num;
+					return offset;
 				}
 				return 0f;
 			}

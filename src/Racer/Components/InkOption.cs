@@ -23,20 +23,20 @@ namespace GameEngine.Racer.Components
 			// The label is "<base>_<n>". The part after the last underscore is the option value
 			// and the part before it names the layout screens. With no underscore, Substring(0,
 			// -1) throws.
-			int num = decriptor.m_label.LastIndexOf('_');
-			string text = decriptor.m_label.Substring(0, num);
+			int underscoreIdx = decriptor.m_label.LastIndexOf('_');
+			string baseName = decriptor.m_label.Substring(0, underscoreIdx);
 			// If the suffix does not parse, TryParse leaves the option value at 0.
-			int.TryParse(decriptor.m_label.Substring(num + 1), out m_optionValue);
-			m_options[0] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(text)).m_layers[0].Value, 0);
-			m_options[1] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(text + "_tick")).m_layers[0].Value, 0);
+			int.TryParse(decriptor.m_label.Substring(underscoreIdx + 1), out m_optionValue);
+			m_options[0] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(baseName)).m_layers[0].Value, 0);
+			m_options[1] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(baseName + "_tick")).m_layers[0].Value, 0);
 			// The two selected layers are loaded only for navigable options; the loop below skips
 			// those states when they are null.
 			if (m_navigable)
 			{
-				m_options[2] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(text + "_selected")).m_layers[0].Value, 0);
-				m_options[3] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(text + "_selected_tick")).m_layers[0].Value, 0);
+				m_options[2] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(baseName + "_selected")).m_layers[0].Value, 0);
+				m_options[3] = new InkLayer(this, Globals.s_compLoader.GetScreen(Globals.s_compLoader.GetScreenId(baseName + "_selected_tick")).m_layers[0].Value, 0);
 			}
-			string image = ImageConstants.GetImage(text, m_optionValue);
+			string image = ImageConstants.GetImage(baseName, m_optionValue);
 			for (EInkButtonState eInkButtonState = EInkButtonState.EIBS_IDLE; eInkButtonState < EInkButtonState.EIBS_NUM; eInkButtonState++)
 			{
 				if (!m_navigable && (eInkButtonState == EInkButtonState.EIBS_SELECTED || eInkButtonState == EInkButtonState.EIBS_SELECTED_PRESS))

@@ -97,9 +97,9 @@ namespace GameEngine.Racer.Components
 			}
 			// Elements are tested from last to first, so the topmost one drawn wins and only one
 			// option takes the touch.
-			for (int num = m_optionButton.m_elements.Count - 1; num >= 0; num--)
+			for (int i = m_optionButton.m_elements.Count - 1; i >= 0; i--)
 			{
-				if (m_optionButton.m_elements[num].Value.OnTouch(touchEvent))
+				if (m_optionButton.m_elements[i].Value.OnTouch(touchEvent))
 				{
 					result = true;
 					break;
@@ -128,9 +128,9 @@ namespace GameEngine.Racer.Components
 			{
 				touchEvent.RemoveOffset(X + AlignOffsetX, Y, true);
 			}
-			for (int num = m_optionButton.m_elements.Count - 1; num >= 0; num--)
+			for (int i = m_optionButton.m_elements.Count - 1; i >= 0; i--)
 			{
-				if (m_optionButton.m_elements[num].Value.OnRelease(touchEvent))
+				if (m_optionButton.m_elements[i].Value.OnRelease(touchEvent))
 				{
 					result = true;
 					break;
