@@ -58,6 +58,17 @@ namespace GameEngine.Racer.Achievements
             }
         }
 
+        /// <summary>
+        /// Unlocks the achievement once every car's own achievement is unlocked.
+        /// </summary>
+        static void AllCarsHelper(IAchievement achievement, params IAchievement[] carAchievements)
+        {
+            if (!achievement.IsAchieved() && System.Array.TrueForAll(carAchievements, car => car.IsAchieved()))
+            {
+                achievement.Achieved();
+            }
+        }
+
         public static void CarOwner()
         {
           if (Globals.s_achievementsManager.GetNumberOfAchievements() == 0)
@@ -86,12 +97,7 @@ namespace GameEngine.Racer.Achievements
             CarOwnerHelper(carsBoughtStat, car4Achievement, CarType.ECT_PENETRATOR);
             CarOwnerHelper(carsBoughtStat, car5Achievement, CarType.ECT_TENSOR);
 
-            if (!ownerAchievement.IsAchieved() &&
-                car0Achievement.IsAchieved() && car1Achievement.IsAchieved() && car2Achievement.IsAchieved() &&
-                car3Achievement.IsAchieved() && car4Achievement.IsAchieved() && car5Achievement.IsAchieved())
-            {
-                ownerAchievement.Achieved();
-            }
+            AllCarsHelper(ownerAchievement, car0Achievement, car1Achievement, car2Achievement, car3Achievement, car4Achievement, car5Achievement);
 
 
             
@@ -163,12 +169,7 @@ namespace GameEngine.Racer.Achievements
             BestCarOwnerHelper(bestCarOwnerStat, car4Achievement, CarType.ECT_PENETRATOR);
             BestCarOwnerHelper(bestCarOwnerStat, car5Achievement, CarType.ECT_TENSOR);
 
-            if (!allCarsMaxedOutAchievement.IsAchieved() &&
-                car0Achievement.IsAchieved() && car1Achievement.IsAchieved() && car2Achievement.IsAchieved() &&
-                car3Achievement.IsAchieved() && car4Achievement.IsAchieved() && car5Achievement.IsAchieved())
-            {
-                allCarsMaxedOutAchievement.Achieved();
-            }
+            AllCarsHelper(allCarsMaxedOutAchievement, car0Achievement, car1Achievement, car2Achievement, car3Achievement, car4Achievement, car5Achievement);
         }
 
         public static void EngineUpgrade()
