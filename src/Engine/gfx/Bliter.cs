@@ -195,9 +195,11 @@ namespace GameEngine.Engine.gfx
         {
             if ((shaderMtx != this.m_shaderMtx))
             {
-                FlushBuffer();
+                // The matrix is set before the flush so that the Apply inside the flush uploads it,
+                // as NotifyTexture does with the texture.
                 this.m_shaderMtx = shaderMtx;
                 this.m_currentShader.Parameters["MatrixTransform"].SetValue(this.m_shaderMtx);
+                FlushBuffer();
             }
         }
 
