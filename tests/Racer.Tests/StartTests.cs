@@ -1,5 +1,7 @@
 using GameEngine;
+using GameEngine.Engine;
 using GameEngine.Engine.audio;
+using GameEngine.Engine.gfx;
 using GameEngine.Racer.Components;
 using Xunit;
 
@@ -29,6 +31,16 @@ namespace Racer.Tests
             var sound = new SoundManager();
             sound.PlayMusic("snd/composer_starchaser", true);
             Assert.NotEqual(0f, sound.GetMusicVolume());
+        }
+
+        /// <summary>A text of several lines, such as "New\ntrack", is centred by its widest line.</summary>
+        [Fact]
+        public void MultiLineTextIsMeasuredByItsWidestLine()
+        {
+            m_game.ToMainMenu();
+            Font font = ResourceManager.GetInstance().GetFont("fonts/font_small_thin");
+            Assert.Equal(font.GetTextLength("WW"), font.GetTextLength("W\nWW"));
+            Assert.Equal(font.GetMonotypeTextLength("WW", 20), font.GetMonotypeTextLength("W\nWW", 20));
         }
     }
 }

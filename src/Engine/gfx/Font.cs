@@ -803,10 +803,6 @@ namespace GameEngine.Engine.gfx
                         textLength = 0;
                         glyphsKerining = 0;
 
-                        // This extra increment together with the loop's own increment skips the
-                        // character right after each '\n', so it is not measured.
-                        ++i;
-
                         continue;
                     }
 
@@ -832,7 +828,6 @@ namespace GameEngine.Engine.gfx
                     {
                         widths = Math.Max(widths, textLength);
                         textLength = 0;
-                        ++i;
 
                         continue;
                     }
@@ -862,7 +857,6 @@ namespace GameEngine.Engine.gfx
                 {
                     widths = Math.Max(widths, textLength);
                     textLength = 0;
-                    ++i;
 
                     continue;
                 }
