@@ -1,4 +1,6 @@
+using System.Linq;
 using GameEngine;
+using GameEngine.Engine.input;
 using GameEngine.Racer;
 using GameEngine.Racer.Components;
 using GameEngine.Racer.Constants;
@@ -158,6 +160,31 @@ namespace Racer.Tests
             Send(EInkPressAction.EIPA_GENERIC_YES);
             Assert.False(m_game.IsOnStack(ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT));
             Assert.Equal(empty, Save.GetNumberOfEmptySavedTrack());
+        }
+
+        /// <summary>
+        /// A mouse drag over the editor scrolls it; when the drag slows before the button is let go
+        /// on the name field, that release starts no typing.
+        /// </summary>
+        [Fact]
+        public void ASwipeThatSlowsBeforeItEndsTapsNothing()
+        {
+            OpenEditorOnNewTrack();
+            var list = (InkScrollable)GameFixture.Element(ScreenEnum.SE_LEVELEDITOR_LEVEL_EDIT, "components");
+            list.ScrollOffsetY = 0;
+            var name = list.CurrentScrollableComponent.m_elements.First(e => e.Key == "name").Value;
+
+            // The name field is 800x60 at 540,150; the drag starts on it, goes 100 up, then 1.
+            Globals.s_inputManager.CreateCursorTouchEvent(900, 180, ETouchEventState.ETES_PRESSED);
+            m_game.RunFrames(1);
+            Globals.s_inputManager.CreateCursorTouchEvent(900, 80, ETouchEventState.ETES_MOVED);
+            m_game.RunFrames(1);
+            Globals.s_inputManager.CreateCursorTouchEvent(900, 79, ETouchEventState.ETES_MOVED);
+            m_game.RunFrames(1);
+            Globals.s_inputManager.CreateCursorTouchEvent(900, 79, ETouchEventState.ETES_RELEASED);
+            m_game.RunFrames(1);
+            Assert.Equal(-101f, list.ScrollOffsetY);
+            Assert.False(GameFixture.Field<bool>(name, "m_editing"));
         }
 
         /// <summary>A best time set in December keeps its month when the track's records are copied.</summary>

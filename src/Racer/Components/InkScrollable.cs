@@ -231,6 +231,8 @@ namespace GameEngine.Racer.Components
 
         private bool m_isScrolling;
 
+        private bool m_hasScrolled;
+
         private bool m_useAlternative;
 
         private float m_scrollOffsetX;
@@ -377,6 +379,7 @@ namespace GameEngine.Racer.Components
             // measures its first drag distance from here.
             m_lastPosition = new TouchEvent(touchEvent);
             m_isScrolling = false;
+            m_hasScrolled = false;
             #endregion
 
             if (IsTouched(touchEvent))
@@ -450,6 +453,7 @@ namespace GameEngine.Racer.Components
                         var previousY = m_scrollOffsetY;
 
                         ChangeOffset(diffX, diffY);
+                        m_hasScrolled = true;
                         // The drag ends when a step moves the offset by no more than 2.5. This
                         // happens when the bounds clamp it, or on a slow move. Later moves then go
                         // to the content again.
@@ -473,9 +477,9 @@ namespace GameEngine.Racer.Components
             }
             bool hasBeenHandled = false;
 
-            // A release after a drag is not passed on, so ending a swipe never fires a tap on the
-            // content.
-            if (!m_isScrolling)
+            // A release after a drag is not passed on, even when the drag slowed or reached the
+            // bounds first, so ending a swipe never fires a tap on the content.
+            if (!m_hasScrolled)
             {
                 if (X != 0f || Y != 0f)
                 {
