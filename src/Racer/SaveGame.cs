@@ -1958,7 +1958,7 @@ namespace GameEngine.Racer
             int selectedId = GetSelectedSavedTrackId();
             int trackSearchLength = Math.Max(selectedId, savedTracks.Length - selectedId);
 
-            for (int i = 0; i < trackSearchLength; i++)
+            for (int i = 0; i <= trackSearchLength; i++)
             {
                 if(selectedId - i >= 0 && savedTracks[selectedId - i].m_code.Length != 0)
                 {
